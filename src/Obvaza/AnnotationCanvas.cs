@@ -1,0 +1,2052 @@
+namespace Obvaza;
+
+using System;
+using System.Collections;
+using System.Drawing;
+using System.Drawing.Drawing2D;
+using System.Windows.Forms;
+
+internal class AnnotationCanvas
+{
+	public Image ThumbnailImage;
+
+	public Image RenderedImage;
+
+	public Bitmap SourceBitmap;
+
+	public static bool ShowRuler = false;
+
+	public static bool ForceRefresh = false;
+
+	public double DragLength = 0.0;
+
+	public int ImageWidth = 0;
+
+	public int ImageHeight = 0;
+
+	public int SelectionX = 0;
+
+	public int SelectionY = 0;
+
+	public int SelectionWidth = 0;
+
+	public int SelectionHeight = 0;
+
+	private Graphics thumbnailGraphics;
+
+	public Point MouseDownPoint;
+
+	public Point MouseCurrentPoint;
+
+	public ArrayList Shapes = new ArrayList();
+
+	public ArrayList CurrentPoints = new ArrayList();
+
+	public DrawingSettings Document = new DrawingSettings();
+
+	public bool IsDrawing = false;
+
+	public string ImagePath = "";
+
+	public AnnotationCanvas(string in_fileName)
+	{
+		Document.string_0 = in_fileName;
+		// Registers this document under its file name. A later canvas with the same name replaces
+		// the entry.
+		DocumentCache.sortedList_1[in_fileName] = Document;
+	}
+
+	private double GetDistance(Point first, Point second)
+	{
+		return Math.Sqrt((first.X - second.X) * (first.X - second.X) + (first.Y - second.Y) * (first.Y - second.Y));
+	}
+
+	private void FinishBreakLine(ref Panel panel)
+	{
+		BreakLineShape shape = new BreakLineShape(DrawingSettings.pen_0.Clone() as Pen, DrawingSettings.pen_1.Clone() as Pen, DrawingSettings.dashStyle_0, CurrentPoints.Clone() as ArrayList);
+		Document.arrayList_0.Add(new ShapeEntry("BreakLine", shape));
+		CurrentPoints.Clear();
+		DrawingSettings.class1_0 = null;
+		panel.Refresh();
+	}
+
+	private void DrawSquareLabel(ShapeDrawState label, Graphics graphics)
+	{
+		graphics.DrawString(Convert.ToString(label.Radius), label.LabelFont, label.FillBrush, label.Offset.X, label.Offset.Y);
+		// The square's side is the text width plus 12, centered on the origin.
+		var size = label.Thickness + 12;
+		graphics.DrawRectangle(DrawingSettings.pen_1, label.Origin.X - (size / 2), label.Origin.Y - (size / 2), size, size);
+	}
+
+	private void DrawRhombusLabel(ShapeDrawCache label, Graphics graphics)
+	{
+		graphics.DrawString(Convert.ToString(label.Radius), label.LabelFont, label.FillBrush, label.Offset.X, label.Offset.Y);
+		// Half-diagonal of the rhombus: half of the text width plus 12, plus 5. Example: a width
+		// of 20 gives 21.
+		var half = (label.Thickness + 12) / 2 + 5;
+		var left = new Point(label.Origin.X - half, label.Origin.Y);
+		var top = new Point(label.Origin.X, label.Origin.Y - half);
+		var right = new Point(label.Origin.X + half, label.Origin.Y);
+		var bottom = new Point(label.Origin.X, label.Origin.Y + half);
+		graphics.DrawLine(label.HighlightPen, left, top);
+		graphics.DrawLine(label.HighlightPen, top, right);
+		graphics.DrawLine(label.HighlightPen, right, bottom);
+		graphics.DrawLine(label.HighlightPen, bottom, left);
+	}
+
+	private void DrawPointLine(MeasureGraphic shape, Graphics graphics)
+	{
+		if (shape.StartPoint != Point.Empty && shape.EndPoint != Point.Empty)
+		{
+			graphics.DrawLine(shape.BackPen, shape.StartPoint, shape.EndPoint);
+			if (shape.VertexPoint != Point.Empty)
+			{
+				DrawCross(shape.BackPen, shape.VertexPoint, graphics);
+			}
+		}
+		// The foot segment is drawn only when its end lies at a positive coordinate, so an unset
+		// or off-image end is skipped.
+		if (shape.VertexPoint != Point.Empty && shape.CursorPoint != Point.Empty && shape.CursorPoint.X > 0 && shape.CursorPoint.Y > 0)
+		{
+			graphics.DrawLine(shape.FrontPen, shape.VertexPoint, shape.CursorPoint);
+		}
+	}
+
+	private void DrawParallel(ParallelShape shape, Graphics graphics)
+	{
+		if (shape.point_0 != Point.Empty && shape.point_2 != Point.Empty)
+		{
+			graphics.DrawLine(shape.pen_1, shape.point_0, shape.point_2);
+		}
+		if (shape.point_1 != Point.Empty && shape.point_3 != Point.Empty)
+		{
+			graphics.DrawLine(shape.pen_1, shape.point_1, shape.point_3);
+		}
+		if (shape.point_4 != Point.Empty && shape.point_5 != Point.Empty && shape.point_5.X > 0 && shape.point_5.Y > 0)
+		{
+			graphics.DrawLine(shape.pen_0, shape.point_4, shape.point_5);
+		}
+	}
+
+	private void DrawMagnifier(Graphics graphics, MouseEventArgs e)
+	{
+		// Copies a 60×60 source area centered on the cursor into a 120×120 box, giving a 2× zoom.
+		// It reads SourceBitmap, so shapes already drawn do not appear in the magnifier.
+		graphics.DrawImage(SourceBitmap, new Rectangle(e.X - 60, e.Y - 60, 120, 120), new Rectangle(e.X - 30, e.Y - 30, 60, 60), GraphicsUnit.Pixel);
+		graphics.DrawRectangle(DrawingSettings.pen_1, e.X - 60, e.Y - 60, 120, 120);
+	}
+
+	public void DrawText(ref Graphics graphics_1, ref TextLabel class21_0)
+	{
+		graphics_1.DrawString(class21_0.string_0, class21_0.font_0, class21_0.brush_0, class21_0.point_0.X, class21_0.point_0.Y);
+	}
+
+	private void DrawRuler(ref Graphics graphics, ref Panel panel)
+	{
+		// Calibrated units per pixel. Example: double_0 = 10 over double_1 = 200 gives 0.05, so
+		// the tick at 100 px reads "5.00".
+		var scale = CalibrateAdd.double_0 / CalibrateAdd.double_1;
+		var majorTick = 15;
+		var middleTick = 10;
+		var minorTick = 5;
+		graphics.DrawLine(DrawingSettings.pen_0, new Point(0, 0), new Point(panel.Width, 0));
+		// Minor ticks fall every 10 px, middle ticks every 50 and major ticks every 100. Zero is
+		// skipped, so the corners carry no tick.
+		for (var i = 0; i <= panel.Width; i += 10)
+		{
+			if (i > 0)
+			{
+				if (i % 100 == 0)
+				{
+					graphics.DrawLine(DrawingSettings.pen_0, new Point(i, 0), new Point(i, majorTick));
+					// No label is drawn within 30 px of the far edge, so text is not cut off.
+					if (panel.Width - i > 30)
+					{
+						DrawRulerLabel(ref graphics, new Point(i, majorTick), string.Format("{0:0.00}", scale * i) + CalibrateAdd.string_2, "top");
+					}
+				}
+				else if (i % 50 == 0)
+				{
+					graphics.DrawLine(DrawingSettings.pen_0, new Point(i, 0), new Point(i, middleTick));
+					if (panel.Width - i > 30)
+					{
+						DrawRulerLabel(ref graphics, new Point(i, middleTick), string.Format("{0:0.00}", scale * i), "top");
+					}
+				}
+				graphics.DrawLine(DrawingSettings.pen_0, new Point(i, 0), new Point(i, minorTick));
+			}
+		}
+		graphics.DrawLine(DrawingSettings.pen_0, new Point(0, panel.Height), new Point(panel.Width, panel.Height));
+		for (var i = 0; i <= panel.Width; i += 10)
+		{
+			if (i > 0)
+			{
+				if (i % 100 == 0)
+				{
+					graphics.DrawLine(DrawingSettings.pen_0, new Point(i, panel.Height), new Point(i, panel.Height - majorTick));
+					if (panel.Width - i > 30)
+					{
+						// The bottom and right rulers show raw pixels, while the top and left
+						// rulers show calibrated units.
+						DrawRulerLabel(ref graphics, new Point(i, panel.Height - majorTick), Convert.ToString(i) + Localizer.SelectLocalized("Pixel", "像素", "像素", "Pixel"), "bottom");
+					}
+				}
+				else if (i % 50 == 0)
+				{
+					graphics.DrawLine(DrawingSettings.pen_0, new Point(i, panel.Height), new Point(i, panel.Height - middleTick));
+					if (panel.Width - i > 30)
+					{
+						DrawRulerLabel(ref graphics, new Point(i, panel.Height - middleTick), Convert.ToString(i), "bottom");
+					}
+				}
+				graphics.DrawLine(DrawingSettings.pen_0, new Point(i, panel.Height), new Point(i, panel.Height - minorTick));
+			}
+		}
+		graphics.DrawLine(DrawingSettings.pen_0, new Point(0, 0), new Point(0, panel.Height));
+		for (var i = 0; i <= panel.Height; i += 10)
+		{
+			if (i > 0)
+			{
+				if (i % 100 == 0)
+				{
+					graphics.DrawLine(DrawingSettings.pen_0, new Point(0, i), new Point(majorTick, i));
+					if (panel.Height - i > 30)
+					{
+						DrawRulerLabel(ref graphics, new Point(majorTick, i), string.Format("{0:0.00}", scale * i) + CalibrateAdd.string_2, "left");
+					}
+				}
+				else if (i % 50 == 0)
+				{
+					graphics.DrawLine(DrawingSettings.pen_0, new Point(0, i), new Point(middleTick, i));
+					if (panel.Height - i > 30)
+					{
+						DrawRulerLabel(ref graphics, new Point(middleTick, i), string.Format("{0:0.00}", scale * i), "left");
+					}
+				}
+				graphics.DrawLine(DrawingSettings.pen_0, new Point(0, i), new Point(minorTick, i));
+			}
+		}
+		graphics.DrawLine(DrawingSettings.pen_0, new Point(panel.Width, 0), new Point(panel.Width, panel.Height));
+		for (var i = 0; i <= panel.Height; i += 10)
+		{
+			if (i > 0)
+			{
+				if (i % 100 == 0)
+				{
+					graphics.DrawLine(DrawingSettings.pen_0, new Point(panel.Width, i), new Point(panel.Width - majorTick, i));
+					if (panel.Height - i > 30)
+					{
+						DrawRulerLabel(ref graphics, new Point(panel.Width - majorTick, i), Convert.ToString(i) + Localizer.SelectLocalized("Pixel", "像素", "像素", "Pixel"), "right");
+					}
+				}
+				else if (i % 50 == 0)
+				{
+					graphics.DrawLine(DrawingSettings.pen_0, new Point(panel.Width, i), new Point(panel.Width - middleTick, i));
+					if (panel.Height - i > 30)
+					{
+						DrawRulerLabel(ref graphics, new Point(panel.Width - middleTick, i), Convert.ToString(i), "right");
+					}
+				}
+				graphics.DrawLine(DrawingSettings.pen_0, new Point(panel.Width, i), new Point(panel.Width - minorTick, i));
+			}
+		}
+	}
+
+	public void DrawRulerLabel(ref Graphics graphics_1, Point point_2, string string_1, string string_2)
+	{
+		var textSize = graphics_1.MeasureString(string_1, DrawingSettings.font_0);
+		switch (string_2)
+		{
+		case "top":
+			graphics_1.DrawString(string_1, new Font("Arial", 8f, FontStyle.Regular), DrawingSettings.brush_0,
+				point_2.X - textSize.Width / 4f, point_2.Y);
+			return;
+		case "bottom":
+			graphics_1.DrawString(string_1, new Font("Arial", 8f, FontStyle.Regular), DrawingSettings.brush_0,
+				point_2.X - textSize.Width / 4f, point_2.Y - 13);
+			return;
+		case "left":
+			graphics_1.DrawString(string_1, new Font("Arial", 8f, FontStyle.Regular), DrawingSettings.brush_0,
+				point_2.X + 2, point_2.Y - 6);
+			return;
+		case "right":
+			graphics_1.DrawString(string_1, new Font("Arial", 8f, FontStyle.Regular), DrawingSettings.brush_0,
+				point_2.X - textSize.Width / 3f * 2f, point_2.Y - 6);
+			return;
+		default:
+			return;
+		}
+	}
+
+	public void PaintShapes(object object_0, PaintEventArgs paintEventArgs_0, ref Graphics graphics_1, ref Panel panel_0, ref PictureBox pictureBox_0)
+	{
+		try
+		{
+			// The image is loaded on the first paint. The panel and picture box are then sized to
+			// match the resized bitmap so that mouse coordinates equal image pixels.
+			if (ThumbnailImage == null)
+			{
+				if (SourceBitmap != null)
+				{
+					ResizeBitmap();
+					panel_0.Width = SourceBitmap.Width;
+					pictureBox_0.Width = SourceBitmap.Width;
+					panel_0.Height = SourceBitmap.Height;
+					pictureBox_0.Height = SourceBitmap.Height;
+					ImageWidth = SourceBitmap.Width;
+					ImageHeight = SourceBitmap.Height;
+				}
+				else if (ImagePath != null)
+				{
+					SourceBitmap = new Bitmap(ImagePath);
+					ResizeBitmap();
+					panel_0.Width = SourceBitmap.Width;
+					pictureBox_0.Width = SourceBitmap.Width;
+					panel_0.Height = SourceBitmap.Height;
+					pictureBox_0.Height = SourceBitmap.Height;
+				}
+			}
+			// Each paint starts from a fresh copy of the thumbnail, so shapes are drawn once per
+			// paint and never pile up on ThumbnailImage itself.
+			RenderedImage = (Image)ThumbnailImage.Clone();
+			var imageGraphics = Graphics.FromImage(RenderedImage);
+			var pending = DrawingSettings.class1_0;
+			var tool = DrawingSettings.string_1;
+			if (tool != null)
+			{
+				if (tool == "BreakLine")
+				{
+					if (CurrentPoints.Count > 0)
+					{
+						var previous = Point.Empty;
+						foreach (Point current in CurrentPoints)
+						{
+							// Point.Empty stands for "no previous point", so the first point only
+							// starts the chain.
+							if (previous != Point.Empty)
+							{
+								imageGraphics.DrawLine(DrawingSettings.pen_0, previous, current);
+							}
+							previous = current;
+						}
+					}
+				}
+				else if (tool == "Polygon")
+				{
+					if (CurrentPoints.Count > 0)
+					{
+						var previous = Point.Empty;
+						foreach (Point current in CurrentPoints)
+						{
+							if (previous != Point.Empty)
+							{
+								imageGraphics.DrawLine(DrawingSettings.pen_0, previous, current);
+							}
+							previous = current;
+						}
+					}
+				}
+				else if (tool == "Angle")
+				{
+					if (pending != null && pending.string_0 == "Angle")
+					{
+						var angle = (AngleShape)pending.object_0;
+						DrawAngle(angle, imageGraphics);
+					}
+				}
+				else if (tool == "Arc")
+				{
+					if (pending != null && pending.string_0 == "Arc")
+					{
+						var arc = (ArcShape)pending.object_0;
+						DrawArc(ref arc, imageGraphics);
+					}
+				}
+				else if (tool == "Distance" && pending != null && pending.string_0 == "Distance")
+				{
+					var distance = (DistanceShape)pending.object_0;
+					DrawDistance(distance, imageGraphics);
+				}
+			}
+			if (ShouldRefreshLists())
+			{
+				OpenFormsChecker.LibrariesInstance.listView2.Items.Clear();
+				OpenFormsChecker.LibrariesInstance.listView3.Items.Clear();
+				DrawingSettings.string_3 = "";
+				DrawingSettings.string_3 = "";
+			}
+			var previousType = "";
+			var index = 0;
+			foreach (ShapeEntry entry in Document.arrayList_0)
+			{
+				index++;
+				// Recomputed for each entry, so a calibration change appears on the next rebuilt
+				// paint.
+				var scale = CalibrateAdd.double_0 / CalibrateAdd.double_1;
+				switch (entry.string_0)
+				{
+				case "Line":
+				{
+					var line = (LineShape)entry.object_0;
+					imageGraphics.DrawLine(line.pen_0, line.point_0, line.point_1);
+					if (!ShouldRefreshLists())
+					{
+						break;
+					}
+					var summaryItem = new ListViewItem();
+					summaryItem.Text = Convert.ToString(index);
+					summaryItem.SubItems.Add(Localizer.Translate("直线"));
+					OpenFormsChecker.LibrariesInstance.listView2.Items.Add(summaryItem);
+					var detailItem = new ListViewItem();
+					detailItem.Text = Convert.ToString(index);
+					detailItem.SubItems.Add(Localizer.Translate("模式"));
+					detailItem.SubItems.Add(Localizer.Translate("直线"));
+					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
+					detailItem = new ListViewItem();
+					detailItem.SubItems.Add(Localizer.Translate("单位"));
+					detailItem.SubItems.Add(CalibrateAdd.string_2);
+					detailItem.SubItems.Add(Localizer.Translate("像素(pix)"));
+					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
+					detailItem = new ListViewItem();
+					detailItem.SubItems.Add(Localizer.Translate("长度"));
+					var lengthText = string.Format("{0:0.000}", line.int_0 * scale);
+					detailItem.SubItems.Add(lengthText);
+					detailItem.SubItems.Add(Convert.ToString(line.int_0));
+					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
+					if (entry.label_0 != null)
+					{
+						entry.label_0.Text = lengthText + " " + CalibrateAdd.string_2;
+						entry.Graphics_0 = imageGraphics;
+						entry.label_0.Show();
+					}
+					if (entry.string_0 != previousType)
+					{
+						DrawingSettings.string_3 = DrawingSettings.string_3 + "\r\n" + Localizer.Translate("模式") + "\t" + Localizer.Translate("单位") + "\t" + Localizer.Translate("长度") + "\r\n";
+					}
+					DrawingSettings.string_3 = DrawingSettings.string_3 + Localizer.Translate("直线") + "\t" + CalibrateAdd.string_2 + "\t" + lengthText + "\r\n";
+					break;
+				}
+				case "Ellipse":
+				{
+					var ellipse = (EllipseShape)entry.object_0;
+					imageGraphics.DrawEllipse(ellipse.pen_0, ellipse.int_0, ellipse.int_1, ellipse.int_2, ellipse.int_3);
+					if (!ShouldRefreshLists())
+					{
+						break;
+					}
+					var summaryItem = new ListViewItem();
+					summaryItem.Text = Convert.ToString(index);
+					summaryItem.SubItems.Add(Localizer.Translate("椭圆"));
+					OpenFormsChecker.LibrariesInstance.listView2.Items.Add(summaryItem);
+					var detailItem = new ListViewItem();
+					detailItem.Text = Convert.ToString(index);
+					detailItem.SubItems.Add(Localizer.Translate("模式"));
+					detailItem.SubItems.Add(Localizer.Translate("椭圆"));
+					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
+					detailItem = new ListViewItem();
+					detailItem.SubItems.Add(Localizer.Translate("单位"));
+					detailItem.SubItems.Add(CalibrateAdd.string_2);
+					detailItem.SubItems.Add(Localizer.Translate("像素(pix)"));
+					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
+					detailItem = new ListViewItem();
+					detailItem.SubItems.Add(Localizer.Translate("长直径"));
+					var longAxisText = string.Format("{0:0.000}", ellipse.int_4 * scale);
+					detailItem.SubItems.Add(longAxisText);
+					detailItem.SubItems.Add(Convert.ToString(ellipse.int_4));
+					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
+					detailItem = new ListViewItem();
+					detailItem.SubItems.Add(Localizer.Translate("短直径"));
+					var shortAxisText = string.Format("{0:0.000}", ellipse.int_5 * scale);
+					detailItem.SubItems.Add(shortAxisText);
+					detailItem.SubItems.Add(Convert.ToString(ellipse.int_5));
+					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
+					detailItem = new ListViewItem();
+					detailItem.SubItems.Add(Localizer.Translate("周长"));
+					var perimeterText = string.Format("{0:0.000}", ellipse.double_0 * scale);
+					detailItem.SubItems.Add(perimeterText);
+					detailItem.SubItems.Add(Convert.ToString((int)ellipse.double_0));
+					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
+					detailItem = new ListViewItem();
+					detailItem.SubItems.Add(Localizer.Translate("面积"));
+					// Area scales with the square of the unit per pixel.
+					var areaText = string.Format("{0:0.000}", ellipse.double_1 * scale * scale);
+					detailItem.SubItems.Add(areaText);
+					detailItem.SubItems.Add(Convert.ToString((int)ellipse.double_1));
+					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
+					if (entry.string_0 != previousType)
+					{
+						DrawingSettings.string_3 = DrawingSettings.string_3 + "\r\n" + Localizer.Translate("模式") + "\t" + Localizer.Translate("单位") + "\t" + Localizer.Translate("长直径") + "\t" + Localizer.Translate("短直径") + "\t" + Localizer.Translate("周长") + "\t" + Localizer.Translate("面积") + "\r\n";
+					}
+					DrawingSettings.string_3 = DrawingSettings.string_3 + Localizer.Translate("椭圆") + "\t" + CalibrateAdd.string_2 + "\t" + longAxisText + "\t" + shortAxisText + "\t" + perimeterText + "\t" + areaText + "\r\n";
+					break;
+				}
+				case "Rectangle":
+				{
+					var rectangle = (RectangleShape)entry.object_0;
+					imageGraphics.DrawRectangle(rectangle.pen_0, rectangle.int_0, rectangle.int_1, rectangle.int_2, rectangle.int_3);
+					if (!ShouldRefreshLists())
+					{
+						break;
+					}
+					var summaryItem = new ListViewItem();
+					summaryItem.Text = Convert.ToString(index);
+					summaryItem.SubItems.Add(Localizer.Translate("矩形"));
+					OpenFormsChecker.LibrariesInstance.listView2.Items.Add(summaryItem);
+					var detailItem = new ListViewItem();
+					detailItem.Text = Convert.ToString(index);
+					detailItem.SubItems.Add(Localizer.Translate("模式"));
+					detailItem.SubItems.Add(Localizer.Translate("矩形"));
+					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
+					detailItem = new ListViewItem();
+					detailItem.SubItems.Add(Localizer.Translate("单位"));
+					detailItem.SubItems.Add(CalibrateAdd.string_2);
+					detailItem.SubItems.Add(Localizer.Translate("像素(pix)"));
+					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
+					detailItem = new ListViewItem();
+					detailItem.SubItems.Add(Localizer.Translate("宽度"));
+					var widthText = string.Format("{0:0.000}", rectangle.int_2 * scale);
+					detailItem.SubItems.Add(widthText);
+					detailItem.SubItems.Add(Convert.ToString(rectangle.int_2));
+					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
+					detailItem = new ListViewItem();
+					detailItem.SubItems.Add(Localizer.Translate("高度"));
+					var heightText = string.Format("{0:0.000}", rectangle.int_3 * scale);
+					detailItem.SubItems.Add(heightText);
+					detailItem.SubItems.Add(Convert.ToString(rectangle.int_3));
+					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
+					detailItem = new ListViewItem();
+					detailItem.SubItems.Add(Localizer.Translate("周长"));
+					var perimeterText = string.Format("{0:0.000}", rectangle.int_4 * scale);
+					detailItem.SubItems.Add(perimeterText);
+					detailItem.SubItems.Add(Convert.ToString(rectangle.int_4));
+					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
+					detailItem = new ListViewItem();
+					detailItem.SubItems.Add(Localizer.Translate("面积"));
+					var areaText = string.Format("{0:0.000}", rectangle.int_5 * scale * scale);
+					detailItem.SubItems.Add(areaText);
+					detailItem.SubItems.Add(Convert.ToString(rectangle.int_5));
+					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
+					if (entry.string_0 != previousType)
+					{
+						DrawingSettings.string_3 = DrawingSettings.string_3 + "\r\n" + Localizer.Translate("模式") + "\t" + Localizer.Translate("单位") + "\t" + Localizer.Translate("宽度") + "\t" + Localizer.Translate("高度") + "\t" + Localizer.Translate("周长") + "\t" + Localizer.Translate("面积") + "\r\n";
+					}
+					DrawingSettings.string_3 = DrawingSettings.string_3 + Localizer.Translate("矩形") + "\t" + CalibrateAdd.string_2 + "\t" + widthText + "\t" + heightText + "\t" + perimeterText + "\t" + areaText + "\r\n";
+					break;
+				}
+				case "Cricle":
+				{
+					var circle = (CircleShape)entry.object_0;
+					imageGraphics.DrawEllipse(circle.pen_0, circle.int_1, circle.int_2, circle.int_3, circle.int_4);
+					// Radius line drawn from the circle's center to its rightmost point.
+					imageGraphics.DrawLine(circle.pen_1, new Point(circle.int_1 + circle.int_0, circle.int_2 + circle.int_0), new Point(circle.int_1 + circle.int_0 * 2, circle.int_2 + circle.int_0));
+					if (!ShouldRefreshLists())
+					{
+						break;
+					}
+					var summaryItem = new ListViewItem();
+					summaryItem.Text = Convert.ToString(index);
+					summaryItem.SubItems.Add(Localizer.Translate("圆"));
+					OpenFormsChecker.LibrariesInstance.listView2.Items.Add(summaryItem);
+					var detailItem = new ListViewItem();
+					detailItem.Text = Convert.ToString(index);
+					detailItem.SubItems.Add(Localizer.Translate("模式"));
+					detailItem.SubItems.Add(Localizer.Translate("圆"));
+					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
+					detailItem = new ListViewItem();
+					detailItem.SubItems.Add(Localizer.Translate("单位"));
+					detailItem.SubItems.Add(CalibrateAdd.string_2);
+					detailItem.SubItems.Add(Localizer.Translate("像素(pix)"));
+					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
+					detailItem = new ListViewItem();
+					detailItem.SubItems.Add(Localizer.Translate("半径"));
+					var radiusText = string.Format("{0:0.000}", circle.int_0 * scale);
+					detailItem.SubItems.Add(radiusText);
+					detailItem.SubItems.Add(Convert.ToString(circle.int_0));
+					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
+					detailItem = new ListViewItem();
+					detailItem.SubItems.Add(Localizer.Translate("直径"));
+					var diameterText = string.Format("{0:0.000}", circle.int_0 * 2 * scale);
+					detailItem.SubItems.Add(diameterText);
+					detailItem.SubItems.Add(Convert.ToString(circle.int_0 * 2));
+					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
+					detailItem = new ListViewItem();
+					detailItem.SubItems.Add(Localizer.Translate("周长"));
+					// Example: a radius of 10 px at a scale of 0.5 gives 31.416.
+					var perimeterText = string.Format("{0:0.000}", circle.int_0 * scale * 2.0 * Math.PI);
+					detailItem.SubItems.Add(perimeterText);
+					detailItem.SubItems.Add(Convert.ToString((int)(circle.int_0 * 2 * Math.PI)));
+					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
+					detailItem = new ListViewItem();
+					detailItem.SubItems.Add(Localizer.Translate("面积"));
+					var areaText = string.Format("{0:0.000}", circle.int_0 * circle.int_0 * scale * scale * Math.PI);
+					detailItem.SubItems.Add(areaText);
+					detailItem.SubItems.Add(Convert.ToString((int)(circle.int_0 * circle.int_0 * Math.PI)));
+					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
+					if (entry.label_0 != null)
+					{
+						entry.label_0.Text = Localizer.Translate("半径") + ":" + radiusText + CalibrateAdd.string_2;
+						entry.Graphics_0 = imageGraphics;
+						entry.label_0.Show();
+					}
+					if (entry.string_0 != previousType)
+					{
+						DrawingSettings.string_3 = DrawingSettings.string_3 + "\r\n" + Localizer.Translate("模式") + "\t" + Localizer.Translate("单位") + "\t" + Localizer.Translate("半径") + "\t" + Localizer.Translate("直径") + "\t" + Localizer.Translate("周长") + "\t" + Localizer.Translate("面积") + "\r\n";
+					}
+					DrawingSettings.string_3 = DrawingSettings.string_3 + Localizer.Translate("圆") + "\t" + CalibrateAdd.string_2 + "\t" + radiusText + "\t" + diameterText + "\t" + perimeterText + "\t" + areaText + "\r\n";
+					break;
+				}
+				case "BreakLine":
+				{
+					var breakLine = (BreakLineShape)entry.object_0;
+					if (breakLine.arrayList_0.Count > 0)
+					{
+						var previous = Point.Empty;
+						foreach (Point current in breakLine.arrayList_0)
+						{
+							if (previous != Point.Empty)
+							{
+								imageGraphics.DrawLine(breakLine.pen_0, previous, current);
+							}
+							previous = current;
+						}
+					}
+					if (!ShouldRefreshLists())
+					{
+						break;
+					}
+					var summaryItem = new ListViewItem();
+					summaryItem.Text = Convert.ToString(index);
+					summaryItem.SubItems.Add(Localizer.Translate("折线"));
+					OpenFormsChecker.LibrariesInstance.listView2.Items.Add(summaryItem);
+					var detailItem = new ListViewItem();
+					detailItem.Text = Convert.ToString(index);
+					detailItem.SubItems.Add(Localizer.Translate("模式"));
+					detailItem.SubItems.Add(Localizer.Translate("折线"));
+					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
+					detailItem = new ListViewItem();
+					detailItem.SubItems.Add(Localizer.Translate("单位"));
+					detailItem.SubItems.Add(CalibrateAdd.string_2);
+					detailItem.SubItems.Add(Localizer.Translate("像素(pix)"));
+					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
+					detailItem = new ListViewItem();
+					detailItem.SubItems.Add(Localizer.Translate("长度"));
+					var lengthText = string.Format("{0:0.000}", breakLine.int_0 * scale);
+					detailItem.SubItems.Add(lengthText);
+					detailItem.SubItems.Add(Convert.ToString(breakLine.int_0));
+					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
+					if (entry.string_0 != previousType)
+					{
+						DrawingSettings.string_3 = DrawingSettings.string_3 + "\r\n" + Localizer.Translate("模式") + "\t" + Localizer.Translate("单位") + "\t" + Localizer.Translate("长度") + "\r\n";
+					}
+					DrawingSettings.string_3 = DrawingSettings.string_3 + Localizer.Translate("折线") + "\t" + CalibrateAdd.string_2 + "\t" + lengthText + "\r\n";
+					break;
+				}
+				case "Polygon":
+				{
+					var polygon = (PolygonShape)entry.object_0;
+					if (polygon.arrayList_0.Count > 0)
+					{
+						var previous = Point.Empty;
+						foreach (Point current in polygon.arrayList_0)
+						{
+							if (previous != Point.Empty)
+							{
+								imageGraphics.DrawLine(polygon.pen_0, previous, current);
+							}
+							previous = current;
+						}
+						// Joins the last vertex back to the first so the outline is closed.
+						imageGraphics.DrawLine(polygon.pen_0, previous, (Point)polygon.arrayList_0[0]);
+					}
+					if (!ShouldRefreshLists())
+					{
+						break;
+					}
+					var summaryItem = new ListViewItem();
+					summaryItem.Text = Convert.ToString(index);
+					summaryItem.SubItems.Add(Localizer.Translate("多边形"));
+					OpenFormsChecker.LibrariesInstance.listView2.Items.Add(summaryItem);
+					var detailItem = new ListViewItem();
+					detailItem.Text = Convert.ToString(index);
+					detailItem.SubItems.Add(Localizer.Translate("模式"));
+					detailItem.SubItems.Add(Localizer.Translate("多边形"));
+					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
+					detailItem = new ListViewItem();
+					detailItem.SubItems.Add(Localizer.Translate("单位"));
+					detailItem.SubItems.Add(CalibrateAdd.string_2);
+					detailItem.SubItems.Add(Localizer.Translate("像素(pix)"));
+					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
+					detailItem = new ListViewItem();
+					detailItem.SubItems.Add(Localizer.Translate("周长"));
+					var perimeterText = string.Format("{0:0.000}", polygon.int_0 * scale);
+					detailItem.SubItems.Add(perimeterText);
+					detailItem.SubItems.Add(Convert.ToString(polygon.int_0));
+					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
+					if (entry.string_0 != previousType)
+					{
+						DrawingSettings.string_3 = DrawingSettings.string_3 + "\r\n" + Localizer.Translate("模式") + "\t" + Localizer.Translate("单位") + "\t" + Localizer.Translate("周长") + "\r\n";
+					}
+					DrawingSettings.string_3 = DrawingSettings.string_3 + Localizer.Translate("多边形") + "\t" + CalibrateAdd.string_2 + "\t" + perimeterText + "\r\n";
+					break;
+				}
+				case "Angle":
+				{
+					var angle = (AngleShape)entry.object_0;
+					DrawAngle(angle, imageGraphics);
+					if (!ShouldRefreshLists())
+					{
+						break;
+					}
+					var summaryItem = new ListViewItem();
+					summaryItem.Text = Convert.ToString(index);
+					summaryItem.SubItems.Add(Localizer.Translate("角度"));
+					OpenFormsChecker.LibrariesInstance.listView2.Items.Add(summaryItem);
+					var detailItem = new ListViewItem();
+					detailItem.Text = Convert.ToString(index);
+					detailItem.SubItems.Add(Localizer.Translate("模式"));
+					detailItem.SubItems.Add(Localizer.Translate("角度"));
+					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
+					detailItem = new ListViewItem();
+					detailItem.SubItems.Add(Localizer.Translate("单位"));
+					detailItem.SubItems.Add(Localizer.Translate("度(°)"));
+					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
+					detailItem = new ListViewItem();
+					detailItem.SubItems.Add(Localizer.Translate("角度"));
+					var angleText = string.Format("{0:0.000}", angle.double_0);
+					detailItem.SubItems.Add(angleText);
+					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
+					if (entry.label_0 != null)
+					{
+						entry.label_0.Text = angleText + " °";
+						entry.Graphics_0 = imageGraphics;
+						entry.label_0.Show();
+					}
+					if (entry.string_0 != previousType)
+					{
+						DrawingSettings.string_3 = DrawingSettings.string_3 + "\r\n" + Localizer.Translate("模式") + "\t" + Localizer.Translate("单位") + "\t" + Localizer.Translate("角度") + "\r\n";
+					}
+					DrawingSettings.string_3 = DrawingSettings.string_3 + Localizer.Translate("角度") + "\t" + Localizer.Translate("度(°)") + "\t" + angleText + "\r\n";
+					break;
+				}
+				case "Arc":
+				{
+					var arc = (ArcShape)entry.object_0;
+					DrawArc(ref arc, imageGraphics);
+					if (!ShouldRefreshLists())
+					{
+						break;
+					}
+					var summaryItem = new ListViewItem();
+					summaryItem.Text = Convert.ToString(index);
+					summaryItem.SubItems.Add(Localizer.Translate("圆弧"));
+					OpenFormsChecker.LibrariesInstance.listView2.Items.Add(summaryItem);
+					var detailItem = new ListViewItem();
+					detailItem.Text = Convert.ToString(index);
+					detailItem.SubItems.Add(Localizer.Translate("模式"));
+					detailItem.SubItems.Add(Localizer.Translate("圆弧"));
+					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
+					detailItem = new ListViewItem();
+					detailItem.SubItems.Add(Localizer.Translate("单位"));
+					detailItem.SubItems.Add(Localizer.Translate("度(°)"));
+					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
+					detailItem = new ListViewItem();
+					detailItem.SubItems.Add(Localizer.Translate("弧度"));
+					var sweepText = string.Format("{0:0.000}", arc.double_0);
+					detailItem.SubItems.Add(sweepText);
+					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
+					detailItem = new ListViewItem();
+					detailItem.SubItems.Add(Localizer.Translate("单位"));
+					detailItem.SubItems.Add(CalibrateAdd.string_2);
+					detailItem.SubItems.Add(Localizer.Translate("像素(pix)"));
+					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
+					detailItem = new ListViewItem();
+					detailItem.SubItems.Add(Localizer.Translate("弧长"));
+					// Arc length is 2πr times the sweep over 360. Example: a radius of 100 px and
+					// a sweep of 90° give 157.080 px, which is then multiplied by the calibration
+					// scale.
+					var arcLength = 6.283185307179586 * arc.double_1 * arc.double_0 / 360.0;
+					var arcLengthText = string.Format("{0:0.000}", arcLength * scale);
+					detailItem.SubItems.Add(arcLengthText);
+					// Adding 0.5 before truncating rounds the non-negative pixel value to the
+					// nearest integer.
+					detailItem.SubItems.Add(Convert.ToString((int)(arcLength + 0.5)));
+					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
+					detailItem = new ListViewItem();
+					detailItem.SubItems.Add(Localizer.Translate("半径"));
+					var radiusText = string.Format("{0:0.000}", arc.double_1 * scale);
+					detailItem.SubItems.Add(radiusText);
+					detailItem.SubItems.Add(Convert.ToString((int)(arc.double_1 + 0.5)));
+					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
+					if (entry.label_0 != null)
+					{
+						entry.label_0.Text = Localizer.Translate("半径") + ":" + radiusText + CalibrateAdd.string_2 + "\r\n" + Localizer.Translate("弧长") + ":" + arcLengthText + CalibrateAdd.string_2;
+						entry.Graphics_0 = imageGraphics;
+						entry.label_0.Show();
+					}
+					if (entry.string_0 != previousType)
+					{
+						DrawingSettings.string_3 = DrawingSettings.string_3 + "\r\n" + Localizer.Translate("模式") + "\t" + Localizer.Translate("单位") + "\t" + Localizer.Translate("角度") + "\r\n";
+					}
+					DrawingSettings.string_3 = DrawingSettings.string_3 + Localizer.Translate("角度") + "\t" + Localizer.Translate("度(°)") + "\t" + sweepText + "\r\n";
+					break;
+				}
+				case "Distance":
+				{
+					var distance = (DistanceShape)entry.object_0;
+					DrawDistance(distance, imageGraphics);
+					if (!ShouldRefreshLists())
+					{
+						break;
+					}
+					var summaryItem = new ListViewItem();
+					summaryItem.Text = Convert.ToString(index);
+					summaryItem.SubItems.Add(Localizer.Translate("点距"));
+					OpenFormsChecker.LibrariesInstance.listView2.Items.Add(summaryItem);
+					var detailItem = new ListViewItem();
+					detailItem.Text = Convert.ToString(index);
+					detailItem.SubItems.Add(Localizer.Translate("模式"));
+					detailItem.SubItems.Add(Localizer.Translate("点距"));
+					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
+					detailItem = new ListViewItem();
+					detailItem.SubItems.Add(Localizer.Translate("单位"));
+					detailItem.SubItems.Add(CalibrateAdd.string_2);
+					detailItem.SubItems.Add(Localizer.Translate("像素(pix)"));
+					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
+					detailItem = new ListViewItem();
+					detailItem.SubItems.Add(Localizer.Translate("距离"));
+					var distanceText = string.Format("{0:0.000}", distance.double_0 * scale);
+					detailItem.SubItems.Add(distanceText);
+					detailItem.SubItems.Add(Convert.ToString((int)distance.double_0));
+					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
+					if (entry.label_0 != null)
+					{
+						entry.label_0.Text = distanceText + " " + CalibrateAdd.string_2;
+						entry.Graphics_0 = imageGraphics;
+						entry.label_0.Show();
+					}
+					if (entry.string_0 != previousType)
+					{
+						DrawingSettings.string_3 = DrawingSettings.string_3 + "\r\n" + Localizer.Translate("模式") + "\t" + Localizer.Translate("单位") + "\t" + Localizer.Translate("距离") + "\r\n";
+					}
+					DrawingSettings.string_3 = DrawingSettings.string_3 + Localizer.Translate("点距") + "\t" + CalibrateAdd.string_2 + "\t" + distanceText + "\r\n";
+					break;
+				}
+				case "CricleLabel":
+				{
+					var label = (PaintSettings)entry.object_0;
+					DrawCircleLabel(label, imageGraphics);
+					if (!ShouldRefreshLists())
+					{
+						break;
+					}
+					var summaryItem = new ListViewItem();
+					summaryItem.Text = Convert.ToString(index);
+					summaryItem.SubItems.Add(Localizer.Translate("圆形标注"));
+					OpenFormsChecker.LibrariesInstance.listView2.Items.Add(summaryItem);
+					var detailItem = new ListViewItem();
+					detailItem.Text = Convert.ToString(index);
+					detailItem.SubItems.Add(Localizer.Translate("模式"));
+					detailItem.SubItems.Add(Localizer.Translate("圆形标注"));
+					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
+					detailItem = new ListViewItem();
+					detailItem.SubItems.Add(Localizer.Translate("标注"));
+					detailItem.SubItems.Add(Convert.ToString(label.PageIndex));
+					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
+					break;
+				}
+				case "SquareLabel":
+				{
+					var label = (ShapeDrawState)entry.object_0;
+					DrawSquareLabel(label, imageGraphics);
+					if (!ShouldRefreshLists())
+					{
+						break;
+					}
+					var summaryItem = new ListViewItem();
+					summaryItem.Text = Convert.ToString(index);
+					summaryItem.SubItems.Add(Localizer.Translate("方形标注"));
+					OpenFormsChecker.LibrariesInstance.listView2.Items.Add(summaryItem);
+					var detailItem = new ListViewItem();
+					detailItem.Text = Convert.ToString(index);
+					detailItem.SubItems.Add(Localizer.Translate("模式"));
+					detailItem.SubItems.Add(Localizer.Translate("方形标注"));
+					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
+					detailItem = new ListViewItem();
+					detailItem.SubItems.Add(Localizer.Translate("标注"));
+					detailItem.SubItems.Add(Convert.ToString(label.Radius));
+					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
+					break;
+				}
+				case "RhombusLabel":
+				{
+					var label = (ShapeDrawCache)entry.object_0;
+					DrawRhombusLabel(label, imageGraphics);
+					if (!ShouldRefreshLists())
+					{
+						break;
+					}
+					var summaryItem = new ListViewItem();
+					summaryItem.Text = Convert.ToString(index);
+					summaryItem.SubItems.Add(Localizer.Translate("菱形标注"));
+					OpenFormsChecker.LibrariesInstance.listView2.Items.Add(summaryItem);
+					var detailItem = new ListViewItem();
+					detailItem.Text = Convert.ToString(index);
+					detailItem.SubItems.Add(Localizer.Translate("模式"));
+					detailItem.SubItems.Add(Localizer.Translate("菱形标注"));
+					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
+					detailItem = new ListViewItem();
+					detailItem.SubItems.Add(Localizer.Translate("标注"));
+					detailItem.SubItems.Add(Convert.ToString(label.Radius));
+					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
+					break;
+				}
+				case "Text":
+				{
+					var textLabel = (TextLabel)entry.object_0;
+					DrawText(ref imageGraphics, ref textLabel);
+					if (!ShouldRefreshLists())
+					{
+						break;
+					}
+					var summaryItem = new ListViewItem();
+					summaryItem.Text = Convert.ToString(index);
+					summaryItem.SubItems.Add(Localizer.Translate("文字"));
+					OpenFormsChecker.LibrariesInstance.listView2.Items.Add(summaryItem);
+					var detailItem = new ListViewItem();
+					detailItem.Text = Convert.ToString(index);
+					detailItem.SubItems.Add(Localizer.Translate("模式"));
+					detailItem.SubItems.Add(Localizer.Translate("文字"));
+					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
+					detailItem = new ListViewItem();
+					detailItem.SubItems.Add("内容");
+					detailItem.SubItems.Add(textLabel.string_0);
+					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
+					break;
+				}
+				case "PointLine":
+				{
+					var pointLine = (MeasureGraphic)entry.object_0;
+					DrawPointLine(pointLine, imageGraphics);
+					if (!ShouldRefreshLists())
+					{
+						break;
+					}
+					var summaryItem = new ListViewItem();
+					summaryItem.Text = Convert.ToString(index);
+					summaryItem.SubItems.Add(Localizer.Translate("点线距离"));
+					OpenFormsChecker.LibrariesInstance.listView2.Items.Add(summaryItem);
+					var detailItem = new ListViewItem();
+					detailItem.Text = Convert.ToString(index);
+					detailItem.SubItems.Add(Localizer.Translate("模式"));
+					detailItem.SubItems.Add(Localizer.Translate("点线距离"));
+					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
+					detailItem = new ListViewItem();
+					detailItem.SubItems.Add(Localizer.Translate("单位"));
+					detailItem.SubItems.Add(CalibrateAdd.string_2);
+					detailItem.SubItems.Add(Localizer.Translate("像素(pix)"));
+					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
+					detailItem = new ListViewItem();
+					detailItem.SubItems.Add(Localizer.Translate("距离"));
+					var distanceText = string.Format("{0:0.000}", pointLine.Angle * scale);
+					detailItem.SubItems.Add(distanceText);
+					detailItem.SubItems.Add(Convert.ToString((int)(pointLine.Angle + 0.5)));
+					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
+					if (entry.label_0 != null)
+					{
+						entry.label_0.Text = distanceText + " " + CalibrateAdd.string_2;
+						entry.Graphics_0 = imageGraphics;
+						entry.label_0.Show();
+					}
+					if (entry.string_0 != previousType)
+					{
+						DrawingSettings.string_3 = DrawingSettings.string_3 + "\r\n" + Localizer.Translate("模式") + "\t" + Localizer.Translate("单位") + "\t" + Localizer.Translate("距离") + "\r\n";
+					}
+					DrawingSettings.string_3 = DrawingSettings.string_3 + Localizer.Translate("点线距离") + "\t" + CalibrateAdd.string_2 + "\t" + distanceText + "\r\n";
+					break;
+				}
+				case "Parallel":
+				{
+					var parallel = (ParallelShape)entry.object_0;
+					DrawParallel(parallel, imageGraphics);
+					if (!ShouldRefreshLists())
+					{
+						break;
+					}
+					var summaryItem = new ListViewItem();
+					summaryItem.Text = Convert.ToString(index);
+					summaryItem.SubItems.Add(Localizer.Translate("平行线距离"));
+					OpenFormsChecker.LibrariesInstance.listView2.Items.Add(summaryItem);
+					var detailItem = new ListViewItem();
+					detailItem.Text = Convert.ToString(index);
+					detailItem.SubItems.Add(Localizer.Translate("模式"));
+					detailItem.SubItems.Add(Localizer.Translate("平行线距离"));
+					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
+					detailItem = new ListViewItem();
+					detailItem.SubItems.Add(Localizer.Translate("单位"));
+					detailItem.SubItems.Add(CalibrateAdd.string_2);
+					detailItem.SubItems.Add(Localizer.Translate("像素(pix)"));
+					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
+					detailItem = new ListViewItem();
+					detailItem.SubItems.Add(Localizer.Translate("距离"));
+					var distanceText = string.Format("{0:0.000}", parallel.double_0 * scale);
+					detailItem.SubItems.Add(distanceText);
+					detailItem.SubItems.Add(Convert.ToString((int)(parallel.double_0 + 0.5)));
+					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
+					if (entry.label_0 != null)
+					{
+						entry.label_0.Text = distanceText + " " + CalibrateAdd.string_2;
+						entry.Graphics_0 = imageGraphics;
+						entry.label_0.Show();
+					}
+					if (entry.string_0 != previousType)
+					{
+						DrawingSettings.string_3 = DrawingSettings.string_3 + "\r\n" + Localizer.Translate("模式") + "\t" + Localizer.Translate("单位") + "\t" + Localizer.Translate("距离") + "\r\n";
+					}
+					DrawingSettings.string_3 = DrawingSettings.string_3 + Localizer.Translate("平行线距离") + "\t" + CalibrateAdd.string_2 + "\t" + distanceText + "\r\n";
+					break;
+				}
+				}
+				// A header row goes into the report only when the entry type differs from the one
+				// before. A run of the same type shares one header, while alternating types repeat
+				// their headers.
+				previousType = entry.string_0;
+			}
+			if (ShouldRefreshLists())
+			{
+				if (OpenFormsChecker.LibrariesInstance.listView2.Items.Count > 0)
+				{
+					OpenFormsChecker.LibrariesInstance.listView2.Items[OpenFormsChecker.LibrariesInstance.listView2.Items.Count - 1].EnsureVisible();
+				}
+				if (OpenFormsChecker.LibrariesInstance.listView3.Items.Count > 0)
+				{
+					OpenFormsChecker.LibrariesInstance.listView3.Items[OpenFormsChecker.LibrariesInstance.listView3.Items.Count - 1].EnsureVisible();
+				}
+			}
+			// Record the shape count now so the next paint skips rebuilding the lists unless a
+			// shape was added or removed. This must run after the loop, because the loop calls
+			// ShouldRefreshLists for every entry against the old count.
+			DocumentCache.int_0 = Document.arrayList_0.Count;
+			if (ShowRuler)
+			{
+				DrawRuler(ref imageGraphics, ref panel_0);
+			}
+			// The composed image is copied to the screen here. The label text drawn below goes
+			// only into RenderedImage, not onto this paint.
+			graphics_1.DrawImage(RenderedImage, panel_0.ClientRectangle);
+			for (var i = 0; i < pictureBox_0.Controls.Count; i++)
+			{
+				// Every child control of the picture box is cast to Label, so only labels may be
+				// added to it.
+				var label = (Label)pictureBox_0.Controls[i];
+				imageGraphics.DrawString(label.Text, new Font("Arial", label.Font.Size, FontStyle.Bold), new SolidBrush(label.ForeColor), label.Left, label.Top);
+			}
+		}
+		catch (Exception)
+		{
+		}
+	}
+
+	public void HandleMouseDown(object object_0, MouseEventArgs mouseEventArgs_0, ref Panel panel_0, ref PictureBox pictureBox_0)
+	{
+		if (ThumbnailImage != null)
+		{
+			try
+			{
+				if (mouseEventArgs_0.Button == MouseButtons.Left)
+				{
+					IsDrawing = true;
+					MouseDownPoint = new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y);
+					MouseCurrentPoint = new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y);
+					// Picking any other tool first finishes the open polyline or polygon that
+					// string_2 names, so those points are not lost or mixed into the next shape.
+					if (DrawingSettings.string_1 != "BreakLine" && DrawingSettings.string_1 != "Polygon")
+					{
+						if (CurrentPoints.Count > 0 && DrawingSettings.string_2 == "BreakLine")
+						{
+							FinishBreakLine(ref panel_0);
+						}
+						if (CurrentPoints.Count > 0 && DrawingSettings.string_2 == "Polygon")
+						{
+							FinishPolygon(ref panel_0);
+						}
+					}
+					var pending = DrawingSettings.class1_0;
+					var graphics = pictureBox_0.CreateGraphics();
+					var tool = DrawingSettings.string_1;
+					switch (tool)
+					{
+					case "Text":
+						return;
+					case "BreakLine":
+						CurrentPoints.Add(new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y));
+						return;
+					case "Polygon":
+						CurrentPoints.Add(new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y));
+						return;
+					case "Angle":
+					{
+						if (pending != null)
+						{
+							if (pending.string_0 == "Angle")
+							{
+								var angle = (AngleShape)pending.object_0;
+								if (angle.pen_0 == null)
+								{
+									angle.pen_0 = DrawingSettings.pen_0.Clone() as Pen;
+								}
+								if (angle.pen_1 == null)
+								{
+									angle.pen_1 = DrawingSettings.pen_1.Clone() as Pen;
+								}
+								if (angle.point_0 == Point.Empty)
+								{
+									angle.point_0 = new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y);
+								}
+								else if (!(angle.point_1 == Point.Empty))
+								{
+									if (angle.point_2 == Point.Empty)
+									{
+										angle.point_2 = new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y);
+										var opposite = GetDistance(angle.point_0, angle.point_1);
+										var firstSide = GetDistance(angle.point_0, angle.point_2);
+										var secondSide = GetDistance(angle.point_1, angle.point_2);
+										// Law of cosines for the angle at point_2, the third
+										// click, between the sides to point_0 and point_1.
+										// Example: point_2 at (0,0), point_0 at (10,0) and point_1
+										// at (0,10) give sides 10 and 10 with an opposite side of
+										// 14.142. The cosine is (100 + 100 - 200) / 200 = 0, which
+										// is 90 degrees.
+										var cosine = (firstSide * firstSide + secondSide * secondSide - opposite * opposite) / (2.0 * firstSide * secondSide);
+										angle.double_0 = Math.Acos(cosine) * 180.0 / Math.PI;
+										var finished = new ShapeEntry(DrawingSettings.string_1, angle);
+										finished.method_0();
+										// Label names come from the time down to ten-thousandths
+										// of a second, so labels created in quick succession still
+										// get distinct names.
+										finished.label_0.Name = string.Format("{0:yyyyMMddHHmmssffff}", DateTime.Now);
+										pictureBox_0.Controls.Add(finished.label_0);
+										finished.label_0.Left = angle.point_2.X;
+										finished.label_0.Top = angle.point_2.Y;
+										Document.arrayList_0.Add(finished);
+										DrawingSettings.class1_0 = null;
+									}
+								}
+								else
+								{
+									angle.point_1 = new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y);
+								}
+							}
+							else
+							{
+								var angle = new AngleShape();
+								if (angle.pen_0 == null)
+								{
+									angle.pen_0 = DrawingSettings.pen_0.Clone() as Pen;
+								}
+								if (angle.pen_1 == null)
+								{
+									angle.pen_1 = DrawingSettings.pen_1.Clone() as Pen;
+								}
+								angle.point_0 = new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y);
+								pending.object_0 = angle;
+							}
+						}
+						else
+						{
+							var angle = new AngleShape();
+							if (angle.pen_0 == null)
+							{
+								angle.pen_0 = DrawingSettings.pen_0.Clone() as Pen;
+							}
+							if (angle.pen_1 == null)
+							{
+								angle.pen_1 = DrawingSettings.pen_1.Clone() as Pen;
+							}
+							angle.point_0 = new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y);
+							pending = new ShapeEntry(DrawingSettings.string_1, angle);
+							DrawingSettings.class1_0 = pending;
+						}
+						// The immediate redraw happens only once thumbnailGraphics exists, which
+						// is after the first paint loaded an image.
+						if (pending.object_0 != null && thumbnailGraphics != null)
+						{
+							panel_0.Refresh();
+							DrawAngle((AngleShape)pending.object_0, graphics);
+						}
+						return;
+					}
+					case "Arc":
+					{
+						if (pending != null)
+						{
+							if (pending.string_0 == "Arc")
+							{
+								var arc = (ArcShape)pending.object_0;
+								if (arc.pen_0 == null)
+								{
+									arc.pen_0 = DrawingSettings.pen_0.Clone() as Pen;
+								}
+								if (arc.pen_1 == null)
+								{
+									arc.pen_1 = DrawingSettings.pen_1.Clone() as Pen;
+								}
+								if (arc.point_0 == Point.Empty)
+								{
+									arc.point_0 = new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y);
+								}
+								else if (!(arc.point_1 == Point.Empty))
+								{
+									arc.point_2 = new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y);
+									var center = ArcShape.smethod_0(arc.point_0, arc.point_1, arc.point_2);
+									arc.point_3 = center;
+									var limit = 500;
+									// The arc is finished only when the computed center lies
+									// within ±500 px. Otherwise this click is dropped, and the
+									// shape stays pending with point_2 overwritten by the next
+									// click.
+									if (center.X > -500 && center.X < limit && (center.Y > -limit && center.Y < limit))
+									{
+										panel_0.Refresh();
+										DrawArc(ref arc, graphics);
+										var finished = new ShapeEntry(DrawingSettings.string_1, arc);
+										finished.method_0();
+										finished.label_0.Name = string.Format("{0:yyyyMMddHHmmssffff}", DateTime.Now);
+										pictureBox_0.Controls.Add(finished.label_0);
+										finished.label_0.Left = arc.point_3.X;
+										finished.label_0.Top = arc.point_3.Y;
+										Document.arrayList_0.Add(finished);
+										DrawingSettings.class1_0 = null;
+									}
+								}
+								else
+								{
+									arc.point_1 = new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y);
+								}
+							}
+							else
+							{
+								var arc = new ArcShape();
+								if (arc.pen_0 == null)
+								{
+									arc.pen_0 = DrawingSettings.pen_0.Clone() as Pen;
+								}
+								if (arc.pen_1 == null)
+								{
+									arc.pen_1 = DrawingSettings.pen_1.Clone() as Pen;
+								}
+								arc.point_0 = new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y);
+								pending.object_0 = arc;
+							}
+						}
+						else
+						{
+							var arc = new ArcShape();
+							if (arc.pen_0 == null)
+							{
+								arc.pen_0 = DrawingSettings.pen_0.Clone() as Pen;
+							}
+							if (arc.pen_1 == null)
+							{
+								arc.pen_1 = DrawingSettings.pen_1.Clone() as Pen;
+							}
+							arc.point_0 = new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y);
+							pending = new ShapeEntry(DrawingSettings.string_1, arc);
+							DrawingSettings.class1_0 = pending;
+						}
+						if (pending.object_0 != null && thumbnailGraphics != null)
+						{
+							panel_0.Refresh();
+							var arc = (ArcShape)pending.object_0;
+							DrawArc(ref arc, graphics);
+						}
+						return;
+					}
+					case "Distance":
+					{
+						if (pending != null)
+						{
+							if (pending.string_0 == "Distance")
+							{
+								var distance = (DistanceShape)pending.object_0;
+								if (distance.pen_0 == null)
+								{
+									distance.pen_0 = DrawingSettings.pen_0.Clone() as Pen;
+								}
+								if (distance.pen_1 == null)
+								{
+									distance.pen_1 = DrawingSettings.pen_1.Clone() as Pen;
+								}
+								if (distance.point_0 == Point.Empty)
+								{
+									distance.point_0 = new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y);
+								}
+								else if (distance.point_1 == Point.Empty)
+								{
+									distance.point_1 = new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y);
+									distance.double_0 = GetDistance(distance.point_0, distance.point_1);
+									var finished = new ShapeEntry(DrawingSettings.string_1, distance);
+									finished.method_0();
+									finished.label_0.Name = string.Format("{0:yyyyMMddHHmmssffff}", DateTime.Now);
+									pictureBox_0.Controls.Add(finished.label_0);
+									// The measurement label sits at the midpoint of the two
+									// points.
+									finished.label_0.Left = distance.point_1.X + (distance.point_0.X - distance.point_1.X) / 2;
+									finished.label_0.Top = distance.point_1.Y + (distance.point_0.Y - distance.point_1.Y) / 2;
+									Document.arrayList_0.Add(finished);
+									DrawingSettings.class1_0 = null;
+								}
+							}
+							else
+							{
+								var distance = new DistanceShape();
+								if (distance.pen_0 == null)
+								{
+									distance.pen_0 = DrawingSettings.pen_0.Clone() as Pen;
+								}
+								if (distance.pen_1 == null)
+								{
+									distance.pen_1 = DrawingSettings.pen_1.Clone() as Pen;
+								}
+								distance.point_0 = new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y);
+								pending.object_0 = distance;
+							}
+						}
+						else
+						{
+							var distance = new DistanceShape();
+							if (distance.pen_0 == null)
+							{
+								distance.pen_0 = DrawingSettings.pen_0.Clone() as Pen;
+							}
+							if (distance.pen_1 == null)
+							{
+								distance.pen_1 = DrawingSettings.pen_1.Clone() as Pen;
+							}
+							distance.point_0 = new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y);
+							pending = new ShapeEntry(DrawingSettings.string_1, distance);
+							DrawingSettings.class1_0 = pending;
+						}
+						if (pending.object_0 != null && thumbnailGraphics != null)
+						{
+							panel_0.Refresh();
+							DrawDistance((DistanceShape)pending.object_0, graphics);
+						}
+						return;
+					}
+					case "CricleLabel":
+					{
+						var label = new PaintSettings();
+						label.BorderPen = (DrawingSettings.pen_0.Clone() as Pen);
+						label.DividerPen = (DrawingSettings.pen_1.Clone() as Pen);
+						label.TextFont = new Font("Arial", 15f, FontStyle.Regular);
+						label.FillBrush = new SolidBrush(DrawingSettings.color_0);
+						label.OriginPoint = new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y);
+						// Each label kind keeps its own per-document counter, so numbering starts
+						// at 1 and increases with each label placed.
+						var number = Document.int_1 + 1;
+						Document.int_1 = number;
+						label.PageIndex = number;
+						var textSize = graphics.MeasureString(Convert.ToString(label.PageIndex), label.TextFont, new PointF(0f, 0f), StringFormat.GenericTypographic);
+						// Shifts the number left by two thirds of its width and up by half its
+						// height so that it sits at the clicked point.
+						label.CursorPoint = new Point(label.OriginPoint.X - (int)((textSize.Width + 0.5) / 1.5), label.OriginPoint.Y - (int)((textSize.Height + 0.5) / 2.0));
+						label.LineHeight = (int)textSize.Width;
+						label.ColumnCount = (int)textSize.Height;
+						Document.arrayList_0.Add(new ShapeEntry(DrawingSettings.string_1, label));
+						DrawingSettings.class1_0 = null;
+						panel_0.Refresh();
+						DrawCircleLabel(label, graphics);
+						return;
+					}
+					case "SquareLabel":
+					{
+						var label = new ShapeDrawState();
+						label.OutlinePen = (DrawingSettings.pen_0.Clone() as Pen);
+						label.HighlightPen = (DrawingSettings.pen_1.Clone() as Pen);
+						label.FillBrush = new SolidBrush(DrawingSettings.color_0);
+						label.LabelFont = new Font("Arial", 15f, FontStyle.Regular);
+						label.Origin = new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y);
+						var number = Document.int_2 + 1;
+						Document.int_2 = number;
+						label.Radius = number;
+						var textSize = graphics.MeasureString(Convert.ToString(label.Radius), label.LabelFont, new PointF(0f, 0f), StringFormat.GenericTypographic);
+						label.Offset = new Point(label.Origin.X - (int)((textSize.Width + 0.5) / 1.5), label.Origin.Y - (int)((textSize.Height + 0.5) / 2.0));
+						label.Thickness = (int)textSize.Width;
+						label.Opacity = (int)textSize.Height;
+						Document.arrayList_0.Add(new ShapeEntry(DrawingSettings.string_1, label));
+						DrawingSettings.class1_0 = null;
+						panel_0.Refresh();
+						DrawSquareLabel(label, graphics);
+						return;
+					}
+					case "RhombusLabel":
+					{
+						var label = new ShapeDrawCache();
+						label.OutlinePen = (DrawingSettings.pen_0.Clone() as Pen);
+						label.HighlightPen = (DrawingSettings.pen_1.Clone() as Pen);
+						label.FillBrush = new SolidBrush(DrawingSettings.color_0);
+						label.LabelFont = new Font("Arial", 15f, FontStyle.Regular);
+						label.Origin = new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y);
+						var number = Document.int_3 + 1;
+						Document.int_3 = number;
+						label.Radius = number;
+						var textSize = graphics.MeasureString(Convert.ToString(label.Radius), label.LabelFont, new PointF(0f, 0f), StringFormat.GenericTypographic);
+						label.Offset = new Point(label.Origin.X - (int)((textSize.Width + 0.5) / 1.5), label.Origin.Y - (int)((textSize.Height + 0.5) / 2.0));
+						label.Thickness = (int)textSize.Width;
+						label.Opacity = (int)textSize.Height;
+						Document.arrayList_0.Add(new ShapeEntry(DrawingSettings.string_1, label));
+						DrawingSettings.class1_0 = null;
+						panel_0.Refresh();
+						DrawRhombusLabel(label, graphics);
+						return;
+					}
+					case "PointLine":
+					{
+						if (pending != null && pending.string_0 == "PointLine")
+						{
+							if (pending.object_0 != null)
+							{
+								var pointLine = (MeasureGraphic)pending.object_0;
+								if (pointLine.StartPoint != Point.Empty && pointLine.EndPoint != Point.Empty && pointLine.VertexPoint == Point.Empty)
+								{
+									pointLine.VertexPoint = new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y);
+									pointLine.ComputeAngle();
+									var lineDistance = AngleCalculator.smethod_2(pointLine.StartPoint, pointLine.EndPoint, new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y));
+									// Splits the perpendicular distance into X and Y parts along
+									// the slope in AngleCalculator.double_0, with
+									// AngleCalculator.int_0 giving the direction. Example: a
+									// distance of 10 and a slope of 0.75 give offsetY = √(100 /
+									// 1.5625) = 8 and offsetX = 6. These static fields are read
+									// right after the calls above, so the calls must stay first.
+									var offsetY = Math.Sqrt(lineDistance * lineDistance / (1.0 + AngleCalculator.double_0 * AngleCalculator.double_0));
+									var offsetX = AngleCalculator.double_0 * offsetY;
+									// The foot point is the vertex moved by the perpendicular
+									// offset toward the line, so that the segment drawn from the
+									// vertex marks the distance.
+									pointLine.CursorPoint = new Point(pointLine.VertexPoint.X + (int)(AngleCalculator.int_0 * offsetX), pointLine.VertexPoint.Y - (int)(AngleCalculator.int_0 * offsetY));
+									// The foot is drawn immediately only when it is on-image. The
+									// stored shape is kept either way.
+									if (pointLine.CursorPoint.X >= 0 && pointLine.CursorPoint.Y >= 0)
+									{
+										graphics.DrawLine(pointLine.FrontPen, pointLine.VertexPoint, pointLine.CursorPoint);
+									}
+									var finished = new ShapeEntry(DrawingSettings.string_1, pointLine);
+									finished.method_0();
+									finished.label_0.Name = string.Format("{0:yyyyMMddHHmmssffff}", DateTime.Now);
+									pictureBox_0.Controls.Add(finished.label_0);
+									finished.label_0.Left = mouseEventArgs_0.X + (pointLine.CursorPoint.X - mouseEventArgs_0.X) / 2;
+									finished.label_0.Top = mouseEventArgs_0.Y + (pointLine.CursorPoint.Y - mouseEventArgs_0.Y) / 2;
+									Document.arrayList_0.Add(finished);
+									DrawPointLine(pointLine, graphics);
+									DrawingSettings.class1_0 = null;
+									panel_0.Refresh();
+								}
+							}
+						}
+						return;
+					}
+					case "Parallel":
+					{
+						if (pending != null && pending.string_0 == "Parallel")
+						{
+							if (pending.object_0 != null)
+							{
+								var parallel = (ParallelShape)pending.object_0;
+								if (parallel.point_0 != Point.Empty && parallel.point_2 != Point.Empty && parallel.point_4 == Point.Empty)
+								{
+									parallel.point_4 = new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y);
+									parallel.method_0();
+									// The same split as for the point-to-line case, using the
+									// distance parallel.method_0 stored in double_0. The second
+									// line is the first line shifted by this offset.
+									var offsetY = Math.Sqrt(parallel.double_0 * parallel.double_0 / (1.0 + AngleCalculator.double_0 * AngleCalculator.double_0));
+									var offsetX = AngleCalculator.double_0 * offsetY;
+									parallel.point_1 = new Point(parallel.point_0.X - (int)(AngleCalculator.int_0 * offsetX), parallel.point_0.Y + (int)(AngleCalculator.int_0 * offsetY));
+									parallel.point_3 = new Point(parallel.point_2.X - (int)(AngleCalculator.int_0 * offsetX), parallel.point_2.Y + (int)(AngleCalculator.int_0 * offsetY));
+									// The measuring segment starts at the clicked point and is
+									// shifted by the vector from point_3 to point_2, so it runs
+									// across to the first line.
+									parallel.point_5 = new Point(parallel.point_4.X + parallel.point_2.X - parallel.point_3.X, parallel.point_4.Y + parallel.point_2.Y - parallel.point_3.Y);
+									var finished = new ShapeEntry(DrawingSettings.string_1, parallel);
+									finished.method_0();
+									finished.label_0.Name = string.Format("{0:yyyyMMddHHmmssffff}", DateTime.Now);
+									pictureBox_0.Controls.Add(finished.label_0);
+									finished.label_0.Left = mouseEventArgs_0.X + (parallel.point_5.X - mouseEventArgs_0.X) / 2;
+									finished.label_0.Top = mouseEventArgs_0.Y + (parallel.point_5.Y - mouseEventArgs_0.Y) / 2;
+									Document.arrayList_0.Add(finished);
+									DrawParallel(parallel, graphics);
+									DrawingSettings.class1_0 = null;
+									panel_0.Refresh();
+								}
+							}
+						}
+						return;
+					}
+					case "Magnifier":
+						if (SourceBitmap != null)
+						{
+							pictureBox_0.Refresh();
+							DrawMagnifier(graphics, mouseEventArgs_0);
+						}
+						return;
+					}
+				}
+				if (mouseEventArgs_0.Button == MouseButtons.Right)
+				{
+					var tool = DrawingSettings.string_1;
+					if (tool != null)
+					{
+						if (!(tool == "BreakLine"))
+						{
+							if (tool == "Polygon")
+							{
+								FinishPolygon(ref panel_0);
+								// The second call finds the point list already cleared, so it only
+								// discards and refreshes.
+								FinishPolygon(ref panel_0);
+								IsDrawing = false;
+							}
+						}
+						else
+						{
+							FinishBreakLine(ref panel_0);
+							IsDrawing = false;
+						}
+					}
+				}
+			}
+			catch (Exception ex)
+			{
+				MessageBox.Show(ex.Message);
+			}
+		}
+	}
+
+	private void FinishPolygon(ref Panel panel)
+	{
+		// A polygon needs at least three points. With fewer, the points are discarded and nothing
+		// is stored.
+		if (CurrentPoints.Count < 3)
+		{
+			CurrentPoints.Clear();
+			panel.Refresh();
+		}
+		else
+		{
+			var shape = new PolygonShape(DrawingSettings.pen_0.Clone() as Pen, DrawingSettings.pen_1.Clone() as Pen, DrawingSettings.dashStyle_0, CurrentPoints.Clone() as ArrayList);
+			Document.arrayList_0.Add(new ShapeEntry("Polygon", shape));
+			CurrentPoints.Clear();
+			DrawingSettings.class1_0 = null;
+			panel.Refresh();
+		}
+	}
+
+	public void HandleMouseMove(object object_0, MouseEventArgs mouseEventArgs_0, ref Graphics graphics_1, ref Panel panel_0, ref PictureBox pictureBox_0)
+	{
+		if (!(ThumbnailImage != null))
+		{
+			return;
+		}
+		if (IsDrawing)
+		{
+			var tool = DrawingSettings.string_1;
+			if (tool != null)
+			{
+				if (!(tool == "BreakLine"))
+				{
+					if (tool == "Polygon" && CurrentPoints.Count > 0)
+					{
+						var lastPoint = (Point)CurrentPoints[CurrentPoints.Count - 1];
+						panel_0.Refresh();
+						graphics_1.DrawLine(DrawingSettings.pen_1, lastPoint, new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y));
+					}
+				}
+				else if (CurrentPoints.Count > 0)
+				{
+					var lastPoint = (Point)CurrentPoints[CurrentPoints.Count - 1];
+					panel_0.Refresh();
+					graphics_1.DrawLine(DrawingSettings.pen_1, lastPoint, new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y));
+				}
+			}
+		}
+		else
+		{
+			var pending = DrawingSettings.class1_0;
+			var tool = DrawingSettings.string_1;
+			if (tool != null)
+			{
+				if (tool == "Distance")
+				{
+					if (pending != null && pending.string_0 == "Distance")
+					{
+						// Rubber-band preview from the mouse-down point, labelled in raw pixels.
+						pictureBox_0.Refresh();
+						graphics_1.DrawLine(DrawingSettings.pen_0, MouseDownPoint, new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y));
+						var text = string.Format("{0:0.00}", GetDistance(MouseDownPoint, new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y))) + Localizer.SelectLocalized("Pixel", "像素", "像素", "Pixel");
+						graphics_1.DrawString(text, new Font("Arial", 12f, FontStyle.Bold), new SolidBrush(DrawingSettings.color_1), (MouseDownPoint.X + mouseEventArgs_0.X) / 2, (MouseDownPoint.Y + mouseEventArgs_0.Y) / 2);
+					}
+				}
+				else if (tool == "Parallel")
+				{
+					if (pending != null && pending.string_0 == "Parallel" && pending.object_0 != null)
+					{
+						var parallel = (ParallelShape)pending.object_0;
+						if (parallel.point_0 != Point.Empty && parallel.point_2 != Point.Empty && parallel.point_4 == Point.Empty)
+						{
+							var lineDistance = AngleCalculator.smethod_2(parallel.point_0, parallel.point_2, new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y));
+							var offsetY = Math.Sqrt(lineDistance * lineDistance / (1.0 + AngleCalculator.double_0 * AngleCalculator.double_0));
+							var offsetX = AngleCalculator.double_0 * offsetY;
+							panel_0.Refresh();
+							graphics_1.DrawLine(parallel.pen_1, parallel.point_0, parallel.point_2);
+							parallel.point_1 = new Point(parallel.point_0.X - (int)(AngleCalculator.int_0 * offsetX), parallel.point_0.Y + (int)(AngleCalculator.int_0 * offsetY));
+							parallel.point_3 = new Point(parallel.point_2.X - (int)(AngleCalculator.int_0 * offsetX), parallel.point_2.Y + (int)(AngleCalculator.int_0 * offsetY));
+							graphics_1.DrawLine(parallel.pen_1, parallel.point_1, parallel.point_3);
+							parallel.point_5 = new Point(mouseEventArgs_0.X + parallel.point_2.X - parallel.point_3.X, mouseEventArgs_0.Y + parallel.point_2.Y - parallel.point_3.Y);
+							if (parallel.point_5.X >= 0 && parallel.point_5.Y >= 0)
+							{
+								graphics_1.DrawLine(parallel.pen_0, parallel.point_5, new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y));
+							}
+							// The pending entry is replaced on every move so that the next
+							// mouse-down sees the latest shifted line.
+							DrawingSettings.class1_0 = new ShapeEntry(DrawingSettings.string_1, parallel);
+						}
+					}
+				}
+				else if (tool == "Angle")
+				{
+					if (pending != null && pending.object_0 != null)
+					{
+						var angle = (AngleShape)pending.object_0;
+						if (angle.point_0 != Point.Empty && angle.point_1 != Point.Empty)
+						{
+							panel_0.Refresh();
+							graphics_1.DrawLine(angle.pen_0, angle.point_0, new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y));
+							graphics_1.DrawLine(angle.pen_0, angle.point_1, new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y));
+						}
+					}
+				}
+				else if (tool == "Arc" && pending != null && pending.object_0 != null)
+				{
+					var arc = (ArcShape)pending.object_0;
+					if (arc.point_0 != Point.Empty && arc.point_1 != Point.Empty)
+					{
+						arc.point_2 = new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y);
+						var center = ArcShape.smethod_0(arc.point_0, arc.point_1, arc.point_2);
+						arc.point_3 = center;
+						var limit = 500;
+						// The preview is drawn only for centers within ±500 px, the same bound
+						// that decides whether a click finishes the arc.
+						if (center.X > -500 && center.X < limit && (center.Y > -limit && center.Y < limit))
+						{
+							panel_0.Refresh();
+							DrawArc(ref arc, graphics_1);
+						}
+					}
+				}
+			}
+		}
+		if (IsDrawing && mouseEventArgs_0.Button == MouseButtons.Left)
+		{
+			SelectionX = MouseDownPoint.X;
+			SelectionY = MouseDownPoint.Y;
+			// Width and height are absolute, so they stay non-negative for drags going up or left.
+			SelectionWidth = Math.Abs(mouseEventArgs_0.X - MouseDownPoint.X);
+			SelectionHeight = Math.Abs(mouseEventArgs_0.Y - MouseDownPoint.Y);
+			var tool = DrawingSettings.string_1;
+			switch (tool)
+			{
+			case "":
+				return;
+			case "Line":
+			{
+				pictureBox_0.Refresh();
+				graphics_1.DrawLine(DrawingSettings.pen_0, MouseDownPoint, new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y));
+				var text = string.Format("{0:0.00}", GetDistance(MouseDownPoint, new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y))) + Localizer.SelectLocalized("Pixel", "像素", "像素", "Pixel");
+				graphics_1.DrawString(text, new Font("Arial", 12f, FontStyle.Bold), new SolidBrush(DrawingSettings.color_1), (MouseDownPoint.X + mouseEventArgs_0.X) / 2, (MouseDownPoint.Y + mouseEventArgs_0.Y) / 2);
+				return;
+			}
+			case "PointLine":
+				pictureBox_0.Refresh();
+				graphics_1.DrawLine(DrawingSettings.pen_1, MouseDownPoint, new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y));
+				return;
+			case "Parallel":
+				pictureBox_0.Refresh();
+				graphics_1.DrawLine(DrawingSettings.pen_1, MouseDownPoint, new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y));
+				return;
+			case "Ellipse":
+				pictureBox_0.Refresh();
+				if (mouseEventArgs_0.X < MouseDownPoint.X)
+				{
+					// Normalizes the box so that X and Y are its top-left corner whichever way the
+					// drag goes.
+					SelectionX = MouseDownPoint.X - Math.Abs(mouseEventArgs_0.X - MouseDownPoint.X);
+				}
+				if (mouseEventArgs_0.Y < MouseDownPoint.Y)
+				{
+					SelectionY = MouseDownPoint.Y - Math.Abs(mouseEventArgs_0.Y - MouseDownPoint.Y);
+				}
+				graphics_1.DrawEllipse(DrawingSettings.pen_0, SelectionX, SelectionY, SelectionWidth, SelectionHeight);
+				graphics_1.DrawRectangle(DrawingSettings.pen_1, SelectionX, SelectionY, SelectionWidth, SelectionHeight);
+				return;
+			case "Rectangle":
+				pictureBox_0.Refresh();
+				if (mouseEventArgs_0.X < MouseDownPoint.X)
+				{
+					SelectionX = MouseDownPoint.X - Math.Abs(mouseEventArgs_0.X - MouseDownPoint.X);
+				}
+				if (mouseEventArgs_0.Y < MouseDownPoint.Y)
+				{
+					SelectionY = MouseDownPoint.Y - Math.Abs(mouseEventArgs_0.Y - MouseDownPoint.Y);
+				}
+				graphics_1.DrawRectangle(DrawingSettings.pen_0, SelectionX, SelectionY, SelectionWidth, SelectionHeight);
+				return;
+			case "Cricle":
+			{
+				pictureBox_0.Refresh();
+				// The drag length is the circle's diameter and the drag midpoint is its center.
+				// Example: dragging from (0,0) to (30,40) gives a diameter of 50 and a center of
+				// (15,20), so the box starts at (-10,-5).
+				DragLength = Math.Sqrt((MouseDownPoint.X - mouseEventArgs_0.X) * (MouseDownPoint.X - mouseEventArgs_0.X) + (MouseDownPoint.Y - mouseEventArgs_0.Y) * (MouseDownPoint.Y - mouseEventArgs_0.Y));
+				var diameter = (int)DragLength;
+				SelectionHeight = diameter;
+				SelectionWidth = diameter;
+				var centerX = mouseEventArgs_0.X - Math.Abs(MouseDownPoint.X - mouseEventArgs_0.X) / 2.0;
+				var centerY = mouseEventArgs_0.Y - Math.Abs(MouseDownPoint.Y - mouseEventArgs_0.Y) / 2.0;
+				if (mouseEventArgs_0.X < MouseDownPoint.X)
+				{
+					centerX = mouseEventArgs_0.X + Math.Abs(MouseDownPoint.X - mouseEventArgs_0.X) / 2.0;
+				}
+				if (mouseEventArgs_0.Y < MouseDownPoint.Y)
+				{
+					centerY = mouseEventArgs_0.Y + Math.Abs(MouseDownPoint.Y - mouseEventArgs_0.Y) / 2.0;
+				}
+				SelectionX = (int)(centerX - DragLength / 2.0);
+				SelectionY = (int)(centerY - DragLength / 2.0);
+				graphics_1.DrawEllipse(DrawingSettings.pen_0, SelectionX, SelectionY, SelectionWidth, SelectionHeight);
+				return;
+			}
+			case "Magnifier":
+				if (SourceBitmap != null)
+				{
+					pictureBox_0.Refresh();
+					DrawMagnifier(graphics_1, mouseEventArgs_0);
+				}
+				return;
+			}
+		}
+	}
+
+	public void HandleMouseUp(object object_0, MouseEventArgs mouseEventArgs_0, ref Panel panel_0, ref PictureBox pictureBox_0)
+	{
+		if (ThumbnailImage != null)
+		{
+			var tool = DrawingSettings.string_1;
+			// Refreshing on release clears the magnifier box.
+			if (tool != null && tool == "Magnifier")
+			{
+				pictureBox_0.Refresh();
+			}
+			if (IsDrawing && mouseEventArgs_0.Button == MouseButtons.Left)
+			{
+				ShapeEntry entry = null;
+				var currentTool = DrawingSettings.string_1;
+				if (currentTool != null)
+				{
+					switch (currentTool)
+					{
+					case "Line":
+						// Drags of 10 px or less are ignored, so a plain click does not create a
+						// line.
+						if (GetDistance(MouseDownPoint, new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y)) > 10.0)
+						{
+							var line = new LineShape(DrawingSettings.pen_0.Clone() as Pen, DrawingSettings.pen_1.Clone() as Pen, DrawingSettings.dashStyle_0, MouseDownPoint, new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y));
+							entry = new ShapeEntry(DrawingSettings.string_1, line);
+							entry.method_0();
+							entry.label_0.Name = string.Format("{0:yyyyMMddHHmmssffff}", DateTime.Now);
+							pictureBox_0.Controls.Add(entry.label_0);
+							entry.label_0.Left = mouseEventArgs_0.X + (MouseDownPoint.X - mouseEventArgs_0.X) / 2;
+							entry.label_0.Top = mouseEventArgs_0.Y + (MouseDownPoint.Y - mouseEventArgs_0.Y) / 2;
+							Document.arrayList_0.Add(entry);
+							DrawingSettings.class1_0 = null;
+						}
+						panel_0.Refresh();
+						break;
+					case "PointLine":
+						// The first drag only records the base line as pending. The point-to-line
+						// shape is completed by the next left click.
+						if (GetDistance(MouseDownPoint, new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y)) > 10.0)
+						{
+							var pointLine = new MeasureGraphic(DrawingSettings.pen_0.Clone() as Pen, DrawingSettings.pen_1.Clone() as Pen, DrawingSettings.dashStyle_0, MouseDownPoint, new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y));
+							var pending = DrawingSettings.class1_0;
+							if (pending != null)
+							{
+								if (pending.string_0 == "PointLine")
+								{
+									if (pending.object_0 != null && pointLine.StartPoint != Point.Empty && pointLine.EndPoint != Point.Empty && pointLine.VertexPoint == Point.Empty)
+									{
+										DrawingSettings.class1_0 = new ShapeEntry(DrawingSettings.string_1, pointLine);
+									}
+								}
+								else
+								{
+									DrawingSettings.class1_0 = new ShapeEntry(DrawingSettings.string_1, pointLine);
+								}
+							}
+							else
+							{
+								DrawingSettings.class1_0 = new ShapeEntry(DrawingSettings.string_1, pointLine);
+							}
+						}
+						break;
+					case "Parallel":
+						if (GetDistance(MouseDownPoint, new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y)) > 10.0)
+						{
+							var parallel = new ParallelShape(DrawingSettings.pen_0.Clone() as Pen, DrawingSettings.pen_1.Clone() as Pen, DrawingSettings.dashStyle_0, MouseDownPoint, new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y));
+							var pending = DrawingSettings.class1_0;
+							if (pending != null)
+							{
+								if (pending.string_0 == "Parallel")
+								{
+									if (pending.object_0 != null && parallel.point_0 != Point.Empty && parallel.point_2 != Point.Empty && parallel.point_4 == Point.Empty)
+									{
+										DrawingSettings.class1_0 = new ShapeEntry(DrawingSettings.string_1, parallel);
+									}
+								}
+								else
+								{
+									DrawingSettings.class1_0 = new ShapeEntry(DrawingSettings.string_1, parallel);
+								}
+							}
+							else
+							{
+								DrawingSettings.class1_0 = new ShapeEntry(DrawingSettings.string_1, parallel);
+							}
+						}
+						break;
+					case "Ellipse":
+					{
+						var ellipse = new EllipseShape(DrawingSettings.pen_0.Clone() as Pen, DrawingSettings.pen_1.Clone() as Pen, DrawingSettings.dashStyle_0, SelectionX, SelectionY, SelectionWidth, SelectionHeight);
+						Document.arrayList_0.Add(new ShapeEntry(DrawingSettings.string_1, ellipse));
+						DrawingSettings.class1_0 = null;
+						panel_0.Refresh();
+						break;
+					}
+					case "Rectangle":
+					{
+						var rectangle = new RectangleShape(DrawingSettings.pen_0.Clone() as Pen, DrawingSettings.pen_1.Clone() as Pen, DrawingSettings.dashStyle_0, SelectionX, SelectionY, SelectionWidth, SelectionHeight);
+						Document.arrayList_0.Add(new ShapeEntry(DrawingSettings.string_1, rectangle));
+						DrawingSettings.class1_0 = null;
+						panel_0.Refresh();
+						break;
+					}
+					case "Cricle":
+					{
+						// The radius is half the drag length, truncated. A drag of 50 gives a
+						// radius of 25.
+						var circle = new CircleShape(DrawingSettings.pen_0.Clone() as Pen, DrawingSettings.pen_1.Clone() as Pen, DrawingSettings.dashStyle_0, (int)(DragLength / 2.0), SelectionX, SelectionY, SelectionWidth, SelectionHeight);
+						entry = new ShapeEntry(DrawingSettings.string_1, circle);
+						entry.method_0();
+						entry.label_0.Name = string.Format("{0:yyyyMMddHHmmssffff}", DateTime.Now);
+						entry.label_0.Left = circle.int_1 + circle.int_0;
+						entry.label_0.Top = circle.int_2 + circle.int_0 - 15;
+						Document.arrayList_0.Add(entry);
+						DrawingSettings.class1_0 = null;
+						panel_0.Refresh();
+						break;
+					}
+					}
+				}
+				OpenFormsChecker.ResetState();
+			}
+			// Polyline and polygon keep IsDrawing set across clicks until a right click finishes
+			// them. All other tools end the gesture on mouse-up.
+			if (DrawingSettings.string_1 != "BreakLine" && DrawingSettings.string_1 != "Polygon")
+			{
+				IsDrawing = false;
+			}
+		}
+	}
+
+	public void OnTextEditEnd(object object_0, EventArgs eventArgs_0, ref Graphics graphics_1, ref Panel panel_0, ref PictureBox pictureBox_0)
+	{
+		var textBox = (TextBox)object_0;
+		CommitText(ref textBox, ref graphics_1);
+		textBox.Hide();
+	}
+
+	public void CommitText(ref TextBox textBox_0, ref Graphics graphics_1)
+	{
+		var textLabel = new TextLabel();
+		textLabel.point_0 = new Point(textBox_0.Left, textBox_0.Top);
+		textLabel.string_0 = textBox_0.Text;
+		textLabel.font_0 = (DrawingSettings.font_0.Clone() as Font);
+		textLabel.brush_0 = (DrawingSettings.brush_0.Clone() as Brush);
+		Document.arrayList_0.Add(new ShapeEntry("Text", textLabel));
+		// The text is drawn straight away as well as stored, so it shows before the next full
+		// paint.
+		DrawText(ref graphics_1, ref textLabel);
+	}
+
+	private bool ShouldRefreshLists()
+	{
+		// Lists are rebuilt only when this canvas's ImagePath matches DocumentCache.string_0 and
+		// the shape count differs from the count recorded at the end of the last paint, or when
+		// ForceRefresh is set. ForceRefresh is cleared here, so one request forces exactly one
+		// rebuild.
+		if ((DocumentCache.string_0 != ImagePath || DocumentCache.int_0 == Document.arrayList_0.Count) && !ForceRefresh)
+		{
+			return false;
+		}
+		ForceRefresh = false;
+		return true;
+	}
+
+	public void ResizeBitmap()
+	{
+		// The bitmap is rescaled to the capture result size before the thumbnail is taken, so all
+		// shape coordinates refer to that size.
+		SourceBitmap = new Bitmap(SourceBitmap, PubCapture.ResultWidth, PubCapture.ResultHeight);
+		ThumbnailImage = SourceBitmap.GetThumbnailImage(SourceBitmap.Width, SourceBitmap.Height, null, IntPtr.Zero);
+		thumbnailGraphics = Graphics.FromImage(ThumbnailImage);
+		ImageWidth = SourceBitmap.Width;
+		ImageHeight = SourceBitmap.Height;
+	}
+
+	private void DrawCross(Pen pen, Point center, Graphics graphics)
+	{
+		if (center != Point.Empty && pen != null)
+		{
+			graphics.DrawLine(pen, new Point(center.X - 5, center.Y), new Point(center.X + 5, center.Y));
+			graphics.DrawLine(pen, new Point(center.X, center.Y - 5), new Point(center.X, center.Y + 5));
+		}
+	}
+
+	private void DrawDistance(DistanceShape distance, Graphics graphics)
+	{
+		DrawCross(distance.pen_1, distance.point_0, graphics);
+		DrawCross(distance.pen_1, distance.point_1, graphics);
+		if (distance.point_0 != Point.Empty && distance.point_1 != Point.Empty)
+		{
+			graphics.DrawLine(distance.pen_0, distance.point_0, distance.point_1);
+		}
+	}
+
+	private void DrawAngle(AngleShape angle, Graphics graphics)
+	{
+		DrawCross(angle.pen_1, angle.point_0, graphics);
+		DrawCross(angle.pen_1, angle.point_1, graphics);
+		if (angle.point_2 != Point.Empty && angle.point_0 != Point.Empty)
+		{
+			graphics.DrawLine(angle.pen_0, angle.point_2, angle.point_0);
+		}
+		if (angle.point_2 != Point.Empty && angle.point_1 != Point.Empty)
+		{
+			graphics.DrawLine(angle.pen_0, angle.point_2, angle.point_1);
+		}
+	}
+
+	private void DrawArc(ref ArcShape arc, Graphics graphics)
+	{
+		DrawCross(arc.pen_1, arc.point_0, graphics);
+		DrawCross(arc.pen_1, arc.point_1, graphics);
+		if (arc.point_3 != Point.Empty)
+		{
+			if (arc.point_0 != Point.Empty)
+			{
+				graphics.DrawLine(arc.pen_1, arc.point_3, arc.point_0);
+			}
+			if (arc.point_1 != Point.Empty)
+			{
+				graphics.DrawLine(arc.pen_1, arc.point_3, arc.point_1);
+			}
+			if (arc.point_0 != Point.Empty && arc.point_1 != Point.Empty && arc.point_2 != Point.Empty && arc.point_3 != Point.Empty)
+			{
+				var radius = GetDistance(arc.point_0, arc.point_3);
+				arc.double_1 = radius;
+				// A vertical radius divides by zero and gives ±infinity. Math.Atan returns ±90°
+				// for that, so no special case is needed.
+				var startSlope = (arc.point_0.Y - arc.point_3.Y) / (double)(arc.point_0.X - arc.point_3.X);
+				var endSlope = (arc.point_1.Y - arc.point_3.Y) / (double)(arc.point_1.X - arc.point_3.X);
+				var startAngle = Math.Atan(startSlope) * 180.0 / Math.PI;
+				var endAngle = Math.Atan(endSlope) * 180.0 / Math.PI;
+				if (arc.point_0.Y < arc.point_3.Y)
+				{
+					if (arc.point_0.X < arc.point_3.X)
+					{
+						startAngle = 180.0 - startAngle;
+					}
+					else
+					{
+						startAngle = 0.0 - startAngle;
+					}
+				}
+				else if (arc.point_0.X < arc.point_3.X)
+				{
+					startAngle = 180.0 - startAngle;
+				}
+				else
+				{
+					startAngle = 360.0 - startAngle;
+				}
+				if (arc.point_1.Y < arc.point_3.Y)
+				{
+					if (arc.point_1.X < arc.point_3.X)
+					{
+						endAngle = 180.0 - endAngle;
+					}
+					else
+					{
+						endAngle = 0.0 - endAngle;
+					}
+				}
+				else if (arc.point_1.X < arc.point_3.X)
+				{
+					endAngle = 180.0 - endAngle;
+				}
+				else
+				{
+					endAngle = 360.0 - endAngle;
+				}
+				// The angles above run counterclockwise with screen Y flipped. Subtracting from
+				// 360 turns them into the clockwise-from-+X angles that Graphics.DrawArc expects
+				// on a Y-down surface.
+				startAngle = 360.0 - startAngle;
+				endAngle = 360.0 - endAngle;
+				var arcStart = (float)startAngle;
+				// Sweep goes clockwise from the start ray to the end ray, wrapped into 0 to 360.
+				// Example: a start of 350 and an end of 20 give (20 - 350 + 360) % 360 = 30.
+				var arcSweep = (float)(endAngle - startAngle + 360.0) % 360f;
+				var lineDistance = AngleCalculator.smethod_2(arc.point_0, arc.point_1, arc.point_2);
+				var offsetY = Math.Sqrt(lineDistance * lineDistance / (1.0 + AngleCalculator.double_0 * AngleCalculator.double_0));
+				var offsetX = AngleCalculator.double_0 * offsetY;
+				var probe = new Point(arc.point_3.X + (int)(AngleCalculator.int_0 * offsetX), arc.point_3.Y - (int)(AngleCalculator.int_0 * offsetY));
+				// The probe is point_2's side of the chord, pushed out from the center. When it
+				// lies on the far side from the short arc, the other arc is the one that passes
+				// through point_2.
+				var flipDown = arc.point_0.Y < arc.point_1.Y && probe.X > arc.point_3.X;
+				var flipUp = arc.point_0.Y > arc.point_1.Y && probe.X < arc.point_3.X;
+				if (flipDown || flipUp)
+				{
+					// Take the complementary arc, which starts where the old one ended. Example:
+					// start 350 with sweep 30 becomes start 20 with sweep 330.
+					arcStart = (arcStart + arcSweep) % 360f;
+					arcSweep = (360f - arcSweep) % 360f;
+				}
+				// The displayed sweep is stored on the shape during drawing. The Arc list rows
+				// read double_0 and double_1, so the shape must be drawn before its values are
+				// listed.
+				arc.double_0 = arcSweep;
+				graphics.DrawArc(arc.pen_0, (float)(arc.point_3.X - (int)(radius + 0.5)), (float)(arc.point_3.Y - (int)(radius + 0.5)), (float)(int)(radius * 2.0 + 0.5), (float)(int)(radius * 2.0 + 0.5), arcStart, arcSweep);
+			}
+		}
+	}
+
+	private void DrawCircleLabel(PaintSettings label, Graphics graphics)
+	{
+		graphics.DrawString(Convert.ToString(label.PageIndex), label.TextFont, label.FillBrush, label.CursorPoint.X, label.CursorPoint.Y);
+		// The frame is 12 px wider than the number's measured width. Example: a width of 20 gives
+		// a 32 px circle centered on the click.
+		var size = label.LineHeight + 12;
+		graphics.DrawEllipse(DrawingSettings.pen_1, label.OriginPoint.X - size / 2, label.OriginPoint.Y - size / 2, size, size);
+	}
+}
