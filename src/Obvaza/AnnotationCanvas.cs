@@ -112,19 +112,19 @@ internal class AnnotationCanvas
 		}
 	}
 
-	private void DrawParallel(ParallelShape shape, Graphics graphics)
+	private void DrawParallel(MeasureGraphic shape, Graphics graphics)
 	{
-		if (shape.point_0 != Point.Empty && shape.point_2 != Point.Empty)
+		if (shape.StartPoint != Point.Empty && shape.EndPoint != Point.Empty)
 		{
-			graphics.DrawLine(shape.pen_1, shape.point_0, shape.point_2);
+			graphics.DrawLine(shape.BackPen, shape.StartPoint, shape.EndPoint);
 		}
-		if (shape.point_1 != Point.Empty && shape.point_3 != Point.Empty)
+		if (shape.AnchorPoint != Point.Empty && shape.HandlePoint != Point.Empty)
 		{
-			graphics.DrawLine(shape.pen_1, shape.point_1, shape.point_3);
+			graphics.DrawLine(shape.BackPen, shape.AnchorPoint, shape.HandlePoint);
 		}
-		if (shape.point_4 != Point.Empty && shape.point_5 != Point.Empty && shape.point_5.X > 0 && shape.point_5.Y > 0)
+		if (shape.VertexPoint != Point.Empty && shape.CursorPoint != Point.Empty && shape.CursorPoint.X > 0 && shape.CursorPoint.Y > 0)
 		{
-			graphics.DrawLine(shape.pen_0, shape.point_4, shape.point_5);
+			graphics.DrawLine(shape.FrontPen, shape.VertexPoint, shape.CursorPoint);
 		}
 	}
 
@@ -387,8 +387,8 @@ internal class AnnotationCanvas
 				{
 				case "Line":
 				{
-					var line = (LineShape)entry.object_0;
-					imageGraphics.DrawLine(line.pen_0, line.point_0, line.point_1);
+					var line = (DoubleLineConnector)entry.object_0;
+					imageGraphics.DrawLine(line.FrontPen, line.Start, line.End);
 					if (!ShouldRefreshLists())
 					{
 						break;
@@ -409,9 +409,9 @@ internal class AnnotationCanvas
 					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
 					detailItem = new ListViewItem();
 					detailItem.SubItems.Add(Localizer.Translate("长度"));
-					var lengthText = string.Format("{0:0.000}", line.int_0 * scale);
+					var lengthText = string.Format("{0:0.000}", line.Length * scale);
 					detailItem.SubItems.Add(lengthText);
-					detailItem.SubItems.Add(Convert.ToString(line.int_0));
+					detailItem.SubItems.Add(Convert.ToString(line.Length));
 					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
 					if (entry.label_0 != null)
 					{
@@ -535,10 +535,10 @@ internal class AnnotationCanvas
 				}
 				case "Cricle":
 				{
-					var circle = (CircleShape)entry.object_0;
-					imageGraphics.DrawEllipse(circle.pen_0, circle.int_1, circle.int_2, circle.int_3, circle.int_4);
+					var circle = (DashPenStyle)entry.object_0;
+					imageGraphics.DrawEllipse(circle.FrontPen, circle.PointX, circle.PointY, circle.PointWidth, circle.PointHeight);
 					// Radius line drawn from the circle's center to its rightmost point.
-					imageGraphics.DrawLine(circle.pen_1, new Point(circle.int_1 + circle.int_0, circle.int_2 + circle.int_0), new Point(circle.int_1 + circle.int_0 * 2, circle.int_2 + circle.int_0));
+					imageGraphics.DrawLine(circle.BackPen, new Point(circle.PointX + circle.Distance, circle.PointY + circle.Distance), new Point(circle.PointX + circle.Distance * 2, circle.PointY + circle.Distance));
 					if (!ShouldRefreshLists())
 					{
 						break;
@@ -559,28 +559,28 @@ internal class AnnotationCanvas
 					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
 					detailItem = new ListViewItem();
 					detailItem.SubItems.Add(Localizer.Translate("半径"));
-					var radiusText = string.Format("{0:0.000}", circle.int_0 * scale);
+					var radiusText = string.Format("{0:0.000}", circle.Distance * scale);
 					detailItem.SubItems.Add(radiusText);
-					detailItem.SubItems.Add(Convert.ToString(circle.int_0));
+					detailItem.SubItems.Add(Convert.ToString(circle.Distance));
 					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
 					detailItem = new ListViewItem();
 					detailItem.SubItems.Add(Localizer.Translate("直径"));
-					var diameterText = string.Format("{0:0.000}", circle.int_0 * 2 * scale);
+					var diameterText = string.Format("{0:0.000}", circle.Distance * 2 * scale);
 					detailItem.SubItems.Add(diameterText);
-					detailItem.SubItems.Add(Convert.ToString(circle.int_0 * 2));
+					detailItem.SubItems.Add(Convert.ToString(circle.Distance * 2));
 					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
 					detailItem = new ListViewItem();
 					detailItem.SubItems.Add(Localizer.Translate("周长"));
 					// Example: a radius of 10 px at a scale of 0.5 gives 31.416.
-					var perimeterText = string.Format("{0:0.000}", circle.int_0 * scale * 2.0 * Math.PI);
+					var perimeterText = string.Format("{0:0.000}", circle.Distance * scale * 2.0 * Math.PI);
 					detailItem.SubItems.Add(perimeterText);
-					detailItem.SubItems.Add(Convert.ToString((int)(circle.int_0 * 2 * Math.PI)));
+					detailItem.SubItems.Add(Convert.ToString((int)(circle.Distance * 2 * Math.PI)));
 					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
 					detailItem = new ListViewItem();
 					detailItem.SubItems.Add(Localizer.Translate("面积"));
-					var areaText = string.Format("{0:0.000}", circle.int_0 * circle.int_0 * scale * scale * Math.PI);
+					var areaText = string.Format("{0:0.000}", circle.Distance * circle.Distance * scale * scale * Math.PI);
 					detailItem.SubItems.Add(areaText);
-					detailItem.SubItems.Add(Convert.ToString((int)(circle.int_0 * circle.int_0 * Math.PI)));
+					detailItem.SubItems.Add(Convert.ToString((int)(circle.Distance * circle.Distance * Math.PI)));
 					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
 					if (entry.label_0 != null)
 					{
@@ -643,20 +643,20 @@ internal class AnnotationCanvas
 				}
 				case "Polygon":
 				{
-					var polygon = (PolygonShape)entry.object_0;
-					if (polygon.arrayList_0.Count > 0)
+					var polygon = (PolygonPerimeter)entry.object_0;
+					if (polygon.Points.Count > 0)
 					{
 						var previous = Point.Empty;
-						foreach (Point current in polygon.arrayList_0)
+						foreach (Point current in polygon.Points)
 						{
 							if (previous != Point.Empty)
 							{
-								imageGraphics.DrawLine(polygon.pen_0, previous, current);
+								imageGraphics.DrawLine(polygon.FrontPen, previous, current);
 							}
 							previous = current;
 						}
 						// Joins the last vertex back to the first so the outline is closed.
-						imageGraphics.DrawLine(polygon.pen_0, previous, (Point)polygon.arrayList_0[0]);
+						imageGraphics.DrawLine(polygon.FrontPen, previous, (Point)polygon.Points[0]);
 					}
 					if (!ShouldRefreshLists())
 					{
@@ -678,9 +678,9 @@ internal class AnnotationCanvas
 					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
 					detailItem = new ListViewItem();
 					detailItem.SubItems.Add(Localizer.Translate("周长"));
-					var perimeterText = string.Format("{0:0.000}", polygon.int_0 * scale);
+					var perimeterText = string.Format("{0:0.000}", polygon.Perimeter * scale);
 					detailItem.SubItems.Add(perimeterText);
-					detailItem.SubItems.Add(Convert.ToString(polygon.int_0));
+					detailItem.SubItems.Add(Convert.ToString(polygon.Perimeter));
 					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
 					if (entry.string_0 != previousType)
 					{
@@ -966,7 +966,7 @@ internal class AnnotationCanvas
 				}
 				case "Parallel":
 				{
-					var parallel = (ParallelShape)entry.object_0;
+					var parallel = (MeasureGraphic)entry.object_0;
 					DrawParallel(parallel, imageGraphics);
 					if (!ShouldRefreshLists())
 					{
@@ -988,9 +988,9 @@ internal class AnnotationCanvas
 					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
 					detailItem = new ListViewItem();
 					detailItem.SubItems.Add(Localizer.Translate("距离"));
-					var distanceText = string.Format("{0:0.000}", parallel.double_0 * scale);
+					var distanceText = string.Format("{0:0.000}", parallel.Angle * scale);
 					detailItem.SubItems.Add(distanceText);
-					detailItem.SubItems.Add(Convert.ToString((int)(parallel.double_0 + 0.5)));
+					detailItem.SubItems.Add(Convert.ToString((int)(parallel.Angle + 0.5)));
 					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
 					if (entry.label_0 != null)
 					{
@@ -1026,6 +1026,7 @@ internal class AnnotationCanvas
 			// shape was added or removed. This must run after the loop, because the loop calls
 			// ShouldRefreshLists for every entry against the old count.
 			DocumentCache.int_0 = Document.arrayList_0.Count;
+			ForceRefresh = false;
 			if (ShowRuler)
 			{
 				DrawRuler(ref imageGraphics, ref panel_0);
@@ -1411,19 +1412,19 @@ internal class AnnotationCanvas
 								{
 									pointLine.VertexPoint = new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y);
 									pointLine.ComputeAngle();
-									var lineDistance = AngleCalculator.smethod_2(pointLine.StartPoint, pointLine.EndPoint, new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y));
+									var lineDistance = AngleCalculator.DistanceToLine(pointLine.StartPoint, pointLine.EndPoint, new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y));
 									// Splits the perpendicular distance into X and Y parts along
-									// the slope in AngleCalculator.double_0, with
-									// AngleCalculator.int_0 giving the direction. Example: a
+									// the slope in AngleCalculator.LineSlope, with
+									// AngleCalculator.LineSide giving the direction. Example: a
 									// distance of 10 and a slope of 0.75 give offsetY = √(100 /
 									// 1.5625) = 8 and offsetX = 6. These static fields are read
 									// right after the calls above, so the calls must stay first.
-									var offsetY = Math.Sqrt(lineDistance * lineDistance / (1.0 + AngleCalculator.double_0 * AngleCalculator.double_0));
-									var offsetX = AngleCalculator.double_0 * offsetY;
+									var offsetY = Math.Sqrt(lineDistance * lineDistance / (1.0 + AngleCalculator.LineSlope * AngleCalculator.LineSlope));
+									var offsetX = AngleCalculator.LineSlope * offsetY;
 									// The foot point is the vertex moved by the perpendicular
 									// offset toward the line, so that the segment drawn from the
 									// vertex marks the distance.
-									pointLine.CursorPoint = new Point(pointLine.VertexPoint.X + (int)(AngleCalculator.int_0 * offsetX), pointLine.VertexPoint.Y - (int)(AngleCalculator.int_0 * offsetY));
+									pointLine.CursorPoint = new Point(pointLine.VertexPoint.X + (int)(AngleCalculator.LineSide * offsetX), pointLine.VertexPoint.Y - (int)(AngleCalculator.LineSide * offsetY));
 									// The foot is drawn immediately only when it is on-image. The
 									// stored shape is kept either way.
 									if (pointLine.CursorPoint.X >= 0 && pointLine.CursorPoint.Y >= 0)
@@ -1451,28 +1452,28 @@ internal class AnnotationCanvas
 						{
 							if (pending.object_0 != null)
 							{
-								var parallel = (ParallelShape)pending.object_0;
-								if (parallel.point_0 != Point.Empty && parallel.point_2 != Point.Empty && parallel.point_4 == Point.Empty)
+								var parallel = (MeasureGraphic)pending.object_0;
+								if (parallel.StartPoint != Point.Empty && parallel.EndPoint != Point.Empty && parallel.VertexPoint == Point.Empty)
 								{
-									parallel.point_4 = new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y);
-									parallel.method_0();
+									parallel.VertexPoint = new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y);
+									parallel.ComputeAngle();
 									// The same split as for the point-to-line case, using the
-									// distance parallel.method_0 stored in double_0. The second
+									// distance parallel.ComputeAngle stored in double_0. The second
 									// line is the first line shifted by this offset.
-									var offsetY = Math.Sqrt(parallel.double_0 * parallel.double_0 / (1.0 + AngleCalculator.double_0 * AngleCalculator.double_0));
-									var offsetX = AngleCalculator.double_0 * offsetY;
-									parallel.point_1 = new Point(parallel.point_0.X - (int)(AngleCalculator.int_0 * offsetX), parallel.point_0.Y + (int)(AngleCalculator.int_0 * offsetY));
-									parallel.point_3 = new Point(parallel.point_2.X - (int)(AngleCalculator.int_0 * offsetX), parallel.point_2.Y + (int)(AngleCalculator.int_0 * offsetY));
+									var offsetY = Math.Sqrt(parallel.Angle * parallel.Angle / (1.0 + AngleCalculator.LineSlope * AngleCalculator.LineSlope));
+									var offsetX = AngleCalculator.LineSlope * offsetY;
+									parallel.AnchorPoint = new Point(parallel.StartPoint.X - (int)(AngleCalculator.LineSide * offsetX), parallel.StartPoint.Y + (int)(AngleCalculator.LineSide * offsetY));
+									parallel.HandlePoint = new Point(parallel.EndPoint.X - (int)(AngleCalculator.LineSide * offsetX), parallel.EndPoint.Y + (int)(AngleCalculator.LineSide * offsetY));
 									// The measuring segment starts at the clicked point and is
 									// shifted by the vector from point_3 to point_2, so it runs
 									// across to the first line.
-									parallel.point_5 = new Point(parallel.point_4.X + parallel.point_2.X - parallel.point_3.X, parallel.point_4.Y + parallel.point_2.Y - parallel.point_3.Y);
+									parallel.CursorPoint = new Point(parallel.VertexPoint.X + parallel.EndPoint.X - parallel.HandlePoint.X, parallel.VertexPoint.Y + parallel.EndPoint.Y - parallel.HandlePoint.Y);
 									var finished = new ShapeEntry(DrawingSettings.string_1, parallel);
 									finished.method_0();
 									finished.label_0.Name = string.Format("{0:yyyyMMddHHmmssffff}", DateTime.Now);
 									pictureBox_0.Controls.Add(finished.label_0);
-									finished.label_0.Left = mouseEventArgs_0.X + (parallel.point_5.X - mouseEventArgs_0.X) / 2;
-									finished.label_0.Top = mouseEventArgs_0.Y + (parallel.point_5.Y - mouseEventArgs_0.Y) / 2;
+									finished.label_0.Left = mouseEventArgs_0.X + (parallel.CursorPoint.X - mouseEventArgs_0.X) / 2;
+									finished.label_0.Top = mouseEventArgs_0.Y + (parallel.CursorPoint.Y - mouseEventArgs_0.Y) / 2;
 									Document.arrayList_0.Add(finished);
 									DrawParallel(parallel, graphics);
 									DrawingSettings.class1_0 = null;
@@ -1533,7 +1534,7 @@ internal class AnnotationCanvas
 		}
 		else
 		{
-			var shape = new PolygonShape(DrawingSettings.pen_0.Clone() as Pen, DrawingSettings.pen_1.Clone() as Pen, DrawingSettings.dashStyle_0, CurrentPoints.Clone() as ArrayList);
+			var shape = new PolygonPerimeter(DrawingSettings.pen_0.Clone() as Pen, DrawingSettings.pen_1.Clone() as Pen, DrawingSettings.dashStyle_0, CurrentPoints.Clone() as ArrayList);
 			Document.arrayList_0.Add(new ShapeEntry("Polygon", shape));
 			CurrentPoints.Clear();
 			DrawingSettings.class1_0 = null;
@@ -1590,21 +1591,21 @@ internal class AnnotationCanvas
 				{
 					if (pending != null && pending.string_0 == "Parallel" && pending.object_0 != null)
 					{
-						var parallel = (ParallelShape)pending.object_0;
-						if (parallel.point_0 != Point.Empty && parallel.point_2 != Point.Empty && parallel.point_4 == Point.Empty)
+						var parallel = (MeasureGraphic)pending.object_0;
+						if (parallel.StartPoint != Point.Empty && parallel.EndPoint != Point.Empty && parallel.VertexPoint == Point.Empty)
 						{
-							var lineDistance = AngleCalculator.smethod_2(parallel.point_0, parallel.point_2, new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y));
-							var offsetY = Math.Sqrt(lineDistance * lineDistance / (1.0 + AngleCalculator.double_0 * AngleCalculator.double_0));
-							var offsetX = AngleCalculator.double_0 * offsetY;
+							var lineDistance = AngleCalculator.DistanceToLine(parallel.StartPoint, parallel.EndPoint, new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y));
+							var offsetY = Math.Sqrt(lineDistance * lineDistance / (1.0 + AngleCalculator.LineSlope * AngleCalculator.LineSlope));
+							var offsetX = AngleCalculator.LineSlope * offsetY;
 							panel_0.Refresh();
-							graphics_1.DrawLine(parallel.pen_1, parallel.point_0, parallel.point_2);
-							parallel.point_1 = new Point(parallel.point_0.X - (int)(AngleCalculator.int_0 * offsetX), parallel.point_0.Y + (int)(AngleCalculator.int_0 * offsetY));
-							parallel.point_3 = new Point(parallel.point_2.X - (int)(AngleCalculator.int_0 * offsetX), parallel.point_2.Y + (int)(AngleCalculator.int_0 * offsetY));
-							graphics_1.DrawLine(parallel.pen_1, parallel.point_1, parallel.point_3);
-							parallel.point_5 = new Point(mouseEventArgs_0.X + parallel.point_2.X - parallel.point_3.X, mouseEventArgs_0.Y + parallel.point_2.Y - parallel.point_3.Y);
-							if (parallel.point_5.X >= 0 && parallel.point_5.Y >= 0)
+							graphics_1.DrawLine(parallel.BackPen, parallel.StartPoint, parallel.EndPoint);
+							parallel.AnchorPoint = new Point(parallel.StartPoint.X - (int)(AngleCalculator.LineSide * offsetX), parallel.StartPoint.Y + (int)(AngleCalculator.LineSide * offsetY));
+							parallel.HandlePoint = new Point(parallel.EndPoint.X - (int)(AngleCalculator.LineSide * offsetX), parallel.EndPoint.Y + (int)(AngleCalculator.LineSide * offsetY));
+							graphics_1.DrawLine(parallel.BackPen, parallel.AnchorPoint, parallel.HandlePoint);
+							parallel.CursorPoint = new Point(mouseEventArgs_0.X + parallel.EndPoint.X - parallel.HandlePoint.X, mouseEventArgs_0.Y + parallel.EndPoint.Y - parallel.HandlePoint.Y);
+							if (parallel.CursorPoint.X >= 0 && parallel.CursorPoint.Y >= 0)
 							{
-								graphics_1.DrawLine(parallel.pen_0, parallel.point_5, new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y));
+								graphics_1.DrawLine(parallel.FrontPen, parallel.CursorPoint, new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y));
 							}
 							// The pending entry is replaced on every move so that the next
 							// mouse-down sees the latest shifted line.
@@ -1759,7 +1760,7 @@ internal class AnnotationCanvas
 						// line.
 						if (GetDistance(MouseDownPoint, new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y)) > 10.0)
 						{
-							var line = new LineShape(DrawingSettings.pen_0.Clone() as Pen, DrawingSettings.pen_1.Clone() as Pen, DrawingSettings.dashStyle_0, MouseDownPoint, new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y));
+							var line = new DoubleLineConnector(DrawingSettings.pen_0.Clone() as Pen, DrawingSettings.pen_1.Clone() as Pen, DrawingSettings.dashStyle_0, MouseDownPoint, new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y));
 							entry = new ShapeEntry(DrawingSettings.string_1, line);
 							entry.method_0();
 							entry.label_0.Name = string.Format("{0:yyyyMMddHHmmssffff}", DateTime.Now);
@@ -1801,13 +1802,13 @@ internal class AnnotationCanvas
 					case "Parallel":
 						if (GetDistance(MouseDownPoint, new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y)) > 10.0)
 						{
-							var parallel = new ParallelShape(DrawingSettings.pen_0.Clone() as Pen, DrawingSettings.pen_1.Clone() as Pen, DrawingSettings.dashStyle_0, MouseDownPoint, new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y));
+							var parallel = new MeasureGraphic(DrawingSettings.pen_0.Clone() as Pen, DrawingSettings.pen_1.Clone() as Pen, DrawingSettings.dashStyle_0, MouseDownPoint, new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y));
 							var pending = DrawingSettings.class1_0;
 							if (pending != null)
 							{
 								if (pending.string_0 == "Parallel")
 								{
-									if (pending.object_0 != null && parallel.point_0 != Point.Empty && parallel.point_2 != Point.Empty && parallel.point_4 == Point.Empty)
+									if (pending.object_0 != null && parallel.StartPoint != Point.Empty && parallel.EndPoint != Point.Empty && parallel.VertexPoint == Point.Empty)
 									{
 										DrawingSettings.class1_0 = new ShapeEntry(DrawingSettings.string_1, parallel);
 									}
@@ -1843,12 +1844,13 @@ internal class AnnotationCanvas
 					{
 						// The radius is half the drag length, truncated. A drag of 50 gives a
 						// radius of 25.
-						var circle = new CircleShape(DrawingSettings.pen_0.Clone() as Pen, DrawingSettings.pen_1.Clone() as Pen, DrawingSettings.dashStyle_0, (int)(DragLength / 2.0), SelectionX, SelectionY, SelectionWidth, SelectionHeight);
+						var circle = new DashPenStyle(DrawingSettings.pen_0.Clone() as Pen, DrawingSettings.pen_1.Clone() as Pen, DrawingSettings.dashStyle_0, (int)(DragLength / 2.0), SelectionX, SelectionY, SelectionWidth, SelectionHeight);
 						entry = new ShapeEntry(DrawingSettings.string_1, circle);
 						entry.method_0();
 						entry.label_0.Name = string.Format("{0:yyyyMMddHHmmssffff}", DateTime.Now);
-						entry.label_0.Left = circle.int_1 + circle.int_0;
-						entry.label_0.Top = circle.int_2 + circle.int_0 - 15;
+						pictureBox_0.Controls.Add(entry.label_0);
+						entry.label_0.Left = circle.PointX + circle.Distance;
+						entry.label_0.Top = circle.PointY + circle.Distance - 15;
 						Document.arrayList_0.Add(entry);
 						DrawingSettings.class1_0 = null;
 						panel_0.Refresh();
@@ -1891,13 +1893,12 @@ internal class AnnotationCanvas
 	{
 		// Lists are rebuilt only when this canvas's ImagePath matches DocumentCache.string_0 and
 		// the shape count differs from the count recorded at the end of the last paint, or when
-		// ForceRefresh is set. ForceRefresh is cleared here, so one request forces exactly one
-		// rebuild.
-		if ((DocumentCache.string_0 != ImagePath || DocumentCache.int_0 == Document.arrayList_0.Count) && !ForceRefresh)
+		// ForceRefresh is set. ForceRefresh is cleared at the end of the paint, so one request
+		// forces exactly one whole rebuild.
+		if (DocumentCache.string_0 != ImagePath || (DocumentCache.int_0 == Document.arrayList_0.Count && !ForceRefresh))
 		{
 			return false;
 		}
-		ForceRefresh = false;
 		return true;
 	}
 
@@ -2016,10 +2017,10 @@ internal class AnnotationCanvas
 				// Sweep goes clockwise from the start ray to the end ray, wrapped into 0 to 360.
 				// Example: a start of 350 and an end of 20 give (20 - 350 + 360) % 360 = 30.
 				var arcSweep = (float)(endAngle - startAngle + 360.0) % 360f;
-				var lineDistance = AngleCalculator.smethod_2(arc.point_0, arc.point_1, arc.point_2);
-				var offsetY = Math.Sqrt(lineDistance * lineDistance / (1.0 + AngleCalculator.double_0 * AngleCalculator.double_0));
-				var offsetX = AngleCalculator.double_0 * offsetY;
-				var probe = new Point(arc.point_3.X + (int)(AngleCalculator.int_0 * offsetX), arc.point_3.Y - (int)(AngleCalculator.int_0 * offsetY));
+				var lineDistance = AngleCalculator.DistanceToLine(arc.point_0, arc.point_1, arc.point_2);
+				var offsetY = Math.Sqrt(lineDistance * lineDistance / (1.0 + AngleCalculator.LineSlope * AngleCalculator.LineSlope));
+				var offsetX = AngleCalculator.LineSlope * offsetY;
+				var probe = new Point(arc.point_3.X + (int)(AngleCalculator.LineSide * offsetX), arc.point_3.Y - (int)(AngleCalculator.LineSide * offsetY));
 				// The probe is point_2's side of the chord, pushed out from the center. When it
 				// lies on the far side from the short arc, the other arc is the one that passes
 				// through point_2.

@@ -55,7 +55,7 @@ namespace Obvaza
 					this.StartPoint = this.EndPoint;
 					this.EndPoint = point;
 				}
-				this.Angle = AngleCalculator.smethod_2(this.StartPoint, this.EndPoint, this.VertexPoint);
+				this.Angle = AngleCalculator.DistanceToLine(this.StartPoint, this.EndPoint, this.VertexPoint);
 			}
 		}
 	}

@@ -25,7 +25,7 @@ namespace Obvaza
             this.Canvas = new AnnotationCanvas(in_fileName);
             // Registration is keyed by file name, so a second window for the same file replaces
             // the earlier entry.
-            PictureRegistry.CanvasList[in_fileName] = this.Canvas;
+            DocumentCache.sortedList_2[in_fileName] = this.Canvas;
         }
 
         private void InitializeComponent()
@@ -92,16 +92,16 @@ namespace Obvaza
         private void Picture_Activated(object sender, EventArgs e)
         {
             // Activation marks this window and its file as current for other forms.
-            SessionState.CurrentForm = this;
-            PictureRegistry.CurrentFileName = this.FileName;
+            ActiveFormHolder.form_0 = this;
+            DocumentCache.string_0 = this.FileName;
         }
 
         private void Picture_FormClosing(object sender, FormClosingEventArgs e)
         {
-            bool flag = PictureRegistry.PictureList.Contains(this.FileName);
+            bool flag = DocumentCache.sortedList_0.Contains(this.FileName);
             if (flag)
             {
-                PictureRegistry.PictureList.Remove(this.FileName);
+                DocumentCache.sortedList_0.Remove(this.FileName);
             }
             // The canvas drops its image references here before this window lets go of it.
             this.Canvas.ImagePath = null;

@@ -73,12 +73,12 @@ namespace tortatix
 		/// </summary>
 		private static void InsertNested(ref ArrayList parent, ref ArrayList entry)
 		{
-			int entryDepth = ((DepthEntry)entry[2]).int_0;
-			string entryKey = ((KeyValueEntry)entry[0]).string_1;
+			int entryDepth = ((DepthEntry)entry[2]).Value;
+			string entryKey = ((KeyValueEntry)entry[0]).Value;
 			int parentDepth = 0;
-			if (parent.Count > 2 && parent[2].GetType().ToString().IndexOf("kvInt") > 0)
+			if (parent.Count > 2 && parent[2].GetType().ToString().IndexOf("DepthEntry") > 0)
 			{
-				parentDepth = ((DepthEntry)parent[2]).int_0;
+				parentDepth = ((DepthEntry)parent[2]).Value;
 			}
 			// An entry no deeper than its parent is dropped.
 			if (parentDepth >= entryDepth)
@@ -99,13 +99,13 @@ namespace tortatix
 			string lastKey = "";
 			if (last.Count > 2)
 			{
-				if (last[0].GetType().ToString().IndexOf("kvStr") > 0)
+				if (last[0].GetType().ToString().IndexOf("KeyValueEntry") > 0)
 				{
-					lastKey = ((KeyValueEntry)last[0]).string_1;
+					lastKey = ((KeyValueEntry)last[0]).Value;
 				}
-				if (last[2].GetType().ToString().IndexOf("kvInt") > 0)
+				if (last[2].GetType().ToString().IndexOf("DepthEntry") > 0)
 				{
-					lastDepth = ((DepthEntry)last[2]).int_0;
+					lastDepth = ((DepthEntry)last[2]).Value;
 				}
 			}
 			if (lastDepth == entryDepth)
@@ -128,13 +128,13 @@ namespace tortatix
 					string childKey = "";
 					if (child.Count > 2)
 					{
-						if (child[0].GetType().ToString().IndexOf("kvStr") > 0)
+						if (child[0].GetType().ToString().IndexOf("KeyValueEntry") > 0)
 						{
-							childKey = ((KeyValueEntry)child[0]).string_1;
+							childKey = ((KeyValueEntry)child[0]).Value;
 						}
-						if (child[2].GetType().ToString().IndexOf("kvInt") > 0)
+						if (child[2].GetType().ToString().IndexOf("DepthEntry") > 0)
 						{
-							childDepth = ((DepthEntry)child[2]).int_0;
+							childDepth = ((DepthEntry)child[2]).Value;
 						}
 					}
 					if (childDepth == entryDepth)
