@@ -1004,7 +1004,7 @@ namespace Obvaza
         }
 
         /// <summary>
-        /// Fetches the newest frame into frameBuffer and wraps it in capturedFrame. It does nothing
+        /// Fetches the newest frame into frameBuffer and copies it into capturedFrame. It does nothing
         /// while there is no capture device or bool_1 is false, and capturedFrame then keeps its
         /// previous value.
         /// </summary>
@@ -1021,14 +1021,29 @@ namespace Obvaza
                     this.frameBuffer = IntPtr.Zero;
                 }
                 this.frameBuffer = this.captureDevice.method_1();
-                // This Bitmap constructor reads pixels straight from frameBuffer without copying
-                // them. The bitmap is only valid while that buffer stays allocated, and the buffer
-                // is freed on the next frame fetch.
-                this.capturedFrame = new Bitmap(this.captureDevice.Int32_0, this.captureDevice.Int32_1, this.captureDevice.Int32_2, System.Drawing.Imaging.PixelFormat.Format24bppRgb, this.frameBuffer);
+                this.capturedFrame = this.FrameBitmap();
                 // DirectShow RGB24 frames are stored bottom-up. A 180° rotation combined with a
                 // horizontal flip equals a vertical flip, which turns the rows upright.
                 this.capturedFrame.RotateFlip(RotateFlipType.Rotate180FlipX);
             }
+        }
+
+        /// <summary>
+        /// Copies the frame in frameBuffer, Int32_2 bytes a row, into a bitmap of its own. GDI+ on
+        /// Mono cannot read 24-bit pixels in place, so they are copied rather than wrapped.
+        /// </summary>
+        private Bitmap FrameBitmap()
+        {
+            Bitmap image = new Bitmap(this.captureDevice.Int32_0, this.captureDevice.Int32_1, System.Drawing.Imaging.PixelFormat.Format24bppRgb);
+            BitmapData data = image.LockBits(new Rectangle(0, 0, image.Width, image.Height), ImageLockMode.WriteOnly, System.Drawing.Imaging.PixelFormat.Format24bppRgb);
+            byte[] row = new byte[image.Width * 3];
+            for (int y = 0; y < image.Height; y++)
+            {
+                Marshal.Copy(IntPtr.Add(this.frameBuffer, y * this.captureDevice.Int32_2), row, 0, row.Length);
+                Marshal.Copy(row, 0, IntPtr.Add(data.Scan0, y * data.Stride), row.Length);
+            }
+            image.UnlockBits(data);
+            return image;
         }
 
         private void ApplyLanguageTexts()
@@ -2004,7 +2019,7 @@ namespace Obvaza
                     {
                         this.CreateVideoRecorder();
                     }
-                    this.videoRecorder.method_0();
+                    this.videoRecorder.Start();
                 }
                 else
                 {
@@ -2112,12 +2127,10 @@ namespace Obvaza
                 Marshal.FreeCoTaskMem(this.frameBuffer);
                 this.frameBuffer = IntPtr.Zero;
             }
-            // Same buffer rule as CaptureFrameToBitmap. The returned bitmap shares frameBuffer,
-            // and the next call from any capture method frees it.
+            // Same buffer rule as CaptureFrameToBitmap: the next call from any capture method
+            // frees frameBuffer.
             this.frameBuffer = this.captureDevice.method_1();
-            // Int32_0, Int32_1 and Int32_2 are passed in the width, height and stride positions of
-            // the Bitmap constructor.
-            Bitmap image = new Bitmap(this.captureDevice.Int32_0, this.captureDevice.Int32_1, this.captureDevice.Int32_2, System.Drawing.Imaging.PixelFormat.Format24bppRgb, this.frameBuffer);
+            Bitmap image = this.FrameBitmap();
             image.RotateFlip(RotateFlipType.Rotate180FlipX);
             return image;
         }
@@ -2134,7 +2147,7 @@ namespace Obvaza
                 }
                 this.frameBuffer = this.captureDevice.method_1();
                 string str;
-                Bitmap image = new Bitmap(this.captureDevice.Int32_0, this.captureDevice.Int32_1, this.captureDevice.Int32_2, System.Drawing.Imaging.PixelFormat.Format24bppRgb, this.frameBuffer);
+                Bitmap image = this.FrameBitmap();
                 image.RotateFlip(RotateFlipType.Rotate180FlipX);
                 // The saved still is scaled to the size chosen in PubCapture, not kept at the
                 // device's native frame size.
@@ -2188,7 +2201,12 @@ namespace Obvaza
             // EncoderParameters() with no count holds one slot, so only index 0 may be filled
             // here.
             encoderParams.Param[0] = parameter;
-            image.Save(fileName, encoder, encoderParams);
+            // The file is opened by the framework, which resolves the backslash-joined paths of
+            // the picture and temp folders on every platform.
+            using (FileStream stream = File.Create(fileName))
+            {
+                image.Save(stream, encoder, encoderParams);
+            }
         }
 
         /// <summary>
@@ -2207,7 +2225,7 @@ namespace Obvaza
         /// </summary>
         public void StopAllDevices()
         {
-            this.UpdateToolButton("Play", "동영상 시작", "Play");
+            this.UpdateToolButton("Play", "동영상 재생", "Play");
             try
             {
                 if (this.captureDevice != null)
@@ -2262,7 +2280,7 @@ namespace Obvaza
                     this.frameBuffer = IntPtr.Zero;
                 }
                 this.frameBuffer = this.captureDevice.method_1();
-                Bitmap image = new Bitmap(this.captureDevice.Int32_0, this.captureDevice.Int32_1, this.captureDevice.Int32_2, System.Drawing.Imaging.PixelFormat.Format24bppRgb, this.frameBuffer);
+                Bitmap image = this.FrameBitmap();
                 image.RotateFlip(RotateFlipType.Rotate180FlipX);
                 // The new Bitmap copies the pixels, so the image passed on no longer depends on
                 // frameBuffer.
@@ -2298,7 +2316,7 @@ namespace Obvaza
                 if (!DocumentCache.sortedList_0.ContainsKey(str))
                 {
                     picture = new Picture(str);
-                    picture.string_0 = str;
+                    picture.FileName = str;
                     picture.MdiParent = this;
                     DocumentCache.sortedList_0[str] = picture;
                     picture.Show();
