@@ -35,6 +35,7 @@ namespace Obvaza
 		public Libraries()
 		{
 			this.InitializeComponent();
+			this.method_4();
 		}
 
 		private void InitializeComponent()
@@ -142,6 +143,9 @@ namespace Obvaza
 			}
 		}
 
+		/// <summary>
+		/// Relabels the window and reloads the picture list.
+		/// </summary>
 		public void method_4()
 		{
 			this.method_0();

@@ -14,6 +14,7 @@ namespace Obvaza.Tests
             Assert.True(Get<ToolStrip>(form, "toolStrip2").Visible);
             Assert.True(Get<Panel>(form, "panel3").Visible);
             Assert.True(OpenFormsChecker.LibrariesInstance.Visible);
+            Assert.Equal("측정 결과", OpenFormsChecker.LibrariesInstance.tabControl1.TabPages[1].Text);
             Assert.True(form.CameraWindow.Visible);
             Assert.True(form.CameraWindow.panel1.Visible);
             Assert.True(Get<FormAlert>(form, "alertForm").IsDisposed);
