@@ -2201,8 +2201,8 @@ namespace Obvaza
             // EncoderParameters() with no count holds one slot, so only index 0 may be filled
             // here.
             encoderParams.Param[0] = parameter;
-            // The file is opened by the framework, which resolves the backslash-joined paths of
-            // the picture and temp folders on every platform.
+            // The file is opened here rather than by GDI+, so that the backslash-joined paths of
+            // the picture and temp folders also resolve under Mono (with MONO_IOMAP).
             using (FileStream stream = File.Create(fileName))
             {
                 image.Save(stream, encoder, encoderParams);

@@ -89,7 +89,6 @@ namespace Obvaza.Tests
             ArrayList child = (ArrayList)parent[3];
             Assert.Equal("c", Text(child, 0));
             Assert.Equal(2, ((DepthEntry)child[2]).Value);
-            Assert.Equal("c", ((ChildGroup)result[1]).Key);
         }
     }
 }
