@@ -47,24 +47,15 @@ namespace DirectShowLib
         ClipChildren = 0x02000000
     }
 
-    /// <summary>A GUID that may be null where DirectShow takes an optional GUID pointer.</summary>
+    /// <summary>
+    /// A GUID that may be null where DirectShow takes an optional GUID pointer. The stand-in
+    /// graph connects every stream the same way, so the value is not kept.
+    /// </summary>
     public class DsGuid
     {
-        private readonly Guid guid;
-
-        public DsGuid(Guid g)
-        {
-            this.guid = g;
-        }
-
         public static implicit operator DsGuid(Guid g)
         {
-            return new DsGuid(g);
-        }
-
-        public static implicit operator Guid(DsGuid g)
-        {
-            return g == null ? Guid.Empty : g.guid;
+            return new DsGuid();
         }
     }
 
