@@ -77,7 +77,7 @@ namespace Obvaza
 				PubCapture.SelectedSize = 6;
 			}
 			PubCapture.ApplyResolution();
-			base.Visible = false;
+			base.DialogResult = DialogResult.OK;
 			// Stored as text under [program] size_type, so the saved value is the index 1 to 6,
 			// not a width.
 			this.settingsFile.method_0("program", "size_type", Convert.ToString(PubCapture.SelectedSize));
@@ -94,7 +94,7 @@ namespace Obvaza
 
 		private void button2_Click(object sender, EventArgs e)
 		{
-			base.Visible = false;
+			base.DialogResult = DialogResult.Cancel;
 		}
 
 		private void InitializeComponent()

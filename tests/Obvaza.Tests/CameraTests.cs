@@ -94,6 +94,7 @@ namespace Obvaza.Tests
 
             PressTool(form, "OpenVideo");
 
+            Assert.True(form.Enabled);
             Assert.Contains("size_type=4", File.ReadAllLines("Settings.ini"));
             Assert.Equal(new Size(2048, 1536), new Size(PubCapture.ResultWidth, PubCapture.ResultHeight));
             Assert.NotSame(first, form.CameraWindow);
