@@ -1722,12 +1722,12 @@ namespace Obvaza
 
         /// <summary>
         /// Export is allowed for any non-camera document, when there is no Play button, or when the
-        /// Play button shows the localized "Play" text while a camera window exists. Otherwise it
-        /// asks the user to measure first.
+        /// Play button shows "동영상 재생" (the literal TogglePlayback writes in every language, so the
+        /// frame is frozen) while a camera window exists. Otherwise it asks the user to measure first.
         /// </summary>
         private bool CanExport()
         {
-            if ((DocumentCache.string_0 != "Camera") || !this.toolButtons.Contains("Play") || ((((ToolStripButton)this.toolButtons["Play"]).Text == Localizer.SelectLocalized("Play", "播放", "播放", "동영상 재생")) && (this.CameraWindow != null)))
+            if ((DocumentCache.string_0 != "Camera") || !this.toolButtons.Contains("Play") || ((((ToolStripButton)this.toolButtons["Play"]).Text == "동영상 재생") && (this.CameraWindow != null)))
             {
                 return true;
             }

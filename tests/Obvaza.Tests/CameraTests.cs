@@ -58,6 +58,10 @@ namespace Obvaza.Tests
             form.CameraWindow.panel2.Refresh();
 
             Assert.Contains("Straight Line\tpix\t500.000", ReportRows());
+            string excel = Path.Combine(this.WorkDir, "camera.xls");
+            AnswerFileDialog(excel);
+            PressTool(form, "OutExcel");
+            Assert.Contains("Straight Line\tpix\t500.000", File.ReadAllLines(excel));
             string document = Path.Combine(this.WorkDir, "camera.doc");
             form.ExportWordDocument(document);
             Assert.Contains("Project: real time measure", File.ReadAllLines(document));
