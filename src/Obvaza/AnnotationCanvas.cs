@@ -1458,14 +1458,14 @@ internal class AnnotationCanvas
 									parallel.VertexPoint = new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y);
 									parallel.ComputeAngle();
 									// The same split as for the point-to-line case, using the
-									// distance parallel.ComputeAngle stored in double_0. The second
+									// distance parallel.ComputeAngle stored in Angle. The second
 									// line is the first line shifted by this offset.
 									var offsetY = Math.Sqrt(parallel.Angle * parallel.Angle / (1.0 + AngleCalculator.LineSlope * AngleCalculator.LineSlope));
 									var offsetX = AngleCalculator.LineSlope * offsetY;
 									parallel.AnchorPoint = new Point(parallel.StartPoint.X - (int)(AngleCalculator.LineSide * offsetX), parallel.StartPoint.Y + (int)(AngleCalculator.LineSide * offsetY));
 									parallel.HandlePoint = new Point(parallel.EndPoint.X - (int)(AngleCalculator.LineSide * offsetX), parallel.EndPoint.Y + (int)(AngleCalculator.LineSide * offsetY));
 									// The measuring segment starts at the clicked point and is
-									// shifted by the vector from point_3 to point_2, so it runs
+									// shifted by the vector from HandlePoint to EndPoint, so it runs
 									// across to the first line.
 									parallel.CursorPoint = new Point(parallel.VertexPoint.X + parallel.EndPoint.X - parallel.HandlePoint.X, parallel.VertexPoint.Y + parallel.EndPoint.Y - parallel.HandlePoint.Y);
 									var finished = new ShapeEntry(DrawingSettings.string_1, parallel);
@@ -1892,9 +1892,9 @@ internal class AnnotationCanvas
 	private bool ShouldRefreshLists()
 	{
 		// Lists are rebuilt only when this canvas's ImagePath matches DocumentCache.string_0 and
-		// the shape count differs from the count recorded at the end of the last paint, or when
+		// either the shape count differs from the count recorded at the end of the last paint or
 		// ForceRefresh is set. ForceRefresh is cleared at the end of the paint, so one request
-		// forces exactly one whole rebuild.
+		// forces exactly one whole rebuild, of the current document only.
 		if (DocumentCache.string_0 != ImagePath || (DocumentCache.int_0 == Document.arrayList_0.Count && !ForceRefresh))
 		{
 			return false;

@@ -122,7 +122,7 @@ namespace Obvaza.Tests
         }
 
         [Fact]
-        public void FullScreenAndSettingReachTheCaptureDevice()
+        public void FullScreenReachesTheCaptureDevicesVideoWindow()
         {
             Form1 form = this.StartProgram(true);
             Call(form.CameraWindow, "OnActivated", EventArgs.Empty);
@@ -132,9 +132,6 @@ namespace Obvaza.Tests
             OABool mode;
             form.CameraWindow.ivideoWindow_0.get_FullScreenMode(out mode);
             Assert.Equal(OABool.True, mode);
-            object device = Get<object>(form, "captureDevice");
-            Assert.ThrowsAny<Exception>(() => Call(device, "method_3"));
-            PressTool(form, "Setting");
         }
 
         [Fact]

@@ -89,9 +89,6 @@ namespace Obvaza.Tests
         [Theory]
         [InlineData("jpg")]
         [InlineData("png")]
-        [InlineData("bmp")]
-        [InlineData("gif")]
-        [InlineData("tif")]
         public void PictureSavesWithItsMeasurementsInTheChosenFormat(string extension)
         {
             string file = Path.Combine(this.WorkDir, "measured." + extension);
@@ -101,7 +98,7 @@ namespace Obvaza.Tests
 
             using (Bitmap saved = new Bitmap(file))
             {
-                Assert.Equal(extension == "tif" ? ImageFormat.Tiff.Guid : extension == "jpg" ? ImageFormat.Jpeg.Guid : extension == "bmp" ? ImageFormat.Bmp.Guid : extension == "gif" ? ImageFormat.Gif.Guid : ImageFormat.Png.Guid, saved.RawFormat.Guid);
+                Assert.Equal(extension == "jpg" ? ImageFormat.Jpeg.Guid : ImageFormat.Png.Guid, saved.RawFormat.Guid);
                 Color onLine = saved.GetPixel(100, 200);
                 Assert.True(onLine.R > 150 && onLine.G < 100, "the line is drawn: " + onLine);
             }

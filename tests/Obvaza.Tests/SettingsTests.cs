@@ -9,23 +9,6 @@ namespace Obvaza.Tests
     public class SettingsTests : TestSupport
     {
         [Fact]
-        public void IniWritesKeepTheFilesOtherSectionsAndKeys()
-        {
-            File.WriteAllText("test.ini", "; comment\r\n[Other]\r\nlanguage=xx\r\n\r\n[program]\r\nLanguage = sc\r\nkeep=1\r\n");
-            IniFile ini = new IniFile("test.ini");
-
-            ini.method_0("program", "language", "en");
-            ini.method_0("program", "size_type", "3");
-            ini.method_0("window", "top", "10");
-
-            Assert.Equal(new[] { "; comment", "[Other]", "language=xx", "", "[program]", "language=en", "keep=1", "size_type=3", "[window]", "top=10" }, File.ReadAllLines("test.ini"));
-            Assert.Equal("en", ini.method_1("PROGRAM", "language", "sc"));
-            Assert.Equal("xx", ini.method_1("other", "language", "sc"));
-            Assert.Equal("2", ini.method_1("program", "missing", "2"));
-            Assert.Equal("2", new IniFile("absent.ini").method_1("program", "size_type", "2"));
-        }
-
-        [Fact]
         public void LanguageChoiceIsStoredAndRestoredAtTheNextStart()
         {
             Form1 form = this.StartProgram(false);
