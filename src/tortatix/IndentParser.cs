@@ -85,7 +85,9 @@ namespace tortatix
 			{
 				return;
 			}
-			if (parent.Count == 0)
+			// A parent without entries yet, or an entry without children yet (its last item is
+			// its depth), takes the entry as its first child.
+			if (parent.Count == 0 || parent[parent.Count - 1].GetType().ToString().IndexOf("ArrayList") < 0)
 			{
 				parent.Add(entry);
 				return;
@@ -121,8 +123,9 @@ namespace tortatix
 					parent.Add(new ChildGroup(lastKey, last));
 					return;
 				}
-				ArrayList child = (ArrayList)parent[parent.Count - 1];
-				if (child[2].GetType().ToString().IndexOf("ArrayList") > 0)
+				// child is the last entry already nested under last, if there is one.
+				ArrayList child = last[last.Count - 1] as ArrayList;
+				if (child != null)
 				{
 					int childDepth = 0;
 					string childKey = "";
@@ -140,27 +143,22 @@ namespace tortatix
 					if (childDepth == entryDepth)
 					{
 						last.Add(entry);
-						parent.Add(new ChildGroup(childKey, last));
 						return;
 					}
 					if (childDepth < entryDepth)
 					{
 						IndentParser.InsertNested(ref child, ref entry);
-						last.Add(new ChildGroup(childKey, child));
-						parent.Add(new ChildGroup(lastKey, last));
 						return;
 					}
 					if (childDepth > entryDepth)
 					{
 						last.Add(entry);
-						parent.Add(new ChildGroup(lastKey, last));
 						return;
 					}
 				}
 				else
 				{
 					last.Add(entry);
-					parent.Add(new ChildGroup(entryKey, last));
 				}
 				return;
 			}

@@ -65,13 +65,17 @@ namespace Obvaza.Tests
         [Fact]
         public void ParserPutsAnIndentedLineUnderTheEntryAbove()
         {
-            ArrayList result = IndentParser.ParseIndented("a: 1\n  c: 3");
+            ArrayList result = IndentParser.ParseIndented("a: 1\n  c: 3\n  d: 4\n    e: 5");
 
+            Assert.Single(result);
             ArrayList parent = (ArrayList)result[0];
-            Assert.Equal(4, parent.Count);
+            Assert.Equal(5, parent.Count);
             ArrayList child = (ArrayList)parent[3];
             Assert.Equal("c", Text(child, 0));
             Assert.Equal(2, ((DepthEntry)child[2]).Value);
+            ArrayList second = (ArrayList)parent[4];
+            Assert.Equal("d", Text(second, 0));
+            Assert.Equal("e", Text((ArrayList)second[3], 0));
         }
     }
 }
