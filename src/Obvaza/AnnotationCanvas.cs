@@ -298,8 +298,11 @@ internal class AnnotationCanvas
 				}
 				else if (ImagePath != null)
 				{
+					// The file's bitmap is released once resized, so the file is not held open.
 					SourceBitmap = new Bitmap(ImagePath);
+					var fileBitmap = SourceBitmap;
 					ResizeBitmap();
+					fileBitmap.Dispose();
 					panel_0.Width = SourceBitmap.Width;
 					pictureBox_0.Width = SourceBitmap.Width;
 					panel_0.Height = SourceBitmap.Height;
@@ -307,7 +310,11 @@ internal class AnnotationCanvas
 				}
 			}
 			// Each paint starts from a fresh copy of the thumbnail, so shapes are drawn once per
-			// paint and never pile up on ThumbnailImage itself.
+			// paint and never pile up on ThumbnailImage itself. The previous copy is released.
+			if (RenderedImage != null)
+			{
+				RenderedImage.Dispose();
+			}
 			RenderedImage = (Image)ThumbnailImage.Clone();
 			var imageGraphics = Graphics.FromImage(RenderedImage);
 			var pending = DrawingSettings.class1_0;
@@ -785,9 +792,9 @@ internal class AnnotationCanvas
 					}
 					if (entry.string_0 != previousType)
 					{
-						DrawingSettings.string_3 = DrawingSettings.string_3 + "\r\n" + Localizer.Translate("模式") + "\t" + Localizer.Translate("单位") + "\t" + Localizer.Translate("角度") + "\r\n";
+						DrawingSettings.string_3 = DrawingSettings.string_3 + "\r\n" + Localizer.Translate("模式") + "\t" + Localizer.Translate("单位") + "\t" + Localizer.Translate("角度") + "\t" + Localizer.Translate("单位") + "\t" + Localizer.Translate("半径") + "\t" + Localizer.Translate("弧长") + "\r\n";
 					}
-					DrawingSettings.string_3 = DrawingSettings.string_3 + Localizer.Translate("角度") + "\t" + Localizer.Translate("度(°)") + "\t" + sweepText + "\r\n";
+					DrawingSettings.string_3 = DrawingSettings.string_3 + Localizer.Translate("圆弧") + "\t" + Localizer.Translate("度(°)") + "\t" + sweepText + "\t" + CalibrateAdd.string_2 + "\t" + radiusText + "\t" + arcLengthText + "\r\n";
 					break;
 				}
 				case "Distance":
@@ -1039,8 +1046,13 @@ internal class AnnotationCanvas
 				// Every child control of the picture box is cast to Label, so only labels may be
 				// added to it.
 				var label = (Label)pictureBox_0.Controls[i];
-				imageGraphics.DrawString(label.Text, new Font("Arial", label.Font.Size, FontStyle.Bold), new SolidBrush(label.ForeColor), label.Left, label.Top);
+				using (var font = new Font("Arial", label.Font.Size, FontStyle.Bold))
+				using (var brush = new SolidBrush(label.ForeColor))
+				{
+					imageGraphics.DrawString(label.Text, font, brush, label.Left, label.Top);
+				}
 			}
+			imageGraphics.Dispose();
 		}
 		catch (Exception)
 		{
@@ -1149,6 +1161,7 @@ internal class AnnotationCanvas
 									angle.pen_1 = DrawingSettings.pen_1.Clone() as Pen;
 								}
 								angle.point_0 = new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y);
+								pending.string_0 = DrawingSettings.string_1;
 								pending.object_0 = angle;
 							}
 						}
@@ -1202,10 +1215,10 @@ internal class AnnotationCanvas
 									arc.point_3 = center;
 									var limit = 500;
 									// The arc is finished only when the computed center lies
-									// within ±500 px. Otherwise this click is dropped, and the
-									// shape stays pending with point_2 overwritten by the next
-									// click.
-									if (center.X > -500 && center.X < limit && (center.Y > -limit && center.Y < limit))
+									// within 500 px of the image. Otherwise this click is dropped,
+									// and the shape stays pending with point_2 overwritten by the
+									// next click.
+									if (center.X > -limit && center.X < ImageWidth + limit && (center.Y > -limit && center.Y < ImageHeight + limit))
 									{
 										panel_0.Refresh();
 										DrawArc(ref arc, graphics);
@@ -1236,6 +1249,7 @@ internal class AnnotationCanvas
 									arc.pen_1 = DrawingSettings.pen_1.Clone() as Pen;
 								}
 								arc.point_0 = new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y);
+								pending.string_0 = DrawingSettings.string_1;
 								pending.object_0 = arc;
 							}
 						}
@@ -1309,6 +1323,7 @@ internal class AnnotationCanvas
 									distance.pen_1 = DrawingSettings.pen_1.Clone() as Pen;
 								}
 								distance.point_0 = new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y);
+								pending.string_0 = DrawingSettings.string_1;
 								pending.object_0 = distance;
 							}
 						}
@@ -1417,10 +1432,11 @@ internal class AnnotationCanvas
 									// the slope in AngleCalculator.LineSlope, with
 									// AngleCalculator.LineSide giving the direction. Example: a
 									// distance of 10 and a slope of 0.75 give offsetY = √(100 /
-									// 1.5625) = 8 and offsetX = 6. These static fields are read
-									// right after the calls above, so the calls must stay first.
+									// 1.5625) = 8 and offsetX = 6; a vertical line's infinite
+									// slope puts the whole distance into X. These static fields are
+									// read right after the calls above, so the calls must stay first.
 									var offsetY = Math.Sqrt(lineDistance * lineDistance / (1.0 + AngleCalculator.LineSlope * AngleCalculator.LineSlope));
-									var offsetX = AngleCalculator.LineSlope * offsetY;
+									var offsetX = double.IsInfinity(AngleCalculator.LineSlope) ? lineDistance : AngleCalculator.LineSlope * offsetY;
 									// The foot point is the vertex moved by the perpendicular
 									// offset toward the line, so that the segment drawn from the
 									// vertex marks the distance.
@@ -1461,7 +1477,7 @@ internal class AnnotationCanvas
 									// distance parallel.ComputeAngle stored in Angle. The second
 									// line is the first line shifted by this offset.
 									var offsetY = Math.Sqrt(parallel.Angle * parallel.Angle / (1.0 + AngleCalculator.LineSlope * AngleCalculator.LineSlope));
-									var offsetX = AngleCalculator.LineSlope * offsetY;
+									var offsetX = double.IsInfinity(AngleCalculator.LineSlope) ? parallel.Angle : AngleCalculator.LineSlope * offsetY;
 									parallel.AnchorPoint = new Point(parallel.StartPoint.X - (int)(AngleCalculator.LineSide * offsetX), parallel.StartPoint.Y + (int)(AngleCalculator.LineSide * offsetY));
 									parallel.HandlePoint = new Point(parallel.EndPoint.X - (int)(AngleCalculator.LineSide * offsetX), parallel.EndPoint.Y + (int)(AngleCalculator.LineSide * offsetY));
 									// The measuring segment starts at the clicked point and is
@@ -1584,7 +1600,11 @@ internal class AnnotationCanvas
 						pictureBox_0.Refresh();
 						graphics_1.DrawLine(DrawingSettings.pen_0, MouseDownPoint, new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y));
 						var text = string.Format("{0:0.00}", GetDistance(MouseDownPoint, new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y))) + Localizer.SelectLocalized("Pixel", "像素", "像素", "Pixel");
-						graphics_1.DrawString(text, new Font("Arial", 12f, FontStyle.Bold), new SolidBrush(DrawingSettings.color_1), (MouseDownPoint.X + mouseEventArgs_0.X) / 2, (MouseDownPoint.Y + mouseEventArgs_0.Y) / 2);
+						using (var font = new Font("Arial", 12f, FontStyle.Bold))
+						using (var brush = new SolidBrush(DrawingSettings.color_1))
+						{
+							graphics_1.DrawString(text, font, brush, (MouseDownPoint.X + mouseEventArgs_0.X) / 2, (MouseDownPoint.Y + mouseEventArgs_0.Y) / 2);
+						}
 					}
 				}
 				else if (tool == "Parallel")
@@ -1596,7 +1616,7 @@ internal class AnnotationCanvas
 						{
 							var lineDistance = AngleCalculator.DistanceToLine(parallel.StartPoint, parallel.EndPoint, new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y));
 							var offsetY = Math.Sqrt(lineDistance * lineDistance / (1.0 + AngleCalculator.LineSlope * AngleCalculator.LineSlope));
-							var offsetX = AngleCalculator.LineSlope * offsetY;
+							var offsetX = double.IsInfinity(AngleCalculator.LineSlope) ? lineDistance : AngleCalculator.LineSlope * offsetY;
 							panel_0.Refresh();
 							graphics_1.DrawLine(parallel.BackPen, parallel.StartPoint, parallel.EndPoint);
 							parallel.AnchorPoint = new Point(parallel.StartPoint.X - (int)(AngleCalculator.LineSide * offsetX), parallel.StartPoint.Y + (int)(AngleCalculator.LineSide * offsetY));
@@ -1615,7 +1635,7 @@ internal class AnnotationCanvas
 				}
 				else if (tool == "Angle")
 				{
-					if (pending != null && pending.object_0 != null)
+					if (pending != null && pending.string_0 == "Angle" && pending.object_0 != null)
 					{
 						var angle = (AngleShape)pending.object_0;
 						if (angle.point_0 != Point.Empty && angle.point_1 != Point.Empty)
@@ -1626,7 +1646,7 @@ internal class AnnotationCanvas
 						}
 					}
 				}
-				else if (tool == "Arc" && pending != null && pending.object_0 != null)
+				else if (tool == "Arc" && pending != null && pending.string_0 == "Arc" && pending.object_0 != null)
 				{
 					var arc = (ArcShape)pending.object_0;
 					if (arc.point_0 != Point.Empty && arc.point_1 != Point.Empty)
@@ -1635,9 +1655,9 @@ internal class AnnotationCanvas
 						var center = ArcShape.smethod_0(arc.point_0, arc.point_1, arc.point_2);
 						arc.point_3 = center;
 						var limit = 500;
-						// The preview is drawn only for centers within ±500 px, the same bound
-						// that decides whether a click finishes the arc.
-						if (center.X > -500 && center.X < limit && (center.Y > -limit && center.Y < limit))
+						// The preview is drawn only for centers within 500 px of the image, the
+						// same bound that decides whether a click finishes the arc.
+						if (center.X > -limit && center.X < ImageWidth + limit && (center.Y > -limit && center.Y < ImageHeight + limit))
 						{
 							panel_0.Refresh();
 							DrawArc(ref arc, graphics_1);
@@ -1663,7 +1683,11 @@ internal class AnnotationCanvas
 				pictureBox_0.Refresh();
 				graphics_1.DrawLine(DrawingSettings.pen_0, MouseDownPoint, new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y));
 				var text = string.Format("{0:0.00}", GetDistance(MouseDownPoint, new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y))) + Localizer.SelectLocalized("Pixel", "像素", "像素", "Pixel");
-				graphics_1.DrawString(text, new Font("Arial", 12f, FontStyle.Bold), new SolidBrush(DrawingSettings.color_1), (MouseDownPoint.X + mouseEventArgs_0.X) / 2, (MouseDownPoint.Y + mouseEventArgs_0.Y) / 2);
+				using (var font = new Font("Arial", 12f, FontStyle.Bold))
+				using (var brush = new SolidBrush(DrawingSettings.color_1))
+				{
+					graphics_1.DrawString(text, font, brush, (MouseDownPoint.X + mouseEventArgs_0.X) / 2, (MouseDownPoint.Y + mouseEventArgs_0.Y) / 2);
+				}
 				return;
 			}
 			case "PointLine":

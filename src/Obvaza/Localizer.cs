@@ -100,7 +100,7 @@ namespace Obvaza
 			Localizer.AddTerm("度(°)", "Degree");
 			Localizer.AddTerm("圆弧", "Arc");
 			Localizer.AddTerm("弧度", "Arcuate");
-			Localizer.AddTerm("弧长", "Radian");
+			Localizer.AddTerm("弧长", "Arc Length");
 			Localizer.AddTerm("点距", "Distance");
 			Localizer.AddTerm("圆形标注", "Cricle Label");
 			Localizer.AddTerm("方形标注", "Square Label");

@@ -103,10 +103,15 @@ namespace Obvaza
             {
                 DocumentCache.sortedList_0.Remove(this.FileName);
             }
-            // The canvas drops its image references here before this window lets go of it.
-            this.Canvas.ImagePath = null;
-            this.Canvas.SourceBitmap = null;
-            this.Canvas = null;
+            // The canvas drops its image references here before this window lets go of it. A
+            // window without a canvas, or one already closed, has none to drop.
+            bool hasCanvas = this.Canvas != null;
+            if (hasCanvas)
+            {
+                this.Canvas.ImagePath = null;
+                this.Canvas.SourceBitmap = null;
+                this.Canvas = null;
+            }
         }
 
         private void Picture_Load(object sender, EventArgs e)
@@ -141,9 +146,10 @@ namespace Obvaza
         private void pictureBox1_MouseMove(object sender, MouseEventArgs e)
         {
             // A new Graphics is made on every move, so drawing goes straight onto the picture box
-            // outside Paint.
+            // outside Paint; it is released after the move is handled.
             Graphics graphics = this.pictureBox1.CreateGraphics();
             this.Canvas.HandleMouseMove(sender, e, ref graphics, ref this.panel2, ref this.pictureBox1);
+            graphics.Dispose();
         }
 
         private void pictureBox1_MouseUp(object sender, MouseEventArgs e)

@@ -95,7 +95,10 @@ namespace Obvaza.Tests
         [Fact]
         public void ClickToolsMeasureAngleArcAndDistance()
         {
+            this.Use("PointLine");
+            Drag(this.picture, 100, 400, 500, 400);
             this.Use("Angle");
+            Mouse(this.picture.pictureBox1, "MouseMove", MouseButtons.None, 200, 200);
             Click(this.picture, 300, 100);
             Click(this.picture, 100, 300);
             Click(this.picture, 100, 100);
@@ -103,6 +106,8 @@ namespace Obvaza.Tests
             Click(this.picture, 400, 250);
             Click(this.picture, 300, 150);
             Click(this.picture, 360, 170);
+            this.Use("Angle");
+            Click(this.picture, 50, 50);
             this.Use("Distance");
             Click(this.picture, 100, 100);
             Click(this.picture, 400, 500);
@@ -112,7 +117,7 @@ namespace Obvaza.Tests
             Assert.Contains("Angle\tDegree\t90.000", rows);
             Assert.Contains("Distance\tpix\t500.000", rows);
             Assert.Contains("Radius 100.000 100", DetailRows());
-            Assert.Contains("Radian 157.080 157", DetailRows());
+            Assert.Contains("Arc Length 157.080 157", DetailRows());
         }
 
         [Fact]
@@ -125,9 +130,14 @@ namespace Obvaza.Tests
             Click(this.picture, 400, 250);
             Click(this.picture, 300, 150);
             Click(this.picture, 240, 330);
+            Click(this.picture, 600, 240);
+            Click(this.picture, 550, 190);
+            Click(this.picture, 580, 200);
             this.picture.panel2.Refresh();
 
-            Assert.Contains("Angle\tDegree\t270.000", ReportRows());
+            string[] rows = ReportRows();
+            Assert.Contains("Arc\tDegree\t270.000\tpix\t100.000\t471.239", rows);
+            Assert.Contains("Arc\tDegree\t90.000\tpix\t50.000\t78.540", rows);
         }
 
         [Fact]
@@ -139,11 +149,17 @@ namespace Obvaza.Tests
             this.Use("Parallel");
             Drag(this.picture, 100, 300, 500, 300);
             Click(this.picture, 300, 150);
+            this.Use("PointLine");
+            Drag(this.picture, 200, 100, 200, 400);
+            Click(this.picture, 260, 250);
             this.picture.panel2.Refresh();
 
             string[] rows = ReportRows();
             Assert.Contains("Dot-Line Distance\tpix\t100.000", rows);
             Assert.Contains("parallel\tpix\t150.000", rows);
+            Assert.Contains("Dot-Line Distance\tpix\t60.000", rows);
+            ShapeEntry vertical = (ShapeEntry)((DrawingSettings)DocumentCache.sortedList_1[this.picture.FileName]).arrayList_0[2];
+            Assert.Equal(new Point(200, 250), ((MeasureGraphic)vertical.object_0).CursorPoint);
         }
 
         [Fact]
