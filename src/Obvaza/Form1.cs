@@ -1175,11 +1175,12 @@ namespace Obvaza
         /// <summary>
         /// Builds the capture device for the selected size. The flag blocks re-entry while the
         /// device timer is already inside a creation. Any exception is swallowed, so the timer
-        /// simply tries again on its next tick.
+        /// simply tries again on its next tick; a device already built is kept until its first
+        /// frame arrives.
         /// </summary>
         private void CreateCaptureDevice()
         {
-            if (!this.isCreatingDevice)
+            if (!this.isCreatingDevice && (this.captureDevice == null))
             {
                 this.isCreatingDevice = true;
                 try
@@ -1198,9 +1199,7 @@ namespace Obvaza
                             break;
 
                         case 3:
-                            // The third entry passes 480 as width and 640 as height, whereas the
-                            // recorder for the same size uses 640 × 480.
-                            this.captureDevice = new CaptureDevice(480, 640, 0x18, this.CameraWindow.panel1);
+                            this.captureDevice = new CaptureDevice(640, 480, 0x18, this.CameraWindow.panel1);
                             break;
 
                         case 4:
@@ -1276,8 +1275,13 @@ namespace Obvaza
         {
             Bitmap image = sheet;
             Bitmap image2 = new Bitmap(0x20, 0x20);
-            Graphics.FromImage(image2).DrawImage(image, new Rectangle(0, 0, 0x20, 0x20), (index * 0x20), 0, 0x20, 0x20, GraphicsUnit.Pixel);
-            return image2.GetThumbnailImage(0x20, 0x20, null, IntPtr.Zero);
+            using (Graphics graphics = Graphics.FromImage(image2))
+            {
+                graphics.DrawImage(image, new Rectangle(0, 0, 0x20, 0x20), (index * 0x20), 0, 0x20, 0x20, GraphicsUnit.Pixel);
+            }
+            Image icon = image2.GetThumbnailImage(0x20, 0x20, null, IntPtr.Zero);
+            image2.Dispose();
+            return icon;
         }
 
         private void LoadToolIcons()
@@ -1362,7 +1366,7 @@ namespace Obvaza
 
         public void UpdateToolButtonFull(string buttonName, string imageKey, string text, string unused)
         {
-            this.UpdateToolButton(buttonName, null, imageKey);
+            this.UpdateToolButton(buttonName, text, imageKey);
         }
 
         /// <summary>
@@ -2359,6 +2363,15 @@ namespace Obvaza
         {
             this.ApplyLanguageTexts();
             this.BuildToolBars();
+            // The rebuilt Color and Ruler buttons take the highlight of what is on.
+            if (this.panel3.Visible)
+            {
+                this.ToggleToolHighlight("Color");
+            }
+            if (AnnotationCanvas.ShowRuler)
+            {
+                this.ToggleToolHighlight("Ruler");
+            }
             if (this.CameraWindow != null)
             {
                 this.CameraWindow.method_0();
@@ -2670,8 +2683,8 @@ namespace Obvaza
                 {
                     this.colorFront.BackColor = black;
                     DrawingSettings.color_0 = black;
-                    // Only the pen colour is updated for the front slot here. brush_0 keeps its
-                    // old colour, unlike in colorFront_MouseDown.
+                    // The brush is replaced as in colorFront_MouseDown.
+                    DrawingSettings.brush_0 = new SolidBrush(black);
                     DrawingSettings.pen_0.Color = black;
                 }
                 else

@@ -204,6 +204,13 @@ namespace Obvaza
                 // to it.
                 Marshal.ThrowExceptionForHR(writer.ConfigureFilterUsingProfileGuid(guid));
             }
+            catch
+            {
+                // The caller never receives a writer that failed here, so it is released now.
+                Marshal.ReleaseComObject(ppf);
+
+                throw;
+            }
             finally
             {
                 Marshal.ReleaseComObject(sink);

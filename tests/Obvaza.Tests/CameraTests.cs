@@ -103,8 +103,21 @@ namespace Obvaza.Tests
             Assert.Equal(new Size(2048, 1536), new Size(PubCapture.ResultWidth, PubCapture.ResultHeight));
             Assert.NotSame(first, form.CameraWindow);
             Assert.True(PumpUntil(() => Get<object>(form, "captureDevice") != null));
-            object device = Get<object>(form, "captureDevice");
-            Assert.Equal(new Size(1280, 960), new Size((int)device.GetType().GetProperty("Int32_0").GetValue(device), (int)device.GetType().GetProperty("Int32_1").GetValue(device)));
+            Func<Size> frame = () =>
+            {
+                object device = Get<object>(form, "captureDevice");
+                return new Size((int)device.GetType().GetProperty("Int32_0").GetValue(device), (int)device.GetType().GetProperty("Int32_1").GetValue(device));
+            };
+            Assert.Equal(new Size(1280, 960), frame());
+
+            AnswerModal(dialog =>
+            {
+                Get<RadioButton>(dialog, "radioButton3").Checked = true;
+                Get<Button>(dialog, "button1").PerformClick();
+            }, typeof(PubCapture));
+            PressTool(form, "OpenVideo");
+            Assert.True(PumpUntil(() => Get<object>(form, "captureDevice") != null));
+            Assert.Equal(new Size(640, 480), frame());
         }
 
         [Fact]
