@@ -74,7 +74,6 @@ namespace tortatix
 		private static void InsertNested(ref ArrayList parent, ref ArrayList entry)
 		{
 			int entryDepth = ((DepthEntry)entry[2]).Value;
-			string entryKey = ((KeyValueEntry)entry[0]).Value;
 			int parentDepth = 0;
 			if (parent.Count > 2 && parent[2].GetType().ToString().IndexOf("DepthEntry") > 0)
 			{
@@ -128,13 +127,8 @@ namespace tortatix
 				if (child != null)
 				{
 					int childDepth = 0;
-					string childKey = "";
 					if (child.Count > 2)
 					{
-						if (child[0].GetType().ToString().IndexOf("KeyValueEntry") > 0)
-						{
-							childKey = ((KeyValueEntry)child[0]).Value;
-						}
 						if (child[2].GetType().ToString().IndexOf("DepthEntry") > 0)
 						{
 							childDepth = ((DepthEntry)child[2]).Value;
