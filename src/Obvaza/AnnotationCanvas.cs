@@ -50,7 +50,7 @@ internal class AnnotationCanvas
 
 	public AnnotationCanvas(string in_fileName)
 	{
-		Document.string_0 = in_fileName;
+		Document.DocumentName = in_fileName;
 		// Registers this document under its file name. A later canvas with the same name replaces
 		// the entry.
 		DocumentCache.sortedList_1[in_fileName] = Document;
@@ -63,10 +63,10 @@ internal class AnnotationCanvas
 
 	private void FinishBreakLine(ref Panel panel)
 	{
-		BreakLineShape shape = new BreakLineShape(DrawingSettings.pen_0.Clone() as Pen, DrawingSettings.pen_1.Clone() as Pen, DrawingSettings.dashStyle_0, CurrentPoints.Clone() as ArrayList);
-		Document.arrayList_0.Add(new ShapeEntry("BreakLine", shape));
+		BreakLineShape shape = new BreakLineShape(DrawingSettings.FrontPen.Clone() as Pen, DrawingSettings.BackPen.Clone() as Pen, DrawingSettings.PenDashStyle, CurrentPoints.Clone() as ArrayList);
+		Document.Shapes.Add(new ShapeEntry("BreakLine", shape));
 		CurrentPoints.Clear();
-		DrawingSettings.class1_0 = null;
+		DrawingSettings.PendingShape = null;
 		panel.Refresh();
 	}
 
@@ -75,7 +75,7 @@ internal class AnnotationCanvas
 		graphics.DrawString(Convert.ToString(label.Radius), label.LabelFont, label.FillBrush, label.Offset.X, label.Offset.Y);
 		// The square's side is the text width plus 12, centered on the origin.
 		var size = label.Thickness + 12;
-		graphics.DrawRectangle(DrawingSettings.pen_1, label.Origin.X - (size / 2), label.Origin.Y - (size / 2), size, size);
+		graphics.DrawRectangle(DrawingSettings.BackPen, label.Origin.X - (size / 2), label.Origin.Y - (size / 2), size, size);
 	}
 
 	private void DrawRhombusLabel(ShapeDrawCache label, Graphics graphics)
@@ -133,7 +133,7 @@ internal class AnnotationCanvas
 		// Copies a 60×60 source area centered on the cursor into a 120×120 box, giving a 2× zoom.
 		// It reads SourceBitmap, so shapes already drawn do not appear in the magnifier.
 		graphics.DrawImage(SourceBitmap, new Rectangle(e.X - 60, e.Y - 60, 120, 120), new Rectangle(e.X - 30, e.Y - 30, 60, 60), GraphicsUnit.Pixel);
-		graphics.DrawRectangle(DrawingSettings.pen_1, e.X - 60, e.Y - 60, 120, 120);
+		graphics.DrawRectangle(DrawingSettings.BackPen, e.X - 60, e.Y - 60, 120, 120);
 	}
 
 	public void DrawText(ref Graphics graphics_1, ref TextLabel class21_0)
@@ -149,7 +149,7 @@ internal class AnnotationCanvas
 		var majorTick = 15;
 		var middleTick = 10;
 		var minorTick = 5;
-		graphics.DrawLine(DrawingSettings.pen_0, new Point(0, 0), new Point(panel.Width, 0));
+		graphics.DrawLine(DrawingSettings.FrontPen, new Point(0, 0), new Point(panel.Width, 0));
 		// Minor ticks fall every 10 px, middle ticks every 50 and major ticks every 100. Zero is
 		// skipped, so the corners carry no tick.
 		for (var i = 0; i <= panel.Width; i += 10)
@@ -158,7 +158,7 @@ internal class AnnotationCanvas
 			{
 				if (i % 100 == 0)
 				{
-					graphics.DrawLine(DrawingSettings.pen_0, new Point(i, 0), new Point(i, majorTick));
+					graphics.DrawLine(DrawingSettings.FrontPen, new Point(i, 0), new Point(i, majorTick));
 					// No label is drawn within 30 px of the far edge, so text is not cut off.
 					if (panel.Width - i > 30)
 					{
@@ -167,23 +167,23 @@ internal class AnnotationCanvas
 				}
 				else if (i % 50 == 0)
 				{
-					graphics.DrawLine(DrawingSettings.pen_0, new Point(i, 0), new Point(i, middleTick));
+					graphics.DrawLine(DrawingSettings.FrontPen, new Point(i, 0), new Point(i, middleTick));
 					if (panel.Width - i > 30)
 					{
 						DrawRulerLabel(ref graphics, new Point(i, middleTick), string.Format("{0:0.00}", scale * i), "top");
 					}
 				}
-				graphics.DrawLine(DrawingSettings.pen_0, new Point(i, 0), new Point(i, minorTick));
+				graphics.DrawLine(DrawingSettings.FrontPen, new Point(i, 0), new Point(i, minorTick));
 			}
 		}
-		graphics.DrawLine(DrawingSettings.pen_0, new Point(0, panel.Height), new Point(panel.Width, panel.Height));
+		graphics.DrawLine(DrawingSettings.FrontPen, new Point(0, panel.Height), new Point(panel.Width, panel.Height));
 		for (var i = 0; i <= panel.Width; i += 10)
 		{
 			if (i > 0)
 			{
 				if (i % 100 == 0)
 				{
-					graphics.DrawLine(DrawingSettings.pen_0, new Point(i, panel.Height), new Point(i, panel.Height - majorTick));
+					graphics.DrawLine(DrawingSettings.FrontPen, new Point(i, panel.Height), new Point(i, panel.Height - majorTick));
 					if (panel.Width - i > 30)
 					{
 						// The bottom and right rulers show raw pixels, while the top and left
@@ -193,23 +193,23 @@ internal class AnnotationCanvas
 				}
 				else if (i % 50 == 0)
 				{
-					graphics.DrawLine(DrawingSettings.pen_0, new Point(i, panel.Height), new Point(i, panel.Height - middleTick));
+					graphics.DrawLine(DrawingSettings.FrontPen, new Point(i, panel.Height), new Point(i, panel.Height - middleTick));
 					if (panel.Width - i > 30)
 					{
 						DrawRulerLabel(ref graphics, new Point(i, panel.Height - middleTick), Convert.ToString(i), "bottom");
 					}
 				}
-				graphics.DrawLine(DrawingSettings.pen_0, new Point(i, panel.Height), new Point(i, panel.Height - minorTick));
+				graphics.DrawLine(DrawingSettings.FrontPen, new Point(i, panel.Height), new Point(i, panel.Height - minorTick));
 			}
 		}
-		graphics.DrawLine(DrawingSettings.pen_0, new Point(0, 0), new Point(0, panel.Height));
+		graphics.DrawLine(DrawingSettings.FrontPen, new Point(0, 0), new Point(0, panel.Height));
 		for (var i = 0; i <= panel.Height; i += 10)
 		{
 			if (i > 0)
 			{
 				if (i % 100 == 0)
 				{
-					graphics.DrawLine(DrawingSettings.pen_0, new Point(0, i), new Point(majorTick, i));
+					graphics.DrawLine(DrawingSettings.FrontPen, new Point(0, i), new Point(majorTick, i));
 					if (panel.Height - i > 30)
 					{
 						DrawRulerLabel(ref graphics, new Point(majorTick, i), string.Format("{0:0.00}", scale * i) + CalibrateAdd.string_2, "left");
@@ -217,23 +217,23 @@ internal class AnnotationCanvas
 				}
 				else if (i % 50 == 0)
 				{
-					graphics.DrawLine(DrawingSettings.pen_0, new Point(0, i), new Point(middleTick, i));
+					graphics.DrawLine(DrawingSettings.FrontPen, new Point(0, i), new Point(middleTick, i));
 					if (panel.Height - i > 30)
 					{
 						DrawRulerLabel(ref graphics, new Point(middleTick, i), string.Format("{0:0.00}", scale * i), "left");
 					}
 				}
-				graphics.DrawLine(DrawingSettings.pen_0, new Point(0, i), new Point(minorTick, i));
+				graphics.DrawLine(DrawingSettings.FrontPen, new Point(0, i), new Point(minorTick, i));
 			}
 		}
-		graphics.DrawLine(DrawingSettings.pen_0, new Point(panel.Width, 0), new Point(panel.Width, panel.Height));
+		graphics.DrawLine(DrawingSettings.FrontPen, new Point(panel.Width, 0), new Point(panel.Width, panel.Height));
 		for (var i = 0; i <= panel.Height; i += 10)
 		{
 			if (i > 0)
 			{
 				if (i % 100 == 0)
 				{
-					graphics.DrawLine(DrawingSettings.pen_0, new Point(panel.Width, i), new Point(panel.Width - majorTick, i));
+					graphics.DrawLine(DrawingSettings.FrontPen, new Point(panel.Width, i), new Point(panel.Width - majorTick, i));
 					if (panel.Height - i > 30)
 					{
 						DrawRulerLabel(ref graphics, new Point(panel.Width - majorTick, i), Convert.ToString(i) + Localizer.SelectLocalized("Pixel", "像素", "像素", "Pixel"), "right");
@@ -241,36 +241,36 @@ internal class AnnotationCanvas
 				}
 				else if (i % 50 == 0)
 				{
-					graphics.DrawLine(DrawingSettings.pen_0, new Point(panel.Width, i), new Point(panel.Width - middleTick, i));
+					graphics.DrawLine(DrawingSettings.FrontPen, new Point(panel.Width, i), new Point(panel.Width - middleTick, i));
 					if (panel.Height - i > 30)
 					{
 						DrawRulerLabel(ref graphics, new Point(panel.Width - middleTick, i), Convert.ToString(i), "right");
 					}
 				}
-				graphics.DrawLine(DrawingSettings.pen_0, new Point(panel.Width, i), new Point(panel.Width - minorTick, i));
+				graphics.DrawLine(DrawingSettings.FrontPen, new Point(panel.Width, i), new Point(panel.Width - minorTick, i));
 			}
 		}
 	}
 
 	public void DrawRulerLabel(ref Graphics graphics_1, Point point_2, string string_1, string string_2)
 	{
-		var textSize = graphics_1.MeasureString(string_1, DrawingSettings.font_0);
+		var textSize = graphics_1.MeasureString(string_1, DrawingSettings.TextFont);
 		switch (string_2)
 		{
 		case "top":
-			graphics_1.DrawString(string_1, new Font("Arial", 8f, FontStyle.Regular), DrawingSettings.brush_0,
+			graphics_1.DrawString(string_1, new Font("Arial", 8f, FontStyle.Regular), DrawingSettings.FrontBrush,
 				point_2.X - textSize.Width / 4f, point_2.Y);
 			return;
 		case "bottom":
-			graphics_1.DrawString(string_1, new Font("Arial", 8f, FontStyle.Regular), DrawingSettings.brush_0,
+			graphics_1.DrawString(string_1, new Font("Arial", 8f, FontStyle.Regular), DrawingSettings.FrontBrush,
 				point_2.X - textSize.Width / 4f, point_2.Y - 13);
 			return;
 		case "left":
-			graphics_1.DrawString(string_1, new Font("Arial", 8f, FontStyle.Regular), DrawingSettings.brush_0,
+			graphics_1.DrawString(string_1, new Font("Arial", 8f, FontStyle.Regular), DrawingSettings.FrontBrush,
 				point_2.X + 2, point_2.Y - 6);
 			return;
 		case "right":
-			graphics_1.DrawString(string_1, new Font("Arial", 8f, FontStyle.Regular), DrawingSettings.brush_0,
+			graphics_1.DrawString(string_1, new Font("Arial", 8f, FontStyle.Regular), DrawingSettings.FrontBrush,
 				point_2.X - textSize.Width / 3f * 2f, point_2.Y - 6);
 			return;
 		default:
@@ -317,8 +317,8 @@ internal class AnnotationCanvas
 			}
 			RenderedImage = (Image)ThumbnailImage.Clone();
 			var imageGraphics = Graphics.FromImage(RenderedImage);
-			var pending = DrawingSettings.class1_0;
-			var tool = DrawingSettings.string_1;
+			var pending = DrawingSettings.PendingShape;
+			var tool = DrawingSettings.CurrentTool;
 			if (tool != null)
 			{
 				if (tool == "BreakLine")
@@ -332,7 +332,7 @@ internal class AnnotationCanvas
 							// starts the chain.
 							if (previous != Point.Empty)
 							{
-								imageGraphics.DrawLine(DrawingSettings.pen_0, previous, current);
+								imageGraphics.DrawLine(DrawingSettings.FrontPen, previous, current);
 							}
 							previous = current;
 						}
@@ -347,7 +347,7 @@ internal class AnnotationCanvas
 						{
 							if (previous != Point.Empty)
 							{
-								imageGraphics.DrawLine(DrawingSettings.pen_0, previous, current);
+								imageGraphics.DrawLine(DrawingSettings.FrontPen, previous, current);
 							}
 							previous = current;
 						}
@@ -379,12 +379,12 @@ internal class AnnotationCanvas
 			{
 				OpenFormsChecker.LibrariesInstance.listView2.Items.Clear();
 				OpenFormsChecker.LibrariesInstance.listView3.Items.Clear();
-				DrawingSettings.string_3 = "";
-				DrawingSettings.string_3 = "";
+				DrawingSettings.ReportText = "";
+				DrawingSettings.ReportText = "";
 			}
 			var previousType = "";
 			var index = 0;
-			foreach (ShapeEntry entry in Document.arrayList_0)
+			foreach (ShapeEntry entry in Document.Shapes)
 			{
 				index++;
 				// Recomputed for each entry, so a calibration change appears on the next rebuilt
@@ -428,9 +428,9 @@ internal class AnnotationCanvas
 					}
 					if (entry.string_0 != previousType)
 					{
-						DrawingSettings.string_3 = DrawingSettings.string_3 + "\r\n" + Localizer.Translate("模式") + "\t" + Localizer.Translate("单位") + "\t" + Localizer.Translate("长度") + "\r\n";
+						DrawingSettings.ReportText = DrawingSettings.ReportText + "\r\n" + Localizer.Translate("模式") + "\t" + Localizer.Translate("单位") + "\t" + Localizer.Translate("长度") + "\r\n";
 					}
-					DrawingSettings.string_3 = DrawingSettings.string_3 + Localizer.Translate("直线") + "\t" + CalibrateAdd.string_2 + "\t" + lengthText + "\r\n";
+					DrawingSettings.ReportText = DrawingSettings.ReportText + Localizer.Translate("直线") + "\t" + CalibrateAdd.string_2 + "\t" + lengthText + "\r\n";
 					break;
 				}
 				case "Ellipse":
@@ -482,9 +482,9 @@ internal class AnnotationCanvas
 					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
 					if (entry.string_0 != previousType)
 					{
-						DrawingSettings.string_3 = DrawingSettings.string_3 + "\r\n" + Localizer.Translate("模式") + "\t" + Localizer.Translate("单位") + "\t" + Localizer.Translate("长直径") + "\t" + Localizer.Translate("短直径") + "\t" + Localizer.Translate("周长") + "\t" + Localizer.Translate("面积") + "\r\n";
+						DrawingSettings.ReportText = DrawingSettings.ReportText + "\r\n" + Localizer.Translate("模式") + "\t" + Localizer.Translate("单位") + "\t" + Localizer.Translate("长直径") + "\t" + Localizer.Translate("短直径") + "\t" + Localizer.Translate("周长") + "\t" + Localizer.Translate("面积") + "\r\n";
 					}
-					DrawingSettings.string_3 = DrawingSettings.string_3 + Localizer.Translate("椭圆") + "\t" + CalibrateAdd.string_2 + "\t" + longAxisText + "\t" + shortAxisText + "\t" + perimeterText + "\t" + areaText + "\r\n";
+					DrawingSettings.ReportText = DrawingSettings.ReportText + Localizer.Translate("椭圆") + "\t" + CalibrateAdd.string_2 + "\t" + longAxisText + "\t" + shortAxisText + "\t" + perimeterText + "\t" + areaText + "\r\n";
 					break;
 				}
 				case "Rectangle":
@@ -535,9 +535,9 @@ internal class AnnotationCanvas
 					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
 					if (entry.string_0 != previousType)
 					{
-						DrawingSettings.string_3 = DrawingSettings.string_3 + "\r\n" + Localizer.Translate("模式") + "\t" + Localizer.Translate("单位") + "\t" + Localizer.Translate("宽度") + "\t" + Localizer.Translate("高度") + "\t" + Localizer.Translate("周长") + "\t" + Localizer.Translate("面积") + "\r\n";
+						DrawingSettings.ReportText = DrawingSettings.ReportText + "\r\n" + Localizer.Translate("模式") + "\t" + Localizer.Translate("单位") + "\t" + Localizer.Translate("宽度") + "\t" + Localizer.Translate("高度") + "\t" + Localizer.Translate("周长") + "\t" + Localizer.Translate("面积") + "\r\n";
 					}
-					DrawingSettings.string_3 = DrawingSettings.string_3 + Localizer.Translate("矩形") + "\t" + CalibrateAdd.string_2 + "\t" + widthText + "\t" + heightText + "\t" + perimeterText + "\t" + areaText + "\r\n";
+					DrawingSettings.ReportText = DrawingSettings.ReportText + Localizer.Translate("矩形") + "\t" + CalibrateAdd.string_2 + "\t" + widthText + "\t" + heightText + "\t" + perimeterText + "\t" + areaText + "\r\n";
 					break;
 				}
 				case "Cricle":
@@ -597,9 +597,9 @@ internal class AnnotationCanvas
 					}
 					if (entry.string_0 != previousType)
 					{
-						DrawingSettings.string_3 = DrawingSettings.string_3 + "\r\n" + Localizer.Translate("模式") + "\t" + Localizer.Translate("单位") + "\t" + Localizer.Translate("半径") + "\t" + Localizer.Translate("直径") + "\t" + Localizer.Translate("周长") + "\t" + Localizer.Translate("面积") + "\r\n";
+						DrawingSettings.ReportText = DrawingSettings.ReportText + "\r\n" + Localizer.Translate("模式") + "\t" + Localizer.Translate("单位") + "\t" + Localizer.Translate("半径") + "\t" + Localizer.Translate("直径") + "\t" + Localizer.Translate("周长") + "\t" + Localizer.Translate("面积") + "\r\n";
 					}
-					DrawingSettings.string_3 = DrawingSettings.string_3 + Localizer.Translate("圆") + "\t" + CalibrateAdd.string_2 + "\t" + radiusText + "\t" + diameterText + "\t" + perimeterText + "\t" + areaText + "\r\n";
+					DrawingSettings.ReportText = DrawingSettings.ReportText + Localizer.Translate("圆") + "\t" + CalibrateAdd.string_2 + "\t" + radiusText + "\t" + diameterText + "\t" + perimeterText + "\t" + areaText + "\r\n";
 					break;
 				}
 				case "BreakLine":
@@ -643,9 +643,9 @@ internal class AnnotationCanvas
 					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
 					if (entry.string_0 != previousType)
 					{
-						DrawingSettings.string_3 = DrawingSettings.string_3 + "\r\n" + Localizer.Translate("模式") + "\t" + Localizer.Translate("单位") + "\t" + Localizer.Translate("长度") + "\r\n";
+						DrawingSettings.ReportText = DrawingSettings.ReportText + "\r\n" + Localizer.Translate("模式") + "\t" + Localizer.Translate("单位") + "\t" + Localizer.Translate("长度") + "\r\n";
 					}
-					DrawingSettings.string_3 = DrawingSettings.string_3 + Localizer.Translate("折线") + "\t" + CalibrateAdd.string_2 + "\t" + lengthText + "\r\n";
+					DrawingSettings.ReportText = DrawingSettings.ReportText + Localizer.Translate("折线") + "\t" + CalibrateAdd.string_2 + "\t" + lengthText + "\r\n";
 					break;
 				}
 				case "Polygon":
@@ -691,9 +691,9 @@ internal class AnnotationCanvas
 					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
 					if (entry.string_0 != previousType)
 					{
-						DrawingSettings.string_3 = DrawingSettings.string_3 + "\r\n" + Localizer.Translate("模式") + "\t" + Localizer.Translate("单位") + "\t" + Localizer.Translate("周长") + "\r\n";
+						DrawingSettings.ReportText = DrawingSettings.ReportText + "\r\n" + Localizer.Translate("模式") + "\t" + Localizer.Translate("单位") + "\t" + Localizer.Translate("周长") + "\r\n";
 					}
-					DrawingSettings.string_3 = DrawingSettings.string_3 + Localizer.Translate("多边形") + "\t" + CalibrateAdd.string_2 + "\t" + perimeterText + "\r\n";
+					DrawingSettings.ReportText = DrawingSettings.ReportText + Localizer.Translate("多边形") + "\t" + CalibrateAdd.string_2 + "\t" + perimeterText + "\r\n";
 					break;
 				}
 				case "Angle":
@@ -730,9 +730,9 @@ internal class AnnotationCanvas
 					}
 					if (entry.string_0 != previousType)
 					{
-						DrawingSettings.string_3 = DrawingSettings.string_3 + "\r\n" + Localizer.Translate("模式") + "\t" + Localizer.Translate("单位") + "\t" + Localizer.Translate("角度") + "\r\n";
+						DrawingSettings.ReportText = DrawingSettings.ReportText + "\r\n" + Localizer.Translate("模式") + "\t" + Localizer.Translate("单位") + "\t" + Localizer.Translate("角度") + "\r\n";
 					}
-					DrawingSettings.string_3 = DrawingSettings.string_3 + Localizer.Translate("角度") + "\t" + Localizer.Translate("度(°)") + "\t" + angleText + "\r\n";
+					DrawingSettings.ReportText = DrawingSettings.ReportText + Localizer.Translate("角度") + "\t" + Localizer.Translate("度(°)") + "\t" + angleText + "\r\n";
 					break;
 				}
 				case "Arc":
@@ -792,9 +792,9 @@ internal class AnnotationCanvas
 					}
 					if (entry.string_0 != previousType)
 					{
-						DrawingSettings.string_3 = DrawingSettings.string_3 + "\r\n" + Localizer.Translate("模式") + "\t" + Localizer.Translate("单位") + "\t" + Localizer.Translate("角度") + "\t" + Localizer.Translate("单位") + "\t" + Localizer.Translate("半径") + "\t" + Localizer.Translate("弧长") + "\r\n";
+						DrawingSettings.ReportText = DrawingSettings.ReportText + "\r\n" + Localizer.Translate("模式") + "\t" + Localizer.Translate("单位") + "\t" + Localizer.Translate("角度") + "\t" + Localizer.Translate("单位") + "\t" + Localizer.Translate("半径") + "\t" + Localizer.Translate("弧长") + "\r\n";
 					}
-					DrawingSettings.string_3 = DrawingSettings.string_3 + Localizer.Translate("圆弧") + "\t" + Localizer.Translate("度(°)") + "\t" + sweepText + "\t" + CalibrateAdd.string_2 + "\t" + radiusText + "\t" + arcLengthText + "\r\n";
+					DrawingSettings.ReportText = DrawingSettings.ReportText + Localizer.Translate("圆弧") + "\t" + Localizer.Translate("度(°)") + "\t" + sweepText + "\t" + CalibrateAdd.string_2 + "\t" + radiusText + "\t" + arcLengthText + "\r\n";
 					break;
 				}
 				case "Distance":
@@ -833,9 +833,9 @@ internal class AnnotationCanvas
 					}
 					if (entry.string_0 != previousType)
 					{
-						DrawingSettings.string_3 = DrawingSettings.string_3 + "\r\n" + Localizer.Translate("模式") + "\t" + Localizer.Translate("单位") + "\t" + Localizer.Translate("距离") + "\r\n";
+						DrawingSettings.ReportText = DrawingSettings.ReportText + "\r\n" + Localizer.Translate("模式") + "\t" + Localizer.Translate("单位") + "\t" + Localizer.Translate("距离") + "\r\n";
 					}
-					DrawingSettings.string_3 = DrawingSettings.string_3 + Localizer.Translate("点距") + "\t" + CalibrateAdd.string_2 + "\t" + distanceText + "\r\n";
+					DrawingSettings.ReportText = DrawingSettings.ReportText + Localizer.Translate("点距") + "\t" + CalibrateAdd.string_2 + "\t" + distanceText + "\r\n";
 					break;
 				}
 				case "CricleLabel":
@@ -966,9 +966,9 @@ internal class AnnotationCanvas
 					}
 					if (entry.string_0 != previousType)
 					{
-						DrawingSettings.string_3 = DrawingSettings.string_3 + "\r\n" + Localizer.Translate("模式") + "\t" + Localizer.Translate("单位") + "\t" + Localizer.Translate("距离") + "\r\n";
+						DrawingSettings.ReportText = DrawingSettings.ReportText + "\r\n" + Localizer.Translate("模式") + "\t" + Localizer.Translate("单位") + "\t" + Localizer.Translate("距离") + "\r\n";
 					}
-					DrawingSettings.string_3 = DrawingSettings.string_3 + Localizer.Translate("点线距离") + "\t" + CalibrateAdd.string_2 + "\t" + distanceText + "\r\n";
+					DrawingSettings.ReportText = DrawingSettings.ReportText + Localizer.Translate("点线距离") + "\t" + CalibrateAdd.string_2 + "\t" + distanceText + "\r\n";
 					break;
 				}
 				case "Parallel":
@@ -1007,9 +1007,9 @@ internal class AnnotationCanvas
 					}
 					if (entry.string_0 != previousType)
 					{
-						DrawingSettings.string_3 = DrawingSettings.string_3 + "\r\n" + Localizer.Translate("模式") + "\t" + Localizer.Translate("单位") + "\t" + Localizer.Translate("距离") + "\r\n";
+						DrawingSettings.ReportText = DrawingSettings.ReportText + "\r\n" + Localizer.Translate("模式") + "\t" + Localizer.Translate("单位") + "\t" + Localizer.Translate("距离") + "\r\n";
 					}
-					DrawingSettings.string_3 = DrawingSettings.string_3 + Localizer.Translate("平行线距离") + "\t" + CalibrateAdd.string_2 + "\t" + distanceText + "\r\n";
+					DrawingSettings.ReportText = DrawingSettings.ReportText + Localizer.Translate("平行线距离") + "\t" + CalibrateAdd.string_2 + "\t" + distanceText + "\r\n";
 					break;
 				}
 				}
@@ -1032,7 +1032,7 @@ internal class AnnotationCanvas
 			// Record the shape count now so the next paint skips rebuilding the lists unless a
 			// shape was added or removed. This must run after the loop, because the loop calls
 			// ShouldRefreshLists for every entry against the old count.
-			DocumentCache.int_0 = Document.arrayList_0.Count;
+			DocumentCache.int_0 = Document.Shapes.Count;
 			ForceRefresh = false;
 			if (ShowRuler)
 			{
@@ -1071,21 +1071,21 @@ internal class AnnotationCanvas
 					MouseDownPoint = new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y);
 					MouseCurrentPoint = new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y);
 					// Picking any other tool first finishes the open polyline or polygon that
-					// string_2 names, so those points are not lost or mixed into the next shape.
-					if (DrawingSettings.string_1 != "BreakLine" && DrawingSettings.string_1 != "Polygon")
+					// PreviousTool names, so those points are not lost or mixed into the next shape.
+					if (DrawingSettings.CurrentTool != "BreakLine" && DrawingSettings.CurrentTool != "Polygon")
 					{
-						if (CurrentPoints.Count > 0 && DrawingSettings.string_2 == "BreakLine")
+						if (CurrentPoints.Count > 0 && DrawingSettings.PreviousTool == "BreakLine")
 						{
 							FinishBreakLine(ref panel_0);
 						}
-						if (CurrentPoints.Count > 0 && DrawingSettings.string_2 == "Polygon")
+						if (CurrentPoints.Count > 0 && DrawingSettings.PreviousTool == "Polygon")
 						{
 							FinishPolygon(ref panel_0);
 						}
 					}
-					var pending = DrawingSettings.class1_0;
+					var pending = DrawingSettings.PendingShape;
 					var graphics = pictureBox_0.CreateGraphics();
-					var tool = DrawingSettings.string_1;
+					var tool = DrawingSettings.CurrentTool;
 					switch (tool)
 					{
 					case "Text":
@@ -1105,11 +1105,11 @@ internal class AnnotationCanvas
 								var angle = (AngleShape)pending.object_0;
 								if (angle.pen_0 == null)
 								{
-									angle.pen_0 = DrawingSettings.pen_0.Clone() as Pen;
+									angle.pen_0 = DrawingSettings.FrontPen.Clone() as Pen;
 								}
 								if (angle.pen_1 == null)
 								{
-									angle.pen_1 = DrawingSettings.pen_1.Clone() as Pen;
+									angle.pen_1 = DrawingSettings.BackPen.Clone() as Pen;
 								}
 								if (angle.point_0 == Point.Empty)
 								{
@@ -1131,7 +1131,7 @@ internal class AnnotationCanvas
 										// is 90 degrees.
 										var cosine = (firstSide * firstSide + secondSide * secondSide - opposite * opposite) / (2.0 * firstSide * secondSide);
 										angle.double_0 = Math.Acos(cosine) * 180.0 / Math.PI;
-										var finished = new ShapeEntry(DrawingSettings.string_1, angle);
+										var finished = new ShapeEntry(DrawingSettings.CurrentTool, angle);
 										finished.method_0();
 										// Label names come from the time down to ten-thousandths
 										// of a second, so labels created in quick succession still
@@ -1140,8 +1140,8 @@ internal class AnnotationCanvas
 										pictureBox_0.Controls.Add(finished.label_0);
 										finished.label_0.Left = angle.point_2.X;
 										finished.label_0.Top = angle.point_2.Y;
-										Document.arrayList_0.Add(finished);
-										DrawingSettings.class1_0 = null;
+										Document.Shapes.Add(finished);
+										DrawingSettings.PendingShape = null;
 									}
 								}
 								else
@@ -1154,14 +1154,14 @@ internal class AnnotationCanvas
 								var angle = new AngleShape();
 								if (angle.pen_0 == null)
 								{
-									angle.pen_0 = DrawingSettings.pen_0.Clone() as Pen;
+									angle.pen_0 = DrawingSettings.FrontPen.Clone() as Pen;
 								}
 								if (angle.pen_1 == null)
 								{
-									angle.pen_1 = DrawingSettings.pen_1.Clone() as Pen;
+									angle.pen_1 = DrawingSettings.BackPen.Clone() as Pen;
 								}
 								angle.point_0 = new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y);
-								pending.string_0 = DrawingSettings.string_1;
+								pending.string_0 = DrawingSettings.CurrentTool;
 								pending.object_0 = angle;
 							}
 						}
@@ -1170,15 +1170,15 @@ internal class AnnotationCanvas
 							var angle = new AngleShape();
 							if (angle.pen_0 == null)
 							{
-								angle.pen_0 = DrawingSettings.pen_0.Clone() as Pen;
+								angle.pen_0 = DrawingSettings.FrontPen.Clone() as Pen;
 							}
 							if (angle.pen_1 == null)
 							{
-								angle.pen_1 = DrawingSettings.pen_1.Clone() as Pen;
+								angle.pen_1 = DrawingSettings.BackPen.Clone() as Pen;
 							}
 							angle.point_0 = new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y);
-							pending = new ShapeEntry(DrawingSettings.string_1, angle);
-							DrawingSettings.class1_0 = pending;
+							pending = new ShapeEntry(DrawingSettings.CurrentTool, angle);
+							DrawingSettings.PendingShape = pending;
 						}
 						// The immediate redraw happens only once thumbnailGraphics exists, which
 						// is after the first paint loaded an image.
@@ -1198,11 +1198,11 @@ internal class AnnotationCanvas
 								var arc = (ArcShape)pending.object_0;
 								if (arc.pen_0 == null)
 								{
-									arc.pen_0 = DrawingSettings.pen_0.Clone() as Pen;
+									arc.pen_0 = DrawingSettings.FrontPen.Clone() as Pen;
 								}
 								if (arc.pen_1 == null)
 								{
-									arc.pen_1 = DrawingSettings.pen_1.Clone() as Pen;
+									arc.pen_1 = DrawingSettings.BackPen.Clone() as Pen;
 								}
 								if (arc.point_0 == Point.Empty)
 								{
@@ -1222,14 +1222,14 @@ internal class AnnotationCanvas
 									{
 										panel_0.Refresh();
 										DrawArc(ref arc, graphics);
-										var finished = new ShapeEntry(DrawingSettings.string_1, arc);
+										var finished = new ShapeEntry(DrawingSettings.CurrentTool, arc);
 										finished.method_0();
 										finished.label_0.Name = string.Format("{0:yyyyMMddHHmmssffff}", DateTime.Now);
 										pictureBox_0.Controls.Add(finished.label_0);
 										finished.label_0.Left = arc.point_3.X;
 										finished.label_0.Top = arc.point_3.Y;
-										Document.arrayList_0.Add(finished);
-										DrawingSettings.class1_0 = null;
+										Document.Shapes.Add(finished);
+										DrawingSettings.PendingShape = null;
 									}
 								}
 								else
@@ -1242,14 +1242,14 @@ internal class AnnotationCanvas
 								var arc = new ArcShape();
 								if (arc.pen_0 == null)
 								{
-									arc.pen_0 = DrawingSettings.pen_0.Clone() as Pen;
+									arc.pen_0 = DrawingSettings.FrontPen.Clone() as Pen;
 								}
 								if (arc.pen_1 == null)
 								{
-									arc.pen_1 = DrawingSettings.pen_1.Clone() as Pen;
+									arc.pen_1 = DrawingSettings.BackPen.Clone() as Pen;
 								}
 								arc.point_0 = new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y);
-								pending.string_0 = DrawingSettings.string_1;
+								pending.string_0 = DrawingSettings.CurrentTool;
 								pending.object_0 = arc;
 							}
 						}
@@ -1258,15 +1258,15 @@ internal class AnnotationCanvas
 							var arc = new ArcShape();
 							if (arc.pen_0 == null)
 							{
-								arc.pen_0 = DrawingSettings.pen_0.Clone() as Pen;
+								arc.pen_0 = DrawingSettings.FrontPen.Clone() as Pen;
 							}
 							if (arc.pen_1 == null)
 							{
-								arc.pen_1 = DrawingSettings.pen_1.Clone() as Pen;
+								arc.pen_1 = DrawingSettings.BackPen.Clone() as Pen;
 							}
 							arc.point_0 = new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y);
-							pending = new ShapeEntry(DrawingSettings.string_1, arc);
-							DrawingSettings.class1_0 = pending;
+							pending = new ShapeEntry(DrawingSettings.CurrentTool, arc);
+							DrawingSettings.PendingShape = pending;
 						}
 						if (pending.object_0 != null && thumbnailGraphics != null)
 						{
@@ -1285,11 +1285,11 @@ internal class AnnotationCanvas
 								var distance = (DistanceShape)pending.object_0;
 								if (distance.pen_0 == null)
 								{
-									distance.pen_0 = DrawingSettings.pen_0.Clone() as Pen;
+									distance.pen_0 = DrawingSettings.FrontPen.Clone() as Pen;
 								}
 								if (distance.pen_1 == null)
 								{
-									distance.pen_1 = DrawingSettings.pen_1.Clone() as Pen;
+									distance.pen_1 = DrawingSettings.BackPen.Clone() as Pen;
 								}
 								if (distance.point_0 == Point.Empty)
 								{
@@ -1299,7 +1299,7 @@ internal class AnnotationCanvas
 								{
 									distance.point_1 = new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y);
 									distance.double_0 = GetDistance(distance.point_0, distance.point_1);
-									var finished = new ShapeEntry(DrawingSettings.string_1, distance);
+									var finished = new ShapeEntry(DrawingSettings.CurrentTool, distance);
 									finished.method_0();
 									finished.label_0.Name = string.Format("{0:yyyyMMddHHmmssffff}", DateTime.Now);
 									pictureBox_0.Controls.Add(finished.label_0);
@@ -1307,8 +1307,8 @@ internal class AnnotationCanvas
 									// points.
 									finished.label_0.Left = distance.point_1.X + (distance.point_0.X - distance.point_1.X) / 2;
 									finished.label_0.Top = distance.point_1.Y + (distance.point_0.Y - distance.point_1.Y) / 2;
-									Document.arrayList_0.Add(finished);
-									DrawingSettings.class1_0 = null;
+									Document.Shapes.Add(finished);
+									DrawingSettings.PendingShape = null;
 								}
 							}
 							else
@@ -1316,14 +1316,14 @@ internal class AnnotationCanvas
 								var distance = new DistanceShape();
 								if (distance.pen_0 == null)
 								{
-									distance.pen_0 = DrawingSettings.pen_0.Clone() as Pen;
+									distance.pen_0 = DrawingSettings.FrontPen.Clone() as Pen;
 								}
 								if (distance.pen_1 == null)
 								{
-									distance.pen_1 = DrawingSettings.pen_1.Clone() as Pen;
+									distance.pen_1 = DrawingSettings.BackPen.Clone() as Pen;
 								}
 								distance.point_0 = new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y);
-								pending.string_0 = DrawingSettings.string_1;
+								pending.string_0 = DrawingSettings.CurrentTool;
 								pending.object_0 = distance;
 							}
 						}
@@ -1332,15 +1332,15 @@ internal class AnnotationCanvas
 							var distance = new DistanceShape();
 							if (distance.pen_0 == null)
 							{
-								distance.pen_0 = DrawingSettings.pen_0.Clone() as Pen;
+								distance.pen_0 = DrawingSettings.FrontPen.Clone() as Pen;
 							}
 							if (distance.pen_1 == null)
 							{
-								distance.pen_1 = DrawingSettings.pen_1.Clone() as Pen;
+								distance.pen_1 = DrawingSettings.BackPen.Clone() as Pen;
 							}
 							distance.point_0 = new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y);
-							pending = new ShapeEntry(DrawingSettings.string_1, distance);
-							DrawingSettings.class1_0 = pending;
+							pending = new ShapeEntry(DrawingSettings.CurrentTool, distance);
+							DrawingSettings.PendingShape = pending;
 						}
 						if (pending.object_0 != null && thumbnailGraphics != null)
 						{
@@ -1352,15 +1352,15 @@ internal class AnnotationCanvas
 					case "CricleLabel":
 					{
 						var label = new PaintSettings();
-						label.BorderPen = (DrawingSettings.pen_0.Clone() as Pen);
-						label.DividerPen = (DrawingSettings.pen_1.Clone() as Pen);
+						label.BorderPen = (DrawingSettings.FrontPen.Clone() as Pen);
+						label.DividerPen = (DrawingSettings.BackPen.Clone() as Pen);
 						label.TextFont = new Font("Arial", 15f, FontStyle.Regular);
-						label.FillBrush = new SolidBrush(DrawingSettings.color_0);
+						label.FillBrush = new SolidBrush(DrawingSettings.FrontColor);
 						label.OriginPoint = new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y);
 						// Each label kind keeps its own per-document counter, so numbering starts
 						// at 1 and increases with each label placed.
-						var number = Document.int_1 + 1;
-						Document.int_1 = number;
+						var number = Document.LastCircleNumber + 1;
+						Document.LastCircleNumber = number;
 						label.PageIndex = number;
 						var textSize = graphics.MeasureString(Convert.ToString(label.PageIndex), label.TextFont, new PointF(0f, 0f), StringFormat.GenericTypographic);
 						// Shifts the number left by two thirds of its width and up by half its
@@ -1368,8 +1368,8 @@ internal class AnnotationCanvas
 						label.CursorPoint = new Point(label.OriginPoint.X - (int)((textSize.Width + 0.5) / 1.5), label.OriginPoint.Y - (int)((textSize.Height + 0.5) / 2.0));
 						label.LineHeight = (int)textSize.Width;
 						label.ColumnCount = (int)textSize.Height;
-						Document.arrayList_0.Add(new ShapeEntry(DrawingSettings.string_1, label));
-						DrawingSettings.class1_0 = null;
+						Document.Shapes.Add(new ShapeEntry(DrawingSettings.CurrentTool, label));
+						DrawingSettings.PendingShape = null;
 						panel_0.Refresh();
 						DrawCircleLabel(label, graphics);
 						return;
@@ -1377,20 +1377,20 @@ internal class AnnotationCanvas
 					case "SquareLabel":
 					{
 						var label = new ShapeDrawState();
-						label.OutlinePen = (DrawingSettings.pen_0.Clone() as Pen);
-						label.HighlightPen = (DrawingSettings.pen_1.Clone() as Pen);
-						label.FillBrush = new SolidBrush(DrawingSettings.color_0);
+						label.OutlinePen = (DrawingSettings.FrontPen.Clone() as Pen);
+						label.HighlightPen = (DrawingSettings.BackPen.Clone() as Pen);
+						label.FillBrush = new SolidBrush(DrawingSettings.FrontColor);
 						label.LabelFont = new Font("Arial", 15f, FontStyle.Regular);
 						label.Origin = new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y);
-						var number = Document.int_2 + 1;
-						Document.int_2 = number;
+						var number = Document.LastSquareNumber + 1;
+						Document.LastSquareNumber = number;
 						label.Radius = number;
 						var textSize = graphics.MeasureString(Convert.ToString(label.Radius), label.LabelFont, new PointF(0f, 0f), StringFormat.GenericTypographic);
 						label.Offset = new Point(label.Origin.X - (int)((textSize.Width + 0.5) / 1.5), label.Origin.Y - (int)((textSize.Height + 0.5) / 2.0));
 						label.Thickness = (int)textSize.Width;
 						label.Opacity = (int)textSize.Height;
-						Document.arrayList_0.Add(new ShapeEntry(DrawingSettings.string_1, label));
-						DrawingSettings.class1_0 = null;
+						Document.Shapes.Add(new ShapeEntry(DrawingSettings.CurrentTool, label));
+						DrawingSettings.PendingShape = null;
 						panel_0.Refresh();
 						DrawSquareLabel(label, graphics);
 						return;
@@ -1398,20 +1398,20 @@ internal class AnnotationCanvas
 					case "RhombusLabel":
 					{
 						var label = new ShapeDrawCache();
-						label.OutlinePen = (DrawingSettings.pen_0.Clone() as Pen);
-						label.HighlightPen = (DrawingSettings.pen_1.Clone() as Pen);
-						label.FillBrush = new SolidBrush(DrawingSettings.color_0);
+						label.OutlinePen = (DrawingSettings.FrontPen.Clone() as Pen);
+						label.HighlightPen = (DrawingSettings.BackPen.Clone() as Pen);
+						label.FillBrush = new SolidBrush(DrawingSettings.FrontColor);
 						label.LabelFont = new Font("Arial", 15f, FontStyle.Regular);
 						label.Origin = new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y);
-						var number = Document.int_3 + 1;
-						Document.int_3 = number;
+						var number = Document.LastRhombusNumber + 1;
+						Document.LastRhombusNumber = number;
 						label.Radius = number;
 						var textSize = graphics.MeasureString(Convert.ToString(label.Radius), label.LabelFont, new PointF(0f, 0f), StringFormat.GenericTypographic);
 						label.Offset = new Point(label.Origin.X - (int)((textSize.Width + 0.5) / 1.5), label.Origin.Y - (int)((textSize.Height + 0.5) / 2.0));
 						label.Thickness = (int)textSize.Width;
 						label.Opacity = (int)textSize.Height;
-						Document.arrayList_0.Add(new ShapeEntry(DrawingSettings.string_1, label));
-						DrawingSettings.class1_0 = null;
+						Document.Shapes.Add(new ShapeEntry(DrawingSettings.CurrentTool, label));
+						DrawingSettings.PendingShape = null;
 						panel_0.Refresh();
 						DrawRhombusLabel(label, graphics);
 						return;
@@ -1447,15 +1447,15 @@ internal class AnnotationCanvas
 									{
 										graphics.DrawLine(pointLine.FrontPen, pointLine.VertexPoint, pointLine.CursorPoint);
 									}
-									var finished = new ShapeEntry(DrawingSettings.string_1, pointLine);
+									var finished = new ShapeEntry(DrawingSettings.CurrentTool, pointLine);
 									finished.method_0();
 									finished.label_0.Name = string.Format("{0:yyyyMMddHHmmssffff}", DateTime.Now);
 									pictureBox_0.Controls.Add(finished.label_0);
 									finished.label_0.Left = mouseEventArgs_0.X + (pointLine.CursorPoint.X - mouseEventArgs_0.X) / 2;
 									finished.label_0.Top = mouseEventArgs_0.Y + (pointLine.CursorPoint.Y - mouseEventArgs_0.Y) / 2;
-									Document.arrayList_0.Add(finished);
+									Document.Shapes.Add(finished);
 									DrawPointLine(pointLine, graphics);
-									DrawingSettings.class1_0 = null;
+									DrawingSettings.PendingShape = null;
 									panel_0.Refresh();
 								}
 							}
@@ -1484,15 +1484,15 @@ internal class AnnotationCanvas
 									// shifted by the vector from HandlePoint to EndPoint, so it runs
 									// across to the first line.
 									parallel.CursorPoint = new Point(parallel.VertexPoint.X + parallel.EndPoint.X - parallel.HandlePoint.X, parallel.VertexPoint.Y + parallel.EndPoint.Y - parallel.HandlePoint.Y);
-									var finished = new ShapeEntry(DrawingSettings.string_1, parallel);
+									var finished = new ShapeEntry(DrawingSettings.CurrentTool, parallel);
 									finished.method_0();
 									finished.label_0.Name = string.Format("{0:yyyyMMddHHmmssffff}", DateTime.Now);
 									pictureBox_0.Controls.Add(finished.label_0);
 									finished.label_0.Left = mouseEventArgs_0.X + (parallel.CursorPoint.X - mouseEventArgs_0.X) / 2;
 									finished.label_0.Top = mouseEventArgs_0.Y + (parallel.CursorPoint.Y - mouseEventArgs_0.Y) / 2;
-									Document.arrayList_0.Add(finished);
+									Document.Shapes.Add(finished);
 									DrawParallel(parallel, graphics);
-									DrawingSettings.class1_0 = null;
+									DrawingSettings.PendingShape = null;
 									panel_0.Refresh();
 								}
 							}
@@ -1510,7 +1510,7 @@ internal class AnnotationCanvas
 				}
 				if (mouseEventArgs_0.Button == MouseButtons.Right)
 				{
-					var tool = DrawingSettings.string_1;
+					var tool = DrawingSettings.CurrentTool;
 					if (tool != null)
 					{
 						if (!(tool == "BreakLine"))
@@ -1550,10 +1550,10 @@ internal class AnnotationCanvas
 		}
 		else
 		{
-			var shape = new PolygonPerimeter(DrawingSettings.pen_0.Clone() as Pen, DrawingSettings.pen_1.Clone() as Pen, DrawingSettings.dashStyle_0, CurrentPoints.Clone() as ArrayList);
-			Document.arrayList_0.Add(new ShapeEntry("Polygon", shape));
+			var shape = new PolygonPerimeter(DrawingSettings.FrontPen.Clone() as Pen, DrawingSettings.BackPen.Clone() as Pen, DrawingSettings.PenDashStyle, CurrentPoints.Clone() as ArrayList);
+			Document.Shapes.Add(new ShapeEntry("Polygon", shape));
 			CurrentPoints.Clear();
-			DrawingSettings.class1_0 = null;
+			DrawingSettings.PendingShape = null;
 			panel.Refresh();
 		}
 	}
@@ -1566,7 +1566,7 @@ internal class AnnotationCanvas
 		}
 		if (IsDrawing)
 		{
-			var tool = DrawingSettings.string_1;
+			var tool = DrawingSettings.CurrentTool;
 			if (tool != null)
 			{
 				if (!(tool == "BreakLine"))
@@ -1575,21 +1575,21 @@ internal class AnnotationCanvas
 					{
 						var lastPoint = (Point)CurrentPoints[CurrentPoints.Count - 1];
 						panel_0.Refresh();
-						graphics_1.DrawLine(DrawingSettings.pen_1, lastPoint, new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y));
+						graphics_1.DrawLine(DrawingSettings.BackPen, lastPoint, new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y));
 					}
 				}
 				else if (CurrentPoints.Count > 0)
 				{
 					var lastPoint = (Point)CurrentPoints[CurrentPoints.Count - 1];
 					panel_0.Refresh();
-					graphics_1.DrawLine(DrawingSettings.pen_1, lastPoint, new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y));
+					graphics_1.DrawLine(DrawingSettings.BackPen, lastPoint, new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y));
 				}
 			}
 		}
 		else
 		{
-			var pending = DrawingSettings.class1_0;
-			var tool = DrawingSettings.string_1;
+			var pending = DrawingSettings.PendingShape;
+			var tool = DrawingSettings.CurrentTool;
 			if (tool != null)
 			{
 				if (tool == "Distance")
@@ -1598,10 +1598,10 @@ internal class AnnotationCanvas
 					{
 						// Rubber-band preview from the mouse-down point, labelled in raw pixels.
 						pictureBox_0.Refresh();
-						graphics_1.DrawLine(DrawingSettings.pen_0, MouseDownPoint, new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y));
+						graphics_1.DrawLine(DrawingSettings.FrontPen, MouseDownPoint, new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y));
 						var text = string.Format("{0:0.00}", GetDistance(MouseDownPoint, new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y))) + Localizer.SelectLocalized("Pixel", "像素", "像素", "Pixel");
 						using (var font = new Font("Arial", 12f, FontStyle.Bold))
-						using (var brush = new SolidBrush(DrawingSettings.color_1))
+						using (var brush = new SolidBrush(DrawingSettings.BackColor))
 						{
 							graphics_1.DrawString(text, font, brush, (MouseDownPoint.X + mouseEventArgs_0.X) / 2, (MouseDownPoint.Y + mouseEventArgs_0.Y) / 2);
 						}
@@ -1629,7 +1629,7 @@ internal class AnnotationCanvas
 							}
 							// The pending entry is replaced on every move so that the next
 							// mouse-down sees the latest shifted line.
-							DrawingSettings.class1_0 = new ShapeEntry(DrawingSettings.string_1, parallel);
+							DrawingSettings.PendingShape = new ShapeEntry(DrawingSettings.CurrentTool, parallel);
 						}
 					}
 				}
@@ -1673,7 +1673,7 @@ internal class AnnotationCanvas
 			// Width and height are absolute, so they stay non-negative for drags going up or left.
 			SelectionWidth = Math.Abs(mouseEventArgs_0.X - MouseDownPoint.X);
 			SelectionHeight = Math.Abs(mouseEventArgs_0.Y - MouseDownPoint.Y);
-			var tool = DrawingSettings.string_1;
+			var tool = DrawingSettings.CurrentTool;
 			switch (tool)
 			{
 			case "":
@@ -1681,10 +1681,10 @@ internal class AnnotationCanvas
 			case "Line":
 			{
 				pictureBox_0.Refresh();
-				graphics_1.DrawLine(DrawingSettings.pen_0, MouseDownPoint, new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y));
+				graphics_1.DrawLine(DrawingSettings.FrontPen, MouseDownPoint, new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y));
 				var text = string.Format("{0:0.00}", GetDistance(MouseDownPoint, new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y))) + Localizer.SelectLocalized("Pixel", "像素", "像素", "Pixel");
 				using (var font = new Font("Arial", 12f, FontStyle.Bold))
-				using (var brush = new SolidBrush(DrawingSettings.color_1))
+				using (var brush = new SolidBrush(DrawingSettings.BackColor))
 				{
 					graphics_1.DrawString(text, font, brush, (MouseDownPoint.X + mouseEventArgs_0.X) / 2, (MouseDownPoint.Y + mouseEventArgs_0.Y) / 2);
 				}
@@ -1692,11 +1692,11 @@ internal class AnnotationCanvas
 			}
 			case "PointLine":
 				pictureBox_0.Refresh();
-				graphics_1.DrawLine(DrawingSettings.pen_1, MouseDownPoint, new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y));
+				graphics_1.DrawLine(DrawingSettings.BackPen, MouseDownPoint, new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y));
 				return;
 			case "Parallel":
 				pictureBox_0.Refresh();
-				graphics_1.DrawLine(DrawingSettings.pen_1, MouseDownPoint, new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y));
+				graphics_1.DrawLine(DrawingSettings.BackPen, MouseDownPoint, new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y));
 				return;
 			case "Ellipse":
 				pictureBox_0.Refresh();
@@ -1710,8 +1710,8 @@ internal class AnnotationCanvas
 				{
 					SelectionY = MouseDownPoint.Y - Math.Abs(mouseEventArgs_0.Y - MouseDownPoint.Y);
 				}
-				graphics_1.DrawEllipse(DrawingSettings.pen_0, SelectionX, SelectionY, SelectionWidth, SelectionHeight);
-				graphics_1.DrawRectangle(DrawingSettings.pen_1, SelectionX, SelectionY, SelectionWidth, SelectionHeight);
+				graphics_1.DrawEllipse(DrawingSettings.FrontPen, SelectionX, SelectionY, SelectionWidth, SelectionHeight);
+				graphics_1.DrawRectangle(DrawingSettings.BackPen, SelectionX, SelectionY, SelectionWidth, SelectionHeight);
 				return;
 			case "Rectangle":
 				pictureBox_0.Refresh();
@@ -1723,7 +1723,7 @@ internal class AnnotationCanvas
 				{
 					SelectionY = MouseDownPoint.Y - Math.Abs(mouseEventArgs_0.Y - MouseDownPoint.Y);
 				}
-				graphics_1.DrawRectangle(DrawingSettings.pen_0, SelectionX, SelectionY, SelectionWidth, SelectionHeight);
+				graphics_1.DrawRectangle(DrawingSettings.FrontPen, SelectionX, SelectionY, SelectionWidth, SelectionHeight);
 				return;
 			case "Cricle":
 			{
@@ -1747,7 +1747,7 @@ internal class AnnotationCanvas
 				}
 				SelectionX = (int)(centerX - DragLength / 2.0);
 				SelectionY = (int)(centerY - DragLength / 2.0);
-				graphics_1.DrawEllipse(DrawingSettings.pen_0, SelectionX, SelectionY, SelectionWidth, SelectionHeight);
+				graphics_1.DrawEllipse(DrawingSettings.FrontPen, SelectionX, SelectionY, SelectionWidth, SelectionHeight);
 				return;
 			}
 			case "Magnifier":
@@ -1765,7 +1765,7 @@ internal class AnnotationCanvas
 	{
 		if (ThumbnailImage != null)
 		{
-			var tool = DrawingSettings.string_1;
+			var tool = DrawingSettings.CurrentTool;
 			// Refreshing on release clears the magnifier box.
 			if (tool != null && tool == "Magnifier")
 			{
@@ -1774,7 +1774,7 @@ internal class AnnotationCanvas
 			if (IsDrawing && mouseEventArgs_0.Button == MouseButtons.Left)
 			{
 				ShapeEntry entry = null;
-				var currentTool = DrawingSettings.string_1;
+				var currentTool = DrawingSettings.CurrentTool;
 				if (currentTool != null)
 				{
 					switch (currentTool)
@@ -1784,15 +1784,15 @@ internal class AnnotationCanvas
 						// line.
 						if (GetDistance(MouseDownPoint, new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y)) > 10.0)
 						{
-							var line = new DoubleLineConnector(DrawingSettings.pen_0.Clone() as Pen, DrawingSettings.pen_1.Clone() as Pen, DrawingSettings.dashStyle_0, MouseDownPoint, new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y));
-							entry = new ShapeEntry(DrawingSettings.string_1, line);
+							var line = new DoubleLineConnector(DrawingSettings.FrontPen.Clone() as Pen, DrawingSettings.BackPen.Clone() as Pen, DrawingSettings.PenDashStyle, MouseDownPoint, new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y));
+							entry = new ShapeEntry(DrawingSettings.CurrentTool, line);
 							entry.method_0();
 							entry.label_0.Name = string.Format("{0:yyyyMMddHHmmssffff}", DateTime.Now);
 							pictureBox_0.Controls.Add(entry.label_0);
 							entry.label_0.Left = mouseEventArgs_0.X + (MouseDownPoint.X - mouseEventArgs_0.X) / 2;
 							entry.label_0.Top = mouseEventArgs_0.Y + (MouseDownPoint.Y - mouseEventArgs_0.Y) / 2;
-							Document.arrayList_0.Add(entry);
-							DrawingSettings.class1_0 = null;
+							Document.Shapes.Add(entry);
+							DrawingSettings.PendingShape = null;
 						}
 						panel_0.Refresh();
 						break;
@@ -1801,66 +1801,66 @@ internal class AnnotationCanvas
 						// shape is completed by the next left click.
 						if (GetDistance(MouseDownPoint, new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y)) > 10.0)
 						{
-							var pointLine = new MeasureGraphic(DrawingSettings.pen_0.Clone() as Pen, DrawingSettings.pen_1.Clone() as Pen, DrawingSettings.dashStyle_0, MouseDownPoint, new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y));
-							var pending = DrawingSettings.class1_0;
+							var pointLine = new MeasureGraphic(DrawingSettings.FrontPen.Clone() as Pen, DrawingSettings.BackPen.Clone() as Pen, DrawingSettings.PenDashStyle, MouseDownPoint, new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y));
+							var pending = DrawingSettings.PendingShape;
 							if (pending != null)
 							{
 								if (pending.string_0 == "PointLine")
 								{
 									if (pending.object_0 != null && pointLine.StartPoint != Point.Empty && pointLine.EndPoint != Point.Empty && pointLine.VertexPoint == Point.Empty)
 									{
-										DrawingSettings.class1_0 = new ShapeEntry(DrawingSettings.string_1, pointLine);
+										DrawingSettings.PendingShape = new ShapeEntry(DrawingSettings.CurrentTool, pointLine);
 									}
 								}
 								else
 								{
-									DrawingSettings.class1_0 = new ShapeEntry(DrawingSettings.string_1, pointLine);
+									DrawingSettings.PendingShape = new ShapeEntry(DrawingSettings.CurrentTool, pointLine);
 								}
 							}
 							else
 							{
-								DrawingSettings.class1_0 = new ShapeEntry(DrawingSettings.string_1, pointLine);
+								DrawingSettings.PendingShape = new ShapeEntry(DrawingSettings.CurrentTool, pointLine);
 							}
 						}
 						break;
 					case "Parallel":
 						if (GetDistance(MouseDownPoint, new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y)) > 10.0)
 						{
-							var parallel = new MeasureGraphic(DrawingSettings.pen_0.Clone() as Pen, DrawingSettings.pen_1.Clone() as Pen, DrawingSettings.dashStyle_0, MouseDownPoint, new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y));
-							var pending = DrawingSettings.class1_0;
+							var parallel = new MeasureGraphic(DrawingSettings.FrontPen.Clone() as Pen, DrawingSettings.BackPen.Clone() as Pen, DrawingSettings.PenDashStyle, MouseDownPoint, new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y));
+							var pending = DrawingSettings.PendingShape;
 							if (pending != null)
 							{
 								if (pending.string_0 == "Parallel")
 								{
 									if (pending.object_0 != null && parallel.StartPoint != Point.Empty && parallel.EndPoint != Point.Empty && parallel.VertexPoint == Point.Empty)
 									{
-										DrawingSettings.class1_0 = new ShapeEntry(DrawingSettings.string_1, parallel);
+										DrawingSettings.PendingShape = new ShapeEntry(DrawingSettings.CurrentTool, parallel);
 									}
 								}
 								else
 								{
-									DrawingSettings.class1_0 = new ShapeEntry(DrawingSettings.string_1, parallel);
+									DrawingSettings.PendingShape = new ShapeEntry(DrawingSettings.CurrentTool, parallel);
 								}
 							}
 							else
 							{
-								DrawingSettings.class1_0 = new ShapeEntry(DrawingSettings.string_1, parallel);
+								DrawingSettings.PendingShape = new ShapeEntry(DrawingSettings.CurrentTool, parallel);
 							}
 						}
 						break;
 					case "Ellipse":
 					{
-						var ellipse = new EllipseShape(DrawingSettings.pen_0.Clone() as Pen, DrawingSettings.pen_1.Clone() as Pen, DrawingSettings.dashStyle_0, SelectionX, SelectionY, SelectionWidth, SelectionHeight);
-						Document.arrayList_0.Add(new ShapeEntry(DrawingSettings.string_1, ellipse));
-						DrawingSettings.class1_0 = null;
+						var ellipse = new EllipseShape(DrawingSettings.FrontPen.Clone() as Pen, DrawingSettings.BackPen.Clone() as Pen, DrawingSettings.PenDashStyle, SelectionX, SelectionY, SelectionWidth, SelectionHeight);
+						Document.Shapes.Add(new ShapeEntry(DrawingSettings.CurrentTool, ellipse));
+						DrawingSettings.PendingShape = null;
 						panel_0.Refresh();
 						break;
 					}
 					case "Rectangle":
 					{
-						var rectangle = new RectangleShape(DrawingSettings.pen_0.Clone() as Pen, DrawingSettings.pen_1.Clone() as Pen, DrawingSettings.dashStyle_0, SelectionX, SelectionY, SelectionWidth, SelectionHeight);
-						Document.arrayList_0.Add(new ShapeEntry(DrawingSettings.string_1, rectangle));
-						DrawingSettings.class1_0 = null;
+						var rectangle = new RectangleShape(DrawingSettings.FrontPen.Clone() as Pen, DrawingSettings.BackPen.Clone() as Pen, DrawingSettings.PenDashStyle, SelectionX, SelectionY, SelectionWidth, SelectionHeight);
+						Document.Shapes.Add(new ShapeEntry(DrawingSettings.CurrentTool, rectangle));
+						DrawingSettings.PendingShape = null;
 						panel_0.Refresh();
 						break;
 					}
@@ -1868,15 +1868,15 @@ internal class AnnotationCanvas
 					{
 						// The radius is half the drag length, truncated. A drag of 50 gives a
 						// radius of 25.
-						var circle = new DashPenStyle(DrawingSettings.pen_0.Clone() as Pen, DrawingSettings.pen_1.Clone() as Pen, DrawingSettings.dashStyle_0, (int)(DragLength / 2.0), SelectionX, SelectionY, SelectionWidth, SelectionHeight);
-						entry = new ShapeEntry(DrawingSettings.string_1, circle);
+						var circle = new DashPenStyle(DrawingSettings.FrontPen.Clone() as Pen, DrawingSettings.BackPen.Clone() as Pen, DrawingSettings.PenDashStyle, (int)(DragLength / 2.0), SelectionX, SelectionY, SelectionWidth, SelectionHeight);
+						entry = new ShapeEntry(DrawingSettings.CurrentTool, circle);
 						entry.method_0();
 						entry.label_0.Name = string.Format("{0:yyyyMMddHHmmssffff}", DateTime.Now);
 						pictureBox_0.Controls.Add(entry.label_0);
 						entry.label_0.Left = circle.PointX + circle.Distance;
 						entry.label_0.Top = circle.PointY + circle.Distance - 15;
-						Document.arrayList_0.Add(entry);
-						DrawingSettings.class1_0 = null;
+						Document.Shapes.Add(entry);
+						DrawingSettings.PendingShape = null;
 						panel_0.Refresh();
 						break;
 					}
@@ -1886,7 +1886,7 @@ internal class AnnotationCanvas
 			}
 			// Polyline and polygon keep IsDrawing set across clicks until a right click finishes
 			// them. All other tools end the gesture on mouse-up.
-			if (DrawingSettings.string_1 != "BreakLine" && DrawingSettings.string_1 != "Polygon")
+			if (DrawingSettings.CurrentTool != "BreakLine" && DrawingSettings.CurrentTool != "Polygon")
 			{
 				IsDrawing = false;
 			}
@@ -1905,9 +1905,9 @@ internal class AnnotationCanvas
 		var textLabel = new TextLabel();
 		textLabel.point_0 = new Point(textBox_0.Left, textBox_0.Top);
 		textLabel.string_0 = textBox_0.Text;
-		textLabel.font_0 = (DrawingSettings.font_0.Clone() as Font);
-		textLabel.brush_0 = (DrawingSettings.brush_0.Clone() as Brush);
-		Document.arrayList_0.Add(new ShapeEntry("Text", textLabel));
+		textLabel.font_0 = (DrawingSettings.TextFont.Clone() as Font);
+		textLabel.brush_0 = (DrawingSettings.FrontBrush.Clone() as Brush);
+		Document.Shapes.Add(new ShapeEntry("Text", textLabel));
 		// The text is drawn straight away as well as stored, so it shows before the next full
 		// paint.
 		DrawText(ref graphics_1, ref textLabel);
@@ -1919,7 +1919,7 @@ internal class AnnotationCanvas
 		// either the shape count differs from the count recorded at the end of the last paint or
 		// ForceRefresh is set. ForceRefresh is cleared at the end of the paint, so one request
 		// forces exactly one whole rebuild, of the current document only.
-		if (DocumentCache.string_0 != ImagePath || (DocumentCache.int_0 == Document.arrayList_0.Count && !ForceRefresh))
+		if (DocumentCache.string_0 != ImagePath || (DocumentCache.int_0 == Document.Shapes.Count && !ForceRefresh))
 		{
 			return false;
 		}
@@ -2072,6 +2072,6 @@ internal class AnnotationCanvas
 		// The frame is 12 px wider than the number's measured width. Example: a width of 20 gives
 		// a 32 px circle centered on the click.
 		var size = label.LineHeight + 12;
-		graphics.DrawEllipse(DrawingSettings.pen_1, label.OriginPoint.X - size / 2, label.OriginPoint.Y - size / 2, size, size);
+		graphics.DrawEllipse(DrawingSettings.BackPen, label.OriginPoint.X - size / 2, label.OriginPoint.Y - size / 2, size, size);
 	}
 }

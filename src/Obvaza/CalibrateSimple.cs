@@ -110,10 +110,10 @@ namespace Obvaza
 				AnnotationCanvas.ForceRefresh = true;
 				((Picture)DocumentCache.sortedList_0.GetByIndex(i)).panel2.Refresh();
 			}
-			if (DrawingSettings.form1_0 != null && DrawingSettings.form1_0.CameraWindow != null)
+			if (DrawingSettings.MainForm != null && DrawingSettings.MainForm.CameraWindow != null)
 			{
 				AnnotationCanvas.ForceRefresh = true;
-				DrawingSettings.form1_0.CameraWindow.panel2.Refresh();
+				DrawingSettings.MainForm.CameraWindow.panel2.Refresh();
 			}
 			base.DialogResult = DialogResult.OK;
 			base.Close();

@@ -44,10 +44,10 @@ namespace Obvaza
 		private void Camera_AutoCalibrate_FormClosed(object sender, FormClosedEventArgs e)
 		{
 			Form1.CalibrationStopped = true;
-			DrawingSettings.camera_AutoCalibrate_0 = null;
-			if (DrawingSettings.form1_0 != null)
+			DrawingSettings.AutoCalibrateWindow = null;
+			if (DrawingSettings.MainForm != null)
 			{
-				DrawingSettings.form1_0.AutoCalibrateWindow = null;
+				DrawingSettings.MainForm.AutoCalibrateWindow = null;
 			}
 		}
 	}

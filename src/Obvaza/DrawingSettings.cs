@@ -11,63 +11,63 @@ namespace Obvaza
 	/// </summary>
 	internal class DrawingSettings
 	{
-		public static Form1 form1_0;
+		public static Form1 MainForm;
 
-		public static Camera_AutoCalibrate camera_AutoCalibrate_0;
+		public static Camera_AutoCalibrate AutoCalibrateWindow;
 
 		/// <summary>
 		/// Front and back colours start as the designer's red colour boxes.
 		/// </summary>
-		public static Color color_0 = Color.Red;
+		public static Color FrontColor = Color.Red;
 
-		public static Color color_1 = Color.Red;
+		public static Color BackColor = Color.Red;
 
-		public static Brush brush_0 = new SolidBrush(Color.Red);
+		public static Brush FrontBrush = new SolidBrush(Color.Red);
 
 		/// <summary>
 		/// Width 2 and a solid line, the buttons penw2 and ps01 that carry the selected border.
 		/// </summary>
-		public static int int_0 = 2;
+		public static int PenWidth = 2;
 
-		public static DashStyle dashStyle_0 = DashStyle.Solid;
+		public static DashStyle PenDashStyle = DashStyle.Solid;
 
 		/// <summary>
 		/// The front pen draws the shapes; the back pen draws helper lines, crosses and label frames.
 		/// </summary>
-		public static Pen pen_0 = new Pen(Color.Red, 2f);
+		public static Pen FrontPen = new Pen(Color.Red, 2f);
 
-		public static Pen pen_1 = new Pen(Color.Red, 1f);
+		public static Pen BackPen = new Pen(Color.Red, 1f);
 
-		public static Font font_0 = new Font("Arial", 12f, FontStyle.Regular);
+		public static Font TextFont = new Font("Arial", 12f, FontStyle.Regular);
 
 		/// <summary>
 		/// The current tool and the one picked before it.
 		/// </summary>
-		public static string string_1 = "";
+		public static string CurrentTool = "";
 
-		public static string string_2 = "";
+		public static string PreviousTool = "";
 
 		/// <summary>
 		/// Report text: tab-separated rows, a blank line before each block, read by every export.
 		/// </summary>
-		public static string string_3 = "";
+		public static string ReportText = "";
 
 		/// <summary>
 		/// The shape being built over several clicks, or null.
 		/// </summary>
-		public static ShapeEntry class1_0;
+		public static ShapeEntry PendingShape;
 
-		public string string_0 = "";
+		public string DocumentName = "";
 
-		public ArrayList arrayList_0 = new ArrayList();
+		public ArrayList Shapes = new ArrayList();
 
 		/// <summary>
 		/// Last numbers given to circle, square and rhombus labels in this document.
 		/// </summary>
-		public int int_1;
+		public int LastCircleNumber;
 
-		public int int_2;
+		public int LastSquareNumber;
 
-		public int int_3;
+		public int LastRhombusNumber;
 	}
 }

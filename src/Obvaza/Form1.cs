@@ -728,8 +728,8 @@ namespace Obvaza
             if ((e.Button == System.Windows.Forms.MouseButtons.Left) && (this.colorDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK))
             {
                 this.colorBack.BackColor = this.colorDialog.Color;
-                DrawingSettings.color_1 = this.colorBack.BackColor;
-                DrawingSettings.pen_1.Color = this.colorBack.BackColor;
+                DrawingSettings.BackColor = this.colorBack.BackColor;
+                DrawingSettings.BackPen.Color = this.colorBack.BackColor;
             }
         }
 
@@ -744,11 +744,11 @@ namespace Obvaza
             if ((e.Button == System.Windows.Forms.MouseButtons.Left) && (this.colorDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK))
             {
                 this.colorFront.BackColor = this.colorDialog.Color;
-                DrawingSettings.color_0 = this.colorFront.BackColor;
+                DrawingSettings.FrontColor = this.colorFront.BackColor;
                 // A new brush is created because a SolidBrush's colour cannot be assigned through
                 // the DrawingSettings field the way the pen's can.
-                DrawingSettings.brush_0 = new SolidBrush(DrawingSettings.color_0);
-                DrawingSettings.pen_0.Color = this.colorFront.BackColor;
+                DrawingSettings.FrontBrush = new SolidBrush(DrawingSettings.FrontColor);
+                DrawingSettings.FrontPen.Color = this.colorFront.BackColor;
             }
         }
 
@@ -804,7 +804,7 @@ namespace Obvaza
 
         /// <summary>
         /// Order matters. Language and size are read from Settings.ini before the toolbars are
-        /// built, so the buttons get the right texts. DrawingSettings.form1_0 must point here
+        /// built, so the buttons get the right texts. DrawingSettings.MainForm must point here
         /// before any drawing code runs.
         /// </summary>
         private void Form1_Load(object sender, EventArgs e)
@@ -845,7 +845,7 @@ namespace Obvaza
                     base.Height = 620;
                 }
             }
-            DrawingSettings.form1_0 = this;
+            DrawingSettings.MainForm = this;
             this.HideToolPanels();
             this.LoadToolIcons();
             this.BuildToolBars();
@@ -985,7 +985,7 @@ namespace Obvaza
             this.AutoCalibrateWindow.MdiParent = this;
             this.AutoCalibrateWindow.Show();
             this.AutoCalibrateWindow.WindowState = System.Windows.Forms.FormWindowState.Normal;
-            DrawingSettings.camera_AutoCalibrate_0 = this.AutoCalibrateWindow;
+            DrawingSettings.AutoCalibrateWindow = this.AutoCalibrateWindow;
             this.calibrationFeedTimer.Start();
             this.FeedAutoCalibration();
         }
@@ -1097,8 +1097,8 @@ namespace Obvaza
             {
                 Directory.CreateDirectory(this.videoFolder);
             }
-            DrawingSettings.color_0 = this.colorFront.BackColor;
-            DrawingSettings.color_1 = this.colorBack.BackColor;
+            DrawingSettings.FrontColor = this.colorFront.BackColor;
+            DrawingSettings.BackColor = this.colorBack.BackColor;
         }
 
         private void HideToolPanels()
@@ -1448,10 +1448,10 @@ namespace Obvaza
                 // Only one measuring tool is highlighted at a time: all of them were reset to
                 // transparent just above.
                 button.BackColor = Color.Maroon;
-                // Keeps the previous tool name in string_2 before string_1 takes the new one, so
+                // Keeps the previous tool name in PreviousTool before CurrentTool takes the new one, so
                 // the order of these two assignments matters.
-                DrawingSettings.string_2 = DrawingSettings.string_1;
-                DrawingSettings.string_1 = button.Name;
+                DrawingSettings.PreviousTool = DrawingSettings.CurrentTool;
+                DrawingSettings.CurrentTool = button.Name;
             }
         }
 
@@ -1703,7 +1703,7 @@ namespace Obvaza
         }
 
         /// <summary>
-        /// Writes the measurement text in string_3 as plain text in the system ANSI code page. The
+        /// Writes the measurement text in ReportText as plain text in the system ANSI code page. The
         /// .xls and .doc extensions change only the file name, not the format.
         /// </summary>
         private void ExportExcel()
@@ -1717,7 +1717,7 @@ namespace Obvaza
                 if (dialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
                 {
                     StreamWriter writer = new StreamWriter(dialog.FileName, false, Encoding.Default);
-                    writer.Write(DrawingSettings.string_3.Trim());
+                    writer.Write(DrawingSettings.ReportText.Trim());
                     writer.Flush();
                     writer.Close();
                 }
@@ -1795,10 +1795,10 @@ namespace Obvaza
                 ArrayList list = new ArrayList();
                 int num = 0;
                 int num2 = 0;
-                // string_3 is read as tab-separated rows with blank lines between tables. The
+                // ReportText is read as tab-separated rows with blank lines between tables. The
                 // first row of each block is bold. A block is emitted only when a blank line
                 // follows it, and every blank line also opens a new, possibly empty, table.
-                foreach (string str8 in DrawingSettings.string_3.Replace("\r", "").Split(separator))
+                foreach (string str8 in DrawingSettings.ReportText.Replace("\r", "").Split(separator))
                 {
                     if (str8.Trim() == "")
                     {
@@ -1866,7 +1866,7 @@ namespace Obvaza
                 if (dialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
                 {
                     StreamWriter writer = new StreamWriter(dialog.FileName, false, Encoding.Default);
-                    writer.Write(DrawingSettings.string_3.Trim());
+                    writer.Write(DrawingSettings.ReportText.Trim());
                     writer.Flush();
                     writer.Close();
                 }
@@ -1875,7 +1875,7 @@ namespace Obvaza
 
         /// <summary>
         /// Builds a Word document at documentPath containing a header, a project line, a time line,
-        /// one table per blank-line-separated block of string_3, and the rendered image. It returns
+        /// one table per blank-line-separated block of ReportText, and the rendered image. It returns
         /// a status string. The temporary JPEG next to the document is deleted whether or not Word
         /// succeeded.
         /// </summary>
@@ -1930,7 +1930,7 @@ namespace Obvaza
                 ArrayList list = new ArrayList();
                 int num = 0;
                 int num2 = 0;
-                foreach (string str6 in DrawingSettings.string_3.Replace("\r", "").Split(separator))
+                foreach (string str6 in DrawingSettings.ReportText.Replace("\r", "").Split(separator))
                 {
                     if (!(str6.Trim() == ""))
                     {
@@ -2682,16 +2682,16 @@ namespace Obvaza
                 if (this.activeColorSlot == 1)
                 {
                     this.colorFront.BackColor = black;
-                    DrawingSettings.color_0 = black;
+                    DrawingSettings.FrontColor = black;
                     // The brush is replaced as in colorFront_MouseDown.
-                    DrawingSettings.brush_0 = new SolidBrush(black);
-                    DrawingSettings.pen_0.Color = black;
+                    DrawingSettings.FrontBrush = new SolidBrush(black);
+                    DrawingSettings.FrontPen.Color = black;
                 }
                 else
                 {
                     this.colorBack.BackColor = black;
-                    DrawingSettings.color_1 = black;
-                    DrawingSettings.pen_1.Color = black;
+                    DrawingSettings.BackColor = black;
+                    DrawingSettings.BackPen.Color = black;
                 }
             }
         }
@@ -2701,39 +2701,39 @@ namespace Obvaza
         }
 
         /// <summary>
-        /// The pen width kept in int_0 and the pen's own width are set together so later drawing
+        /// The pen width kept in PenWidth and the pen's own width are set together so later drawing
         /// and the current pen match. The same applies to each width and style button.
         /// </summary>
         private void penw1_Click(object sender, EventArgs e)
         {
             this.ResetPenWidthBorders();
             this.penw1.BorderStyle = System.Windows.Forms.BorderStyle.Fixed3D;
-            DrawingSettings.int_0 = 1;
-            DrawingSettings.pen_0.Width = 1f;
+            DrawingSettings.PenWidth = 1;
+            DrawingSettings.FrontPen.Width = 1f;
         }
 
         private void penw2_Click(object sender, EventArgs e)
         {
             this.ResetPenWidthBorders();
             this.penw2.BorderStyle = System.Windows.Forms.BorderStyle.Fixed3D;
-            DrawingSettings.int_0 = 2;
-            DrawingSettings.pen_0.Width = 2f;
+            DrawingSettings.PenWidth = 2;
+            DrawingSettings.FrontPen.Width = 2f;
         }
 
         private void penw3_Click(object sender, EventArgs e)
         {
             this.ResetPenWidthBorders();
             this.penw3.BorderStyle = System.Windows.Forms.BorderStyle.Fixed3D;
-            DrawingSettings.int_0 = 3;
-            DrawingSettings.pen_0.Width = 3f;
+            DrawingSettings.PenWidth = 3;
+            DrawingSettings.FrontPen.Width = 3f;
         }
 
         private void penw4_Click(object sender, EventArgs e)
         {
             this.ResetPenWidthBorders();
             this.penw4.BorderStyle = System.Windows.Forms.BorderStyle.Fixed3D;
-            DrawingSettings.int_0 = 4;
-            DrawingSettings.pen_0.Width = 4f;
+            DrawingSettings.PenWidth = 4;
+            DrawingSettings.FrontPen.Width = 4f;
         }
 
         private void PictureLib_Click(object sender, EventArgs e)
@@ -2749,24 +2749,24 @@ namespace Obvaza
         {
             this.ResetPenStyleBorders();
             this.ps01.BorderStyle = System.Windows.Forms.BorderStyle.Fixed3D;
-            DrawingSettings.dashStyle_0 = DashStyle.Solid;
-            DrawingSettings.pen_0.DashStyle = DashStyle.Solid;
+            DrawingSettings.PenDashStyle = DashStyle.Solid;
+            DrawingSettings.FrontPen.DashStyle = DashStyle.Solid;
         }
 
         private void ps02_Click(object sender, EventArgs e)
         {
             this.ResetPenStyleBorders();
             this.ps02.BorderStyle = System.Windows.Forms.BorderStyle.Fixed3D;
-            DrawingSettings.dashStyle_0 = DashStyle.DashDotDot;
-            DrawingSettings.pen_0.DashStyle = DashStyle.DashDotDot;
+            DrawingSettings.PenDashStyle = DashStyle.DashDotDot;
+            DrawingSettings.FrontPen.DashStyle = DashStyle.DashDotDot;
         }
 
         private void ps03_Click(object sender, EventArgs e)
         {
             this.ResetPenStyleBorders();
             this.ps03.BorderStyle = System.Windows.Forms.BorderStyle.Fixed3D;
-            DrawingSettings.dashStyle_0 = DashStyle.Dot;
-            DrawingSettings.pen_0.DashStyle = DashStyle.Dot;
+            DrawingSettings.PenDashStyle = DashStyle.Dot;
+            DrawingSettings.FrontPen.DashStyle = DashStyle.Dot;
         }
 
         /// <summary>
@@ -2776,8 +2776,8 @@ namespace Obvaza
         {
             this.ResetPenStyleBorders();
             this.ps04.BorderStyle = System.Windows.Forms.BorderStyle.Fixed3D;
-            DrawingSettings.dashStyle_0 = DashStyle.Dot;
-            DrawingSettings.pen_0.DashStyle = DashStyle.Dot;
+            DrawingSettings.PenDashStyle = DashStyle.Dot;
+            DrawingSettings.FrontPen.DashStyle = DashStyle.Dot;
         }
 
         private void RulerToolStripMenuItem_Click(object sender, EventArgs e)

@@ -159,13 +159,13 @@ namespace Obvaza
 
 		private void button1_Click(object sender, EventArgs e)
 		{
-			DrawingSettings.form1_0.ShowSimpleCalibration();
+			DrawingSettings.MainForm.ShowSimpleCalibration();
 			this.ShowCalibration();
 		}
 
 		private void button2_Click(object sender, EventArgs e)
 		{
-			DrawingSettings.form1_0.ShowAutoCalibration();
+			DrawingSettings.MainForm.ShowAutoCalibration();
 		}
 	}
 }

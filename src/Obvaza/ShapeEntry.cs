@@ -31,7 +31,7 @@ namespace Obvaza
 			this.label_0 = new Label();
 			this.label_0.AutoSize = true;
 			this.label_0.BackColor = Color.Transparent;
-			this.label_0.ForeColor = DrawingSettings.color_1;
+			this.label_0.ForeColor = DrawingSettings.BackColor;
 			this.label_0.Font = new Font("Arial", 12f, FontStyle.Bold);
 		}
 	}

@@ -81,8 +81,8 @@ namespace Obvaza.Tests
             AnswerFileDialog(word);
             Get<ToolStripMenuItem>(this.form, "OutputWordToolStripMenuItem").PerformClick();
 
-            Assert.Equal(DrawingSettings.string_3.Trim(), File.ReadAllText(excel));
-            Assert.Equal(DrawingSettings.string_3.Trim(), File.ReadAllText(word));
+            Assert.Equal(DrawingSettings.ReportText.Trim(), File.ReadAllText(excel));
+            Assert.Equal(DrawingSettings.ReportText.Trim(), File.ReadAllText(word));
             Assert.StartsWith("Mode\tUnit\tLength\r\nStraight Line\tpix\t500.000", File.ReadAllText(excel));
         }
 

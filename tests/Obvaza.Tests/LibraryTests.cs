@@ -19,7 +19,7 @@ namespace Obvaza.Tests
         {
             ShowLibraries();
             Picture picture = this.OpenPicture(this.WriteImage("slide.png", 640, 480));
-            DrawingSettings.string_1 = "Line";
+            DrawingSettings.CurrentTool = "Line";
             Drag(picture, 100, 100, 400, 500);
             picture.panel2.Refresh();
 

@@ -48,7 +48,7 @@ namespace Obvaza.Tests
             PressTool(this.form, "Line");
             Drag(picture, 100, 100, 400, 500);
 
-            Pen pen = ((DoubleLineConnector)((ShapeEntry)((DrawingSettings)DocumentCache.sortedList_1[picture.FileName]).arrayList_0[0]).object_0).FrontPen;
+            Pen pen = ((DoubleLineConnector)((ShapeEntry)((DrawingSettings)DocumentCache.sortedList_1[picture.FileName]).Shapes[0]).object_0).FrontPen;
             Assert.Equal(4f, pen.Width);
             Assert.Equal(DashStyle.DashDotDot, pen.DashStyle);
             Assert.Equal(Color.FromArgb(0, 0, 0x80).ToArgb(), pen.Color.ToArgb());

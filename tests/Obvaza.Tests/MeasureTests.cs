@@ -21,8 +21,8 @@ namespace Obvaza.Tests
 
         private void Use(string tool)
         {
-            DrawingSettings.string_2 = DrawingSettings.string_1;
-            DrawingSettings.string_1 = tool;
+            DrawingSettings.PreviousTool = DrawingSettings.CurrentTool;
+            DrawingSettings.CurrentTool = tool;
         }
 
         [Fact]
@@ -89,7 +89,7 @@ namespace Obvaza.Tests
             this.picture.panel2.Refresh();
 
             Assert.Empty(OpenFormsChecker.LibrariesInstance.listView2.Items);
-            Assert.Equal("", DrawingSettings.string_3);
+            Assert.Equal("", DrawingSettings.ReportText);
         }
 
         [Fact]
@@ -158,7 +158,7 @@ namespace Obvaza.Tests
             Assert.Contains("Dot-Line Distance\tpix\t100.000", rows);
             Assert.Contains("parallel\tpix\t150.000", rows);
             Assert.Contains("Dot-Line Distance\tpix\t60.000", rows);
-            ShapeEntry vertical = (ShapeEntry)((DrawingSettings)DocumentCache.sortedList_1[this.picture.FileName]).arrayList_0[2];
+            ShapeEntry vertical = (ShapeEntry)((DrawingSettings)DocumentCache.sortedList_1[this.picture.FileName]).Shapes[2];
             Assert.Equal(new Point(200, 250), ((MeasureGraphic)vertical.object_0).CursorPoint);
         }
 

@@ -43,13 +43,13 @@ namespace Obvaza.Tests
             DocumentCache.sortedList_2.Clear();
             DocumentCache.string_0 = "";
             DocumentCache.int_0 = 0;
-            DrawingSettings.string_1 = "";
-            DrawingSettings.string_2 = "";
-            DrawingSettings.string_3 = "";
-            DrawingSettings.class1_0 = null;
-            DrawingSettings.pen_0 = new Pen(Color.Red, 2f);
-            DrawingSettings.pen_1 = new Pen(Color.Red, 1f);
-            DrawingSettings.dashStyle_0 = DashStyle.Solid;
+            DrawingSettings.CurrentTool = "";
+            DrawingSettings.PreviousTool = "";
+            DrawingSettings.ReportText = "";
+            DrawingSettings.PendingShape = null;
+            DrawingSettings.FrontPen = new Pen(Color.Red, 2f);
+            DrawingSettings.BackPen = new Pen(Color.Red, 1f);
+            DrawingSettings.PenDashStyle = DashStyle.Solid;
             CalibrateAdd.double_0 = 1.0;
             CalibrateAdd.double_1 = 1.0;
             CalibrateAdd.string_2 = "pix";
@@ -213,7 +213,7 @@ namespace Obvaza.Tests
         /// <summary>The report rows, as every export reads them.</summary>
         protected static string[] ReportRows()
         {
-            return DrawingSettings.string_3.Replace("\r", "").Split('\n');
+            return DrawingSettings.ReportText.Replace("\r", "").Split('\n');
         }
 
         /// <summary>The detail rows of the results tab as "item value pixels".</summary>
