@@ -7,6 +7,6 @@ namespace Obvaza
 		/// <summary>
 		/// The child window activated last.
 		/// </summary>
-		public static Form form_0;
+		public static Form ActiveForm;
 	}
 }

@@ -53,7 +53,7 @@ internal class AnnotationCanvas
 		Document.DocumentName = in_fileName;
 		// Registers this document under its file name. A later canvas with the same name replaces
 		// the entry.
-		DocumentCache.sortedList_1[in_fileName] = Document;
+		DocumentCache.SettingsByName[in_fileName] = Document;
 	}
 
 	private double GetDistance(Point first, Point second)
@@ -143,9 +143,9 @@ internal class AnnotationCanvas
 
 	private void DrawRuler(ref Graphics graphics, ref Panel panel)
 	{
-		// Calibrated units per pixel. Example: double_0 = 10 over double_1 = 200 gives 0.05, so
+		// Calibrated units per pixel. Example: RealLength = 10 over PixelLength = 200 gives 0.05, so
 		// the tick at 100 px reads "5.00".
-		var scale = CalibrateAdd.double_0 / CalibrateAdd.double_1;
+		var scale = CalibrateAdd.RealLength / CalibrateAdd.PixelLength;
 		var majorTick = 15;
 		var middleTick = 10;
 		var minorTick = 5;
@@ -162,7 +162,7 @@ internal class AnnotationCanvas
 					// No label is drawn within 30 px of the far edge, so text is not cut off.
 					if (panel.Width - i > 30)
 					{
-						DrawRulerLabel(ref graphics, new Point(i, majorTick), string.Format("{0:0.00}", scale * i) + CalibrateAdd.string_2, "top");
+						DrawRulerLabel(ref graphics, new Point(i, majorTick), string.Format("{0:0.00}", scale * i) + CalibrateAdd.Unit, "top");
 					}
 				}
 				else if (i % 50 == 0)
@@ -212,7 +212,7 @@ internal class AnnotationCanvas
 					graphics.DrawLine(DrawingSettings.FrontPen, new Point(0, i), new Point(majorTick, i));
 					if (panel.Height - i > 30)
 					{
-						DrawRulerLabel(ref graphics, new Point(majorTick, i), string.Format("{0:0.00}", scale * i) + CalibrateAdd.string_2, "left");
+						DrawRulerLabel(ref graphics, new Point(majorTick, i), string.Format("{0:0.00}", scale * i) + CalibrateAdd.Unit, "left");
 					}
 				}
 				else if (i % 50 == 0)
@@ -355,23 +355,23 @@ internal class AnnotationCanvas
 				}
 				else if (tool == "Angle")
 				{
-					if (pending != null && pending.string_0 == "Angle")
+					if (pending != null && pending.Type == "Angle")
 					{
-						var angle = (AngleShape)pending.object_0;
+						var angle = (AngleShape)pending.Shape;
 						DrawAngle(angle, imageGraphics);
 					}
 				}
 				else if (tool == "Arc")
 				{
-					if (pending != null && pending.string_0 == "Arc")
+					if (pending != null && pending.Type == "Arc")
 					{
-						var arc = (ArcShape)pending.object_0;
+						var arc = (ArcShape)pending.Shape;
 						DrawArc(ref arc, imageGraphics);
 					}
 				}
-				else if (tool == "Distance" && pending != null && pending.string_0 == "Distance")
+				else if (tool == "Distance" && pending != null && pending.Type == "Distance")
 				{
-					var distance = (DistanceShape)pending.object_0;
+					var distance = (DistanceShape)pending.Shape;
 					DrawDistance(distance, imageGraphics);
 				}
 			}
@@ -389,12 +389,12 @@ internal class AnnotationCanvas
 				index++;
 				// Recomputed for each entry, so a calibration change appears on the next rebuilt
 				// paint.
-				var scale = CalibrateAdd.double_0 / CalibrateAdd.double_1;
-				switch (entry.string_0)
+				var scale = CalibrateAdd.RealLength / CalibrateAdd.PixelLength;
+				switch (entry.Type)
 				{
 				case "Line":
 				{
-					var line = (DoubleLineConnector)entry.object_0;
+					var line = (DoubleLineConnector)entry.Shape;
 					imageGraphics.DrawLine(line.FrontPen, line.Start, line.End);
 					if (!ShouldRefreshLists())
 					{
@@ -411,7 +411,7 @@ internal class AnnotationCanvas
 					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
 					detailItem = new ListViewItem();
 					detailItem.SubItems.Add(Localizer.Translate("单位"));
-					detailItem.SubItems.Add(CalibrateAdd.string_2);
+					detailItem.SubItems.Add(CalibrateAdd.Unit);
 					detailItem.SubItems.Add(Localizer.Translate("像素(pix)"));
 					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
 					detailItem = new ListViewItem();
@@ -420,22 +420,22 @@ internal class AnnotationCanvas
 					detailItem.SubItems.Add(lengthText);
 					detailItem.SubItems.Add(Convert.ToString(line.Length));
 					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
-					if (entry.label_0 != null)
+					if (entry.MeasureLabel != null)
 					{
-						entry.label_0.Text = lengthText + " " + CalibrateAdd.string_2;
-						entry.Graphics_0 = imageGraphics;
-						entry.label_0.Show();
+						entry.MeasureLabel.Text = lengthText + " " + CalibrateAdd.Unit;
+						entry.ImageGraphics = imageGraphics;
+						entry.MeasureLabel.Show();
 					}
-					if (entry.string_0 != previousType)
+					if (entry.Type != previousType)
 					{
 						DrawingSettings.ReportText = DrawingSettings.ReportText + "\r\n" + Localizer.Translate("模式") + "\t" + Localizer.Translate("单位") + "\t" + Localizer.Translate("长度") + "\r\n";
 					}
-					DrawingSettings.ReportText = DrawingSettings.ReportText + Localizer.Translate("直线") + "\t" + CalibrateAdd.string_2 + "\t" + lengthText + "\r\n";
+					DrawingSettings.ReportText = DrawingSettings.ReportText + Localizer.Translate("直线") + "\t" + CalibrateAdd.Unit + "\t" + lengthText + "\r\n";
 					break;
 				}
 				case "Ellipse":
 				{
-					var ellipse = (EllipseShape)entry.object_0;
+					var ellipse = (EllipseShape)entry.Shape;
 					imageGraphics.DrawEllipse(ellipse.pen_0, ellipse.int_0, ellipse.int_1, ellipse.int_2, ellipse.int_3);
 					if (!ShouldRefreshLists())
 					{
@@ -452,7 +452,7 @@ internal class AnnotationCanvas
 					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
 					detailItem = new ListViewItem();
 					detailItem.SubItems.Add(Localizer.Translate("单位"));
-					detailItem.SubItems.Add(CalibrateAdd.string_2);
+					detailItem.SubItems.Add(CalibrateAdd.Unit);
 					detailItem.SubItems.Add(Localizer.Translate("像素(pix)"));
 					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
 					detailItem = new ListViewItem();
@@ -480,16 +480,16 @@ internal class AnnotationCanvas
 					detailItem.SubItems.Add(areaText);
 					detailItem.SubItems.Add(Convert.ToString((int)ellipse.double_1));
 					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
-					if (entry.string_0 != previousType)
+					if (entry.Type != previousType)
 					{
 						DrawingSettings.ReportText = DrawingSettings.ReportText + "\r\n" + Localizer.Translate("模式") + "\t" + Localizer.Translate("单位") + "\t" + Localizer.Translate("长直径") + "\t" + Localizer.Translate("短直径") + "\t" + Localizer.Translate("周长") + "\t" + Localizer.Translate("面积") + "\r\n";
 					}
-					DrawingSettings.ReportText = DrawingSettings.ReportText + Localizer.Translate("椭圆") + "\t" + CalibrateAdd.string_2 + "\t" + longAxisText + "\t" + shortAxisText + "\t" + perimeterText + "\t" + areaText + "\r\n";
+					DrawingSettings.ReportText = DrawingSettings.ReportText + Localizer.Translate("椭圆") + "\t" + CalibrateAdd.Unit + "\t" + longAxisText + "\t" + shortAxisText + "\t" + perimeterText + "\t" + areaText + "\r\n";
 					break;
 				}
 				case "Rectangle":
 				{
-					var rectangle = (RectangleShape)entry.object_0;
+					var rectangle = (RectangleShape)entry.Shape;
 					imageGraphics.DrawRectangle(rectangle.pen_0, rectangle.int_0, rectangle.int_1, rectangle.int_2, rectangle.int_3);
 					if (!ShouldRefreshLists())
 					{
@@ -506,7 +506,7 @@ internal class AnnotationCanvas
 					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
 					detailItem = new ListViewItem();
 					detailItem.SubItems.Add(Localizer.Translate("单位"));
-					detailItem.SubItems.Add(CalibrateAdd.string_2);
+					detailItem.SubItems.Add(CalibrateAdd.Unit);
 					detailItem.SubItems.Add(Localizer.Translate("像素(pix)"));
 					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
 					detailItem = new ListViewItem();
@@ -533,16 +533,16 @@ internal class AnnotationCanvas
 					detailItem.SubItems.Add(areaText);
 					detailItem.SubItems.Add(Convert.ToString(rectangle.int_5));
 					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
-					if (entry.string_0 != previousType)
+					if (entry.Type != previousType)
 					{
 						DrawingSettings.ReportText = DrawingSettings.ReportText + "\r\n" + Localizer.Translate("模式") + "\t" + Localizer.Translate("单位") + "\t" + Localizer.Translate("宽度") + "\t" + Localizer.Translate("高度") + "\t" + Localizer.Translate("周长") + "\t" + Localizer.Translate("面积") + "\r\n";
 					}
-					DrawingSettings.ReportText = DrawingSettings.ReportText + Localizer.Translate("矩形") + "\t" + CalibrateAdd.string_2 + "\t" + widthText + "\t" + heightText + "\t" + perimeterText + "\t" + areaText + "\r\n";
+					DrawingSettings.ReportText = DrawingSettings.ReportText + Localizer.Translate("矩形") + "\t" + CalibrateAdd.Unit + "\t" + widthText + "\t" + heightText + "\t" + perimeterText + "\t" + areaText + "\r\n";
 					break;
 				}
 				case "Cricle":
 				{
-					var circle = (DashPenStyle)entry.object_0;
+					var circle = (DashPenStyle)entry.Shape;
 					imageGraphics.DrawEllipse(circle.FrontPen, circle.PointX, circle.PointY, circle.PointWidth, circle.PointHeight);
 					// Radius line drawn from the circle's center to its rightmost point.
 					imageGraphics.DrawLine(circle.BackPen, new Point(circle.PointX + circle.Distance, circle.PointY + circle.Distance), new Point(circle.PointX + circle.Distance * 2, circle.PointY + circle.Distance));
@@ -561,7 +561,7 @@ internal class AnnotationCanvas
 					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
 					detailItem = new ListViewItem();
 					detailItem.SubItems.Add(Localizer.Translate("单位"));
-					detailItem.SubItems.Add(CalibrateAdd.string_2);
+					detailItem.SubItems.Add(CalibrateAdd.Unit);
 					detailItem.SubItems.Add(Localizer.Translate("像素(pix)"));
 					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
 					detailItem = new ListViewItem();
@@ -589,22 +589,22 @@ internal class AnnotationCanvas
 					detailItem.SubItems.Add(areaText);
 					detailItem.SubItems.Add(Convert.ToString((int)(circle.Distance * circle.Distance * Math.PI)));
 					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
-					if (entry.label_0 != null)
+					if (entry.MeasureLabel != null)
 					{
-						entry.label_0.Text = Localizer.Translate("半径") + ":" + radiusText + CalibrateAdd.string_2;
-						entry.Graphics_0 = imageGraphics;
-						entry.label_0.Show();
+						entry.MeasureLabel.Text = Localizer.Translate("半径") + ":" + radiusText + CalibrateAdd.Unit;
+						entry.ImageGraphics = imageGraphics;
+						entry.MeasureLabel.Show();
 					}
-					if (entry.string_0 != previousType)
+					if (entry.Type != previousType)
 					{
 						DrawingSettings.ReportText = DrawingSettings.ReportText + "\r\n" + Localizer.Translate("模式") + "\t" + Localizer.Translate("单位") + "\t" + Localizer.Translate("半径") + "\t" + Localizer.Translate("直径") + "\t" + Localizer.Translate("周长") + "\t" + Localizer.Translate("面积") + "\r\n";
 					}
-					DrawingSettings.ReportText = DrawingSettings.ReportText + Localizer.Translate("圆") + "\t" + CalibrateAdd.string_2 + "\t" + radiusText + "\t" + diameterText + "\t" + perimeterText + "\t" + areaText + "\r\n";
+					DrawingSettings.ReportText = DrawingSettings.ReportText + Localizer.Translate("圆") + "\t" + CalibrateAdd.Unit + "\t" + radiusText + "\t" + diameterText + "\t" + perimeterText + "\t" + areaText + "\r\n";
 					break;
 				}
 				case "BreakLine":
 				{
-					var breakLine = (BreakLineShape)entry.object_0;
+					var breakLine = (BreakLineShape)entry.Shape;
 					if (breakLine.arrayList_0.Count > 0)
 					{
 						var previous = Point.Empty;
@@ -632,7 +632,7 @@ internal class AnnotationCanvas
 					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
 					detailItem = new ListViewItem();
 					detailItem.SubItems.Add(Localizer.Translate("单位"));
-					detailItem.SubItems.Add(CalibrateAdd.string_2);
+					detailItem.SubItems.Add(CalibrateAdd.Unit);
 					detailItem.SubItems.Add(Localizer.Translate("像素(pix)"));
 					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
 					detailItem = new ListViewItem();
@@ -641,16 +641,16 @@ internal class AnnotationCanvas
 					detailItem.SubItems.Add(lengthText);
 					detailItem.SubItems.Add(Convert.ToString(breakLine.int_0));
 					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
-					if (entry.string_0 != previousType)
+					if (entry.Type != previousType)
 					{
 						DrawingSettings.ReportText = DrawingSettings.ReportText + "\r\n" + Localizer.Translate("模式") + "\t" + Localizer.Translate("单位") + "\t" + Localizer.Translate("长度") + "\r\n";
 					}
-					DrawingSettings.ReportText = DrawingSettings.ReportText + Localizer.Translate("折线") + "\t" + CalibrateAdd.string_2 + "\t" + lengthText + "\r\n";
+					DrawingSettings.ReportText = DrawingSettings.ReportText + Localizer.Translate("折线") + "\t" + CalibrateAdd.Unit + "\t" + lengthText + "\r\n";
 					break;
 				}
 				case "Polygon":
 				{
-					var polygon = (PolygonPerimeter)entry.object_0;
+					var polygon = (PolygonPerimeter)entry.Shape;
 					if (polygon.Points.Count > 0)
 					{
 						var previous = Point.Empty;
@@ -680,7 +680,7 @@ internal class AnnotationCanvas
 					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
 					detailItem = new ListViewItem();
 					detailItem.SubItems.Add(Localizer.Translate("单位"));
-					detailItem.SubItems.Add(CalibrateAdd.string_2);
+					detailItem.SubItems.Add(CalibrateAdd.Unit);
 					detailItem.SubItems.Add(Localizer.Translate("像素(pix)"));
 					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
 					detailItem = new ListViewItem();
@@ -689,16 +689,16 @@ internal class AnnotationCanvas
 					detailItem.SubItems.Add(perimeterText);
 					detailItem.SubItems.Add(Convert.ToString(polygon.Perimeter));
 					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
-					if (entry.string_0 != previousType)
+					if (entry.Type != previousType)
 					{
 						DrawingSettings.ReportText = DrawingSettings.ReportText + "\r\n" + Localizer.Translate("模式") + "\t" + Localizer.Translate("单位") + "\t" + Localizer.Translate("周长") + "\r\n";
 					}
-					DrawingSettings.ReportText = DrawingSettings.ReportText + Localizer.Translate("多边形") + "\t" + CalibrateAdd.string_2 + "\t" + perimeterText + "\r\n";
+					DrawingSettings.ReportText = DrawingSettings.ReportText + Localizer.Translate("多边形") + "\t" + CalibrateAdd.Unit + "\t" + perimeterText + "\r\n";
 					break;
 				}
 				case "Angle":
 				{
-					var angle = (AngleShape)entry.object_0;
+					var angle = (AngleShape)entry.Shape;
 					DrawAngle(angle, imageGraphics);
 					if (!ShouldRefreshLists())
 					{
@@ -722,13 +722,13 @@ internal class AnnotationCanvas
 					var angleText = string.Format("{0:0.000}", angle.double_0);
 					detailItem.SubItems.Add(angleText);
 					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
-					if (entry.label_0 != null)
+					if (entry.MeasureLabel != null)
 					{
-						entry.label_0.Text = angleText + " °";
-						entry.Graphics_0 = imageGraphics;
-						entry.label_0.Show();
+						entry.MeasureLabel.Text = angleText + " °";
+						entry.ImageGraphics = imageGraphics;
+						entry.MeasureLabel.Show();
 					}
-					if (entry.string_0 != previousType)
+					if (entry.Type != previousType)
 					{
 						DrawingSettings.ReportText = DrawingSettings.ReportText + "\r\n" + Localizer.Translate("模式") + "\t" + Localizer.Translate("单位") + "\t" + Localizer.Translate("角度") + "\r\n";
 					}
@@ -737,7 +737,7 @@ internal class AnnotationCanvas
 				}
 				case "Arc":
 				{
-					var arc = (ArcShape)entry.object_0;
+					var arc = (ArcShape)entry.Shape;
 					DrawArc(ref arc, imageGraphics);
 					if (!ShouldRefreshLists())
 					{
@@ -763,7 +763,7 @@ internal class AnnotationCanvas
 					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
 					detailItem = new ListViewItem();
 					detailItem.SubItems.Add(Localizer.Translate("单位"));
-					detailItem.SubItems.Add(CalibrateAdd.string_2);
+					detailItem.SubItems.Add(CalibrateAdd.Unit);
 					detailItem.SubItems.Add(Localizer.Translate("像素(pix)"));
 					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
 					detailItem = new ListViewItem();
@@ -784,22 +784,22 @@ internal class AnnotationCanvas
 					detailItem.SubItems.Add(radiusText);
 					detailItem.SubItems.Add(Convert.ToString((int)(arc.double_1 + 0.5)));
 					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
-					if (entry.label_0 != null)
+					if (entry.MeasureLabel != null)
 					{
-						entry.label_0.Text = Localizer.Translate("半径") + ":" + radiusText + CalibrateAdd.string_2 + "\r\n" + Localizer.Translate("弧长") + ":" + arcLengthText + CalibrateAdd.string_2;
-						entry.Graphics_0 = imageGraphics;
-						entry.label_0.Show();
+						entry.MeasureLabel.Text = Localizer.Translate("半径") + ":" + radiusText + CalibrateAdd.Unit + "\r\n" + Localizer.Translate("弧长") + ":" + arcLengthText + CalibrateAdd.Unit;
+						entry.ImageGraphics = imageGraphics;
+						entry.MeasureLabel.Show();
 					}
-					if (entry.string_0 != previousType)
+					if (entry.Type != previousType)
 					{
 						DrawingSettings.ReportText = DrawingSettings.ReportText + "\r\n" + Localizer.Translate("模式") + "\t" + Localizer.Translate("单位") + "\t" + Localizer.Translate("角度") + "\t" + Localizer.Translate("单位") + "\t" + Localizer.Translate("半径") + "\t" + Localizer.Translate("弧长") + "\r\n";
 					}
-					DrawingSettings.ReportText = DrawingSettings.ReportText + Localizer.Translate("圆弧") + "\t" + Localizer.Translate("度(°)") + "\t" + sweepText + "\t" + CalibrateAdd.string_2 + "\t" + radiusText + "\t" + arcLengthText + "\r\n";
+					DrawingSettings.ReportText = DrawingSettings.ReportText + Localizer.Translate("圆弧") + "\t" + Localizer.Translate("度(°)") + "\t" + sweepText + "\t" + CalibrateAdd.Unit + "\t" + radiusText + "\t" + arcLengthText + "\r\n";
 					break;
 				}
 				case "Distance":
 				{
-					var distance = (DistanceShape)entry.object_0;
+					var distance = (DistanceShape)entry.Shape;
 					DrawDistance(distance, imageGraphics);
 					if (!ShouldRefreshLists())
 					{
@@ -816,7 +816,7 @@ internal class AnnotationCanvas
 					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
 					detailItem = new ListViewItem();
 					detailItem.SubItems.Add(Localizer.Translate("单位"));
-					detailItem.SubItems.Add(CalibrateAdd.string_2);
+					detailItem.SubItems.Add(CalibrateAdd.Unit);
 					detailItem.SubItems.Add(Localizer.Translate("像素(pix)"));
 					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
 					detailItem = new ListViewItem();
@@ -825,22 +825,22 @@ internal class AnnotationCanvas
 					detailItem.SubItems.Add(distanceText);
 					detailItem.SubItems.Add(Convert.ToString((int)distance.double_0));
 					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
-					if (entry.label_0 != null)
+					if (entry.MeasureLabel != null)
 					{
-						entry.label_0.Text = distanceText + " " + CalibrateAdd.string_2;
-						entry.Graphics_0 = imageGraphics;
-						entry.label_0.Show();
+						entry.MeasureLabel.Text = distanceText + " " + CalibrateAdd.Unit;
+						entry.ImageGraphics = imageGraphics;
+						entry.MeasureLabel.Show();
 					}
-					if (entry.string_0 != previousType)
+					if (entry.Type != previousType)
 					{
 						DrawingSettings.ReportText = DrawingSettings.ReportText + "\r\n" + Localizer.Translate("模式") + "\t" + Localizer.Translate("单位") + "\t" + Localizer.Translate("距离") + "\r\n";
 					}
-					DrawingSettings.ReportText = DrawingSettings.ReportText + Localizer.Translate("点距") + "\t" + CalibrateAdd.string_2 + "\t" + distanceText + "\r\n";
+					DrawingSettings.ReportText = DrawingSettings.ReportText + Localizer.Translate("点距") + "\t" + CalibrateAdd.Unit + "\t" + distanceText + "\r\n";
 					break;
 				}
 				case "CricleLabel":
 				{
-					var label = (PaintSettings)entry.object_0;
+					var label = (PaintSettings)entry.Shape;
 					DrawCircleLabel(label, imageGraphics);
 					if (!ShouldRefreshLists())
 					{
@@ -863,7 +863,7 @@ internal class AnnotationCanvas
 				}
 				case "SquareLabel":
 				{
-					var label = (ShapeDrawState)entry.object_0;
+					var label = (ShapeDrawState)entry.Shape;
 					DrawSquareLabel(label, imageGraphics);
 					if (!ShouldRefreshLists())
 					{
@@ -886,7 +886,7 @@ internal class AnnotationCanvas
 				}
 				case "RhombusLabel":
 				{
-					var label = (ShapeDrawCache)entry.object_0;
+					var label = (ShapeDrawCache)entry.Shape;
 					DrawRhombusLabel(label, imageGraphics);
 					if (!ShouldRefreshLists())
 					{
@@ -909,7 +909,7 @@ internal class AnnotationCanvas
 				}
 				case "Text":
 				{
-					var textLabel = (TextLabel)entry.object_0;
+					var textLabel = (TextLabel)entry.Shape;
 					DrawText(ref imageGraphics, ref textLabel);
 					if (!ShouldRefreshLists())
 					{
@@ -932,7 +932,7 @@ internal class AnnotationCanvas
 				}
 				case "PointLine":
 				{
-					var pointLine = (MeasureGraphic)entry.object_0;
+					var pointLine = (MeasureGraphic)entry.Shape;
 					DrawPointLine(pointLine, imageGraphics);
 					if (!ShouldRefreshLists())
 					{
@@ -949,7 +949,7 @@ internal class AnnotationCanvas
 					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
 					detailItem = new ListViewItem();
 					detailItem.SubItems.Add(Localizer.Translate("单位"));
-					detailItem.SubItems.Add(CalibrateAdd.string_2);
+					detailItem.SubItems.Add(CalibrateAdd.Unit);
 					detailItem.SubItems.Add(Localizer.Translate("像素(pix)"));
 					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
 					detailItem = new ListViewItem();
@@ -958,22 +958,22 @@ internal class AnnotationCanvas
 					detailItem.SubItems.Add(distanceText);
 					detailItem.SubItems.Add(Convert.ToString((int)(pointLine.Angle + 0.5)));
 					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
-					if (entry.label_0 != null)
+					if (entry.MeasureLabel != null)
 					{
-						entry.label_0.Text = distanceText + " " + CalibrateAdd.string_2;
-						entry.Graphics_0 = imageGraphics;
-						entry.label_0.Show();
+						entry.MeasureLabel.Text = distanceText + " " + CalibrateAdd.Unit;
+						entry.ImageGraphics = imageGraphics;
+						entry.MeasureLabel.Show();
 					}
-					if (entry.string_0 != previousType)
+					if (entry.Type != previousType)
 					{
 						DrawingSettings.ReportText = DrawingSettings.ReportText + "\r\n" + Localizer.Translate("模式") + "\t" + Localizer.Translate("单位") + "\t" + Localizer.Translate("距离") + "\r\n";
 					}
-					DrawingSettings.ReportText = DrawingSettings.ReportText + Localizer.Translate("点线距离") + "\t" + CalibrateAdd.string_2 + "\t" + distanceText + "\r\n";
+					DrawingSettings.ReportText = DrawingSettings.ReportText + Localizer.Translate("点线距离") + "\t" + CalibrateAdd.Unit + "\t" + distanceText + "\r\n";
 					break;
 				}
 				case "Parallel":
 				{
-					var parallel = (MeasureGraphic)entry.object_0;
+					var parallel = (MeasureGraphic)entry.Shape;
 					DrawParallel(parallel, imageGraphics);
 					if (!ShouldRefreshLists())
 					{
@@ -990,7 +990,7 @@ internal class AnnotationCanvas
 					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
 					detailItem = new ListViewItem();
 					detailItem.SubItems.Add(Localizer.Translate("单位"));
-					detailItem.SubItems.Add(CalibrateAdd.string_2);
+					detailItem.SubItems.Add(CalibrateAdd.Unit);
 					detailItem.SubItems.Add(Localizer.Translate("像素(pix)"));
 					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
 					detailItem = new ListViewItem();
@@ -999,24 +999,24 @@ internal class AnnotationCanvas
 					detailItem.SubItems.Add(distanceText);
 					detailItem.SubItems.Add(Convert.ToString((int)(parallel.Angle + 0.5)));
 					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
-					if (entry.label_0 != null)
+					if (entry.MeasureLabel != null)
 					{
-						entry.label_0.Text = distanceText + " " + CalibrateAdd.string_2;
-						entry.Graphics_0 = imageGraphics;
-						entry.label_0.Show();
+						entry.MeasureLabel.Text = distanceText + " " + CalibrateAdd.Unit;
+						entry.ImageGraphics = imageGraphics;
+						entry.MeasureLabel.Show();
 					}
-					if (entry.string_0 != previousType)
+					if (entry.Type != previousType)
 					{
 						DrawingSettings.ReportText = DrawingSettings.ReportText + "\r\n" + Localizer.Translate("模式") + "\t" + Localizer.Translate("单位") + "\t" + Localizer.Translate("距离") + "\r\n";
 					}
-					DrawingSettings.ReportText = DrawingSettings.ReportText + Localizer.Translate("平行线距离") + "\t" + CalibrateAdd.string_2 + "\t" + distanceText + "\r\n";
+					DrawingSettings.ReportText = DrawingSettings.ReportText + Localizer.Translate("平行线距离") + "\t" + CalibrateAdd.Unit + "\t" + distanceText + "\r\n";
 					break;
 				}
 				}
 				// A header row goes into the report only when the entry type differs from the one
 				// before. A run of the same type shares one header, while alternating types repeat
 				// their headers.
-				previousType = entry.string_0;
+				previousType = entry.Type;
 			}
 			if (ShouldRefreshLists())
 			{
@@ -1032,7 +1032,7 @@ internal class AnnotationCanvas
 			// Record the shape count now so the next paint skips rebuilding the lists unless a
 			// shape was added or removed. This must run after the loop, because the loop calls
 			// ShouldRefreshLists for every entry against the old count.
-			DocumentCache.int_0 = Document.Shapes.Count;
+			DocumentCache.ListedShapeCount = Document.Shapes.Count;
 			ForceRefresh = false;
 			if (ShowRuler)
 			{
@@ -1100,9 +1100,9 @@ internal class AnnotationCanvas
 					{
 						if (pending != null)
 						{
-							if (pending.string_0 == "Angle")
+							if (pending.Type == "Angle")
 							{
-								var angle = (AngleShape)pending.object_0;
+								var angle = (AngleShape)pending.Shape;
 								if (angle.pen_0 == null)
 								{
 									angle.pen_0 = DrawingSettings.FrontPen.Clone() as Pen;
@@ -1132,14 +1132,14 @@ internal class AnnotationCanvas
 										var cosine = (firstSide * firstSide + secondSide * secondSide - opposite * opposite) / (2.0 * firstSide * secondSide);
 										angle.double_0 = Math.Acos(cosine) * 180.0 / Math.PI;
 										var finished = new ShapeEntry(DrawingSettings.CurrentTool, angle);
-										finished.method_0();
+										finished.CreateLabel();
 										// Label names come from the time down to ten-thousandths
 										// of a second, so labels created in quick succession still
 										// get distinct names.
-										finished.label_0.Name = string.Format("{0:yyyyMMddHHmmssffff}", DateTime.Now);
-										pictureBox_0.Controls.Add(finished.label_0);
-										finished.label_0.Left = angle.point_2.X;
-										finished.label_0.Top = angle.point_2.Y;
+										finished.MeasureLabel.Name = string.Format("{0:yyyyMMddHHmmssffff}", DateTime.Now);
+										pictureBox_0.Controls.Add(finished.MeasureLabel);
+										finished.MeasureLabel.Left = angle.point_2.X;
+										finished.MeasureLabel.Top = angle.point_2.Y;
 										Document.Shapes.Add(finished);
 										DrawingSettings.PendingShape = null;
 									}
@@ -1161,8 +1161,8 @@ internal class AnnotationCanvas
 									angle.pen_1 = DrawingSettings.BackPen.Clone() as Pen;
 								}
 								angle.point_0 = new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y);
-								pending.string_0 = DrawingSettings.CurrentTool;
-								pending.object_0 = angle;
+								pending.Type = DrawingSettings.CurrentTool;
+								pending.Shape = angle;
 							}
 						}
 						else
@@ -1182,10 +1182,10 @@ internal class AnnotationCanvas
 						}
 						// The immediate redraw happens only once thumbnailGraphics exists, which
 						// is after the first paint loaded an image.
-						if (pending.object_0 != null && thumbnailGraphics != null)
+						if (pending.Shape != null && thumbnailGraphics != null)
 						{
 							panel_0.Refresh();
-							DrawAngle((AngleShape)pending.object_0, graphics);
+							DrawAngle((AngleShape)pending.Shape, graphics);
 						}
 						return;
 					}
@@ -1193,9 +1193,9 @@ internal class AnnotationCanvas
 					{
 						if (pending != null)
 						{
-							if (pending.string_0 == "Arc")
+							if (pending.Type == "Arc")
 							{
-								var arc = (ArcShape)pending.object_0;
+								var arc = (ArcShape)pending.Shape;
 								if (arc.pen_0 == null)
 								{
 									arc.pen_0 = DrawingSettings.FrontPen.Clone() as Pen;
@@ -1223,11 +1223,11 @@ internal class AnnotationCanvas
 										panel_0.Refresh();
 										DrawArc(ref arc, graphics);
 										var finished = new ShapeEntry(DrawingSettings.CurrentTool, arc);
-										finished.method_0();
-										finished.label_0.Name = string.Format("{0:yyyyMMddHHmmssffff}", DateTime.Now);
-										pictureBox_0.Controls.Add(finished.label_0);
-										finished.label_0.Left = arc.point_3.X;
-										finished.label_0.Top = arc.point_3.Y;
+										finished.CreateLabel();
+										finished.MeasureLabel.Name = string.Format("{0:yyyyMMddHHmmssffff}", DateTime.Now);
+										pictureBox_0.Controls.Add(finished.MeasureLabel);
+										finished.MeasureLabel.Left = arc.point_3.X;
+										finished.MeasureLabel.Top = arc.point_3.Y;
 										Document.Shapes.Add(finished);
 										DrawingSettings.PendingShape = null;
 									}
@@ -1249,8 +1249,8 @@ internal class AnnotationCanvas
 									arc.pen_1 = DrawingSettings.BackPen.Clone() as Pen;
 								}
 								arc.point_0 = new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y);
-								pending.string_0 = DrawingSettings.CurrentTool;
-								pending.object_0 = arc;
+								pending.Type = DrawingSettings.CurrentTool;
+								pending.Shape = arc;
 							}
 						}
 						else
@@ -1268,10 +1268,10 @@ internal class AnnotationCanvas
 							pending = new ShapeEntry(DrawingSettings.CurrentTool, arc);
 							DrawingSettings.PendingShape = pending;
 						}
-						if (pending.object_0 != null && thumbnailGraphics != null)
+						if (pending.Shape != null && thumbnailGraphics != null)
 						{
 							panel_0.Refresh();
-							var arc = (ArcShape)pending.object_0;
+							var arc = (ArcShape)pending.Shape;
 							DrawArc(ref arc, graphics);
 						}
 						return;
@@ -1280,9 +1280,9 @@ internal class AnnotationCanvas
 					{
 						if (pending != null)
 						{
-							if (pending.string_0 == "Distance")
+							if (pending.Type == "Distance")
 							{
-								var distance = (DistanceShape)pending.object_0;
+								var distance = (DistanceShape)pending.Shape;
 								if (distance.pen_0 == null)
 								{
 									distance.pen_0 = DrawingSettings.FrontPen.Clone() as Pen;
@@ -1300,13 +1300,13 @@ internal class AnnotationCanvas
 									distance.point_1 = new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y);
 									distance.double_0 = GetDistance(distance.point_0, distance.point_1);
 									var finished = new ShapeEntry(DrawingSettings.CurrentTool, distance);
-									finished.method_0();
-									finished.label_0.Name = string.Format("{0:yyyyMMddHHmmssffff}", DateTime.Now);
-									pictureBox_0.Controls.Add(finished.label_0);
+									finished.CreateLabel();
+									finished.MeasureLabel.Name = string.Format("{0:yyyyMMddHHmmssffff}", DateTime.Now);
+									pictureBox_0.Controls.Add(finished.MeasureLabel);
 									// The measurement label sits at the midpoint of the two
 									// points.
-									finished.label_0.Left = distance.point_1.X + (distance.point_0.X - distance.point_1.X) / 2;
-									finished.label_0.Top = distance.point_1.Y + (distance.point_0.Y - distance.point_1.Y) / 2;
+									finished.MeasureLabel.Left = distance.point_1.X + (distance.point_0.X - distance.point_1.X) / 2;
+									finished.MeasureLabel.Top = distance.point_1.Y + (distance.point_0.Y - distance.point_1.Y) / 2;
 									Document.Shapes.Add(finished);
 									DrawingSettings.PendingShape = null;
 								}
@@ -1323,8 +1323,8 @@ internal class AnnotationCanvas
 									distance.pen_1 = DrawingSettings.BackPen.Clone() as Pen;
 								}
 								distance.point_0 = new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y);
-								pending.string_0 = DrawingSettings.CurrentTool;
-								pending.object_0 = distance;
+								pending.Type = DrawingSettings.CurrentTool;
+								pending.Shape = distance;
 							}
 						}
 						else
@@ -1342,10 +1342,10 @@ internal class AnnotationCanvas
 							pending = new ShapeEntry(DrawingSettings.CurrentTool, distance);
 							DrawingSettings.PendingShape = pending;
 						}
-						if (pending.object_0 != null && thumbnailGraphics != null)
+						if (pending.Shape != null && thumbnailGraphics != null)
 						{
 							panel_0.Refresh();
-							DrawDistance((DistanceShape)pending.object_0, graphics);
+							DrawDistance((DistanceShape)pending.Shape, graphics);
 						}
 						return;
 					}
@@ -1418,11 +1418,11 @@ internal class AnnotationCanvas
 					}
 					case "PointLine":
 					{
-						if (pending != null && pending.string_0 == "PointLine")
+						if (pending != null && pending.Type == "PointLine")
 						{
-							if (pending.object_0 != null)
+							if (pending.Shape != null)
 							{
-								var pointLine = (MeasureGraphic)pending.object_0;
+								var pointLine = (MeasureGraphic)pending.Shape;
 								if (pointLine.StartPoint != Point.Empty && pointLine.EndPoint != Point.Empty && pointLine.VertexPoint == Point.Empty)
 								{
 									pointLine.VertexPoint = new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y);
@@ -1448,11 +1448,11 @@ internal class AnnotationCanvas
 										graphics.DrawLine(pointLine.FrontPen, pointLine.VertexPoint, pointLine.CursorPoint);
 									}
 									var finished = new ShapeEntry(DrawingSettings.CurrentTool, pointLine);
-									finished.method_0();
-									finished.label_0.Name = string.Format("{0:yyyyMMddHHmmssffff}", DateTime.Now);
-									pictureBox_0.Controls.Add(finished.label_0);
-									finished.label_0.Left = mouseEventArgs_0.X + (pointLine.CursorPoint.X - mouseEventArgs_0.X) / 2;
-									finished.label_0.Top = mouseEventArgs_0.Y + (pointLine.CursorPoint.Y - mouseEventArgs_0.Y) / 2;
+									finished.CreateLabel();
+									finished.MeasureLabel.Name = string.Format("{0:yyyyMMddHHmmssffff}", DateTime.Now);
+									pictureBox_0.Controls.Add(finished.MeasureLabel);
+									finished.MeasureLabel.Left = mouseEventArgs_0.X + (pointLine.CursorPoint.X - mouseEventArgs_0.X) / 2;
+									finished.MeasureLabel.Top = mouseEventArgs_0.Y + (pointLine.CursorPoint.Y - mouseEventArgs_0.Y) / 2;
 									Document.Shapes.Add(finished);
 									DrawPointLine(pointLine, graphics);
 									DrawingSettings.PendingShape = null;
@@ -1464,11 +1464,11 @@ internal class AnnotationCanvas
 					}
 					case "Parallel":
 					{
-						if (pending != null && pending.string_0 == "Parallel")
+						if (pending != null && pending.Type == "Parallel")
 						{
-							if (pending.object_0 != null)
+							if (pending.Shape != null)
 							{
-								var parallel = (MeasureGraphic)pending.object_0;
+								var parallel = (MeasureGraphic)pending.Shape;
 								if (parallel.StartPoint != Point.Empty && parallel.EndPoint != Point.Empty && parallel.VertexPoint == Point.Empty)
 								{
 									parallel.VertexPoint = new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y);
@@ -1485,11 +1485,11 @@ internal class AnnotationCanvas
 									// across to the first line.
 									parallel.CursorPoint = new Point(parallel.VertexPoint.X + parallel.EndPoint.X - parallel.HandlePoint.X, parallel.VertexPoint.Y + parallel.EndPoint.Y - parallel.HandlePoint.Y);
 									var finished = new ShapeEntry(DrawingSettings.CurrentTool, parallel);
-									finished.method_0();
-									finished.label_0.Name = string.Format("{0:yyyyMMddHHmmssffff}", DateTime.Now);
-									pictureBox_0.Controls.Add(finished.label_0);
-									finished.label_0.Left = mouseEventArgs_0.X + (parallel.CursorPoint.X - mouseEventArgs_0.X) / 2;
-									finished.label_0.Top = mouseEventArgs_0.Y + (parallel.CursorPoint.Y - mouseEventArgs_0.Y) / 2;
+									finished.CreateLabel();
+									finished.MeasureLabel.Name = string.Format("{0:yyyyMMddHHmmssffff}", DateTime.Now);
+									pictureBox_0.Controls.Add(finished.MeasureLabel);
+									finished.MeasureLabel.Left = mouseEventArgs_0.X + (parallel.CursorPoint.X - mouseEventArgs_0.X) / 2;
+									finished.MeasureLabel.Top = mouseEventArgs_0.Y + (parallel.CursorPoint.Y - mouseEventArgs_0.Y) / 2;
 									Document.Shapes.Add(finished);
 									DrawParallel(parallel, graphics);
 									DrawingSettings.PendingShape = null;
@@ -1594,7 +1594,7 @@ internal class AnnotationCanvas
 			{
 				if (tool == "Distance")
 				{
-					if (pending != null && pending.string_0 == "Distance")
+					if (pending != null && pending.Type == "Distance")
 					{
 						// Rubber-band preview from the mouse-down point, labelled in raw pixels.
 						pictureBox_0.Refresh();
@@ -1609,9 +1609,9 @@ internal class AnnotationCanvas
 				}
 				else if (tool == "Parallel")
 				{
-					if (pending != null && pending.string_0 == "Parallel" && pending.object_0 != null)
+					if (pending != null && pending.Type == "Parallel" && pending.Shape != null)
 					{
-						var parallel = (MeasureGraphic)pending.object_0;
+						var parallel = (MeasureGraphic)pending.Shape;
 						if (parallel.StartPoint != Point.Empty && parallel.EndPoint != Point.Empty && parallel.VertexPoint == Point.Empty)
 						{
 							var lineDistance = AngleCalculator.DistanceToLine(parallel.StartPoint, parallel.EndPoint, new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y));
@@ -1635,9 +1635,9 @@ internal class AnnotationCanvas
 				}
 				else if (tool == "Angle")
 				{
-					if (pending != null && pending.string_0 == "Angle" && pending.object_0 != null)
+					if (pending != null && pending.Type == "Angle" && pending.Shape != null)
 					{
-						var angle = (AngleShape)pending.object_0;
+						var angle = (AngleShape)pending.Shape;
 						if (angle.point_0 != Point.Empty && angle.point_1 != Point.Empty)
 						{
 							panel_0.Refresh();
@@ -1646,9 +1646,9 @@ internal class AnnotationCanvas
 						}
 					}
 				}
-				else if (tool == "Arc" && pending != null && pending.string_0 == "Arc" && pending.object_0 != null)
+				else if (tool == "Arc" && pending != null && pending.Type == "Arc" && pending.Shape != null)
 				{
-					var arc = (ArcShape)pending.object_0;
+					var arc = (ArcShape)pending.Shape;
 					if (arc.point_0 != Point.Empty && arc.point_1 != Point.Empty)
 					{
 						arc.point_2 = new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y);
@@ -1786,11 +1786,11 @@ internal class AnnotationCanvas
 						{
 							var line = new DoubleLineConnector(DrawingSettings.FrontPen.Clone() as Pen, DrawingSettings.BackPen.Clone() as Pen, DrawingSettings.PenDashStyle, MouseDownPoint, new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y));
 							entry = new ShapeEntry(DrawingSettings.CurrentTool, line);
-							entry.method_0();
-							entry.label_0.Name = string.Format("{0:yyyyMMddHHmmssffff}", DateTime.Now);
-							pictureBox_0.Controls.Add(entry.label_0);
-							entry.label_0.Left = mouseEventArgs_0.X + (MouseDownPoint.X - mouseEventArgs_0.X) / 2;
-							entry.label_0.Top = mouseEventArgs_0.Y + (MouseDownPoint.Y - mouseEventArgs_0.Y) / 2;
+							entry.CreateLabel();
+							entry.MeasureLabel.Name = string.Format("{0:yyyyMMddHHmmssffff}", DateTime.Now);
+							pictureBox_0.Controls.Add(entry.MeasureLabel);
+							entry.MeasureLabel.Left = mouseEventArgs_0.X + (MouseDownPoint.X - mouseEventArgs_0.X) / 2;
+							entry.MeasureLabel.Top = mouseEventArgs_0.Y + (MouseDownPoint.Y - mouseEventArgs_0.Y) / 2;
 							Document.Shapes.Add(entry);
 							DrawingSettings.PendingShape = null;
 						}
@@ -1805,9 +1805,9 @@ internal class AnnotationCanvas
 							var pending = DrawingSettings.PendingShape;
 							if (pending != null)
 							{
-								if (pending.string_0 == "PointLine")
+								if (pending.Type == "PointLine")
 								{
-									if (pending.object_0 != null && pointLine.StartPoint != Point.Empty && pointLine.EndPoint != Point.Empty && pointLine.VertexPoint == Point.Empty)
+									if (pending.Shape != null && pointLine.StartPoint != Point.Empty && pointLine.EndPoint != Point.Empty && pointLine.VertexPoint == Point.Empty)
 									{
 										DrawingSettings.PendingShape = new ShapeEntry(DrawingSettings.CurrentTool, pointLine);
 									}
@@ -1830,9 +1830,9 @@ internal class AnnotationCanvas
 							var pending = DrawingSettings.PendingShape;
 							if (pending != null)
 							{
-								if (pending.string_0 == "Parallel")
+								if (pending.Type == "Parallel")
 								{
-									if (pending.object_0 != null && parallel.StartPoint != Point.Empty && parallel.EndPoint != Point.Empty && parallel.VertexPoint == Point.Empty)
+									if (pending.Shape != null && parallel.StartPoint != Point.Empty && parallel.EndPoint != Point.Empty && parallel.VertexPoint == Point.Empty)
 									{
 										DrawingSettings.PendingShape = new ShapeEntry(DrawingSettings.CurrentTool, parallel);
 									}
@@ -1870,11 +1870,11 @@ internal class AnnotationCanvas
 						// radius of 25.
 						var circle = new DashPenStyle(DrawingSettings.FrontPen.Clone() as Pen, DrawingSettings.BackPen.Clone() as Pen, DrawingSettings.PenDashStyle, (int)(DragLength / 2.0), SelectionX, SelectionY, SelectionWidth, SelectionHeight);
 						entry = new ShapeEntry(DrawingSettings.CurrentTool, circle);
-						entry.method_0();
-						entry.label_0.Name = string.Format("{0:yyyyMMddHHmmssffff}", DateTime.Now);
-						pictureBox_0.Controls.Add(entry.label_0);
-						entry.label_0.Left = circle.PointX + circle.Distance;
-						entry.label_0.Top = circle.PointY + circle.Distance - 15;
+						entry.CreateLabel();
+						entry.MeasureLabel.Name = string.Format("{0:yyyyMMddHHmmssffff}", DateTime.Now);
+						pictureBox_0.Controls.Add(entry.MeasureLabel);
+						entry.MeasureLabel.Left = circle.PointX + circle.Distance;
+						entry.MeasureLabel.Top = circle.PointY + circle.Distance - 15;
 						Document.Shapes.Add(entry);
 						DrawingSettings.PendingShape = null;
 						panel_0.Refresh();
@@ -1915,11 +1915,11 @@ internal class AnnotationCanvas
 
 	private bool ShouldRefreshLists()
 	{
-		// Lists are rebuilt only when this canvas's ImagePath matches DocumentCache.string_0 and
+		// Lists are rebuilt only when this canvas's ImagePath matches DocumentCache.CurrentName and
 		// either the shape count differs from the count recorded at the end of the last paint or
 		// ForceRefresh is set. ForceRefresh is cleared at the end of the paint, so one request
 		// forces exactly one whole rebuild, of the current document only.
-		if (DocumentCache.string_0 != ImagePath || (DocumentCache.int_0 == Document.Shapes.Count && !ForceRefresh))
+		if (DocumentCache.CurrentName != ImagePath || (DocumentCache.ListedShapeCount == Document.Shapes.Count && !ForceRefresh))
 		{
 			return false;
 		}

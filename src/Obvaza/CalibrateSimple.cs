@@ -28,8 +28,8 @@ namespace Obvaza
 		public CalibrateSimple()
 		{
 			this.InitializeComponent();
-			this.textBox1.Text = Convert.ToString(CalibrateAdd.double_0);
-			this.textBox2.Text = Convert.ToString(CalibrateAdd.double_1);
+			this.textBox1.Text = Convert.ToString(CalibrateAdd.RealLength);
+			this.textBox2.Text = Convert.ToString(CalibrateAdd.PixelLength);
 			this.comboBox1.Items.Add(Localizer.Translate("毫米(mm)"));
 			this.comboBox1.Text = Localizer.Translate("毫米(mm)");
 			this.Text = Localizer.SelectLocalized("Simple Calibration", "简单标定", "簡單標定", "간단 켈리브레이션");
@@ -102,13 +102,13 @@ namespace Obvaza
 				MessageBox.Show(Localizer.SelectLocalized("Please enter positive numbers", "请输入正数", "請輸入正數", "양수를 입력하세요"));
 				return;
 			}
-			CalibrateAdd.double_0 = length;
-			CalibrateAdd.double_1 = pixels;
-			CalibrateAdd.string_2 = this.comboBox1.Text;
-			for (int i = 0; i < DocumentCache.sortedList_0.Count; i++)
+			CalibrateAdd.RealLength = length;
+			CalibrateAdd.PixelLength = pixels;
+			CalibrateAdd.Unit = this.comboBox1.Text;
+			for (int i = 0; i < DocumentCache.PicturesByPath.Count; i++)
 			{
 				AnnotationCanvas.ForceRefresh = true;
-				((Picture)DocumentCache.sortedList_0.GetByIndex(i)).panel2.Refresh();
+				((Picture)DocumentCache.PicturesByPath.GetByIndex(i)).panel2.Refresh();
 			}
 			if (DrawingSettings.MainForm != null && DrawingSettings.MainForm.CameraWindow != null)
 			{

@@ -45,7 +45,7 @@ namespace Obvaza
 		/// </summary>
 		public void method_2(Bitmap frame)
 		{
-			AnnotationCanvas canvas = (AnnotationCanvas)DocumentCache.sortedList_2["Camera"];
+			AnnotationCanvas canvas = (AnnotationCanvas)DocumentCache.CanvasesByName["Camera"];
 			canvas.SourceBitmap = frame;
 			canvas.ThumbnailImage = null;
 			this.panel2.Visible = true;

@@ -10,26 +10,26 @@ namespace Obvaza
 		/// <summary>
 		/// File path to its Picture window.
 		/// </summary>
-		public static SortedList sortedList_0 = new SortedList();
+		public static SortedList PicturesByPath = new SortedList();
 
 		/// <summary>
 		/// Document name to its DrawingSettings.
 		/// </summary>
-		public static SortedList sortedList_1 = new SortedList();
+		public static SortedList SettingsByName = new SortedList();
 
 		/// <summary>
 		/// Document name to its AnnotationCanvas.
 		/// </summary>
-		public static SortedList sortedList_2 = new SortedList();
+		public static SortedList CanvasesByName = new SortedList();
 
 		/// <summary>
 		/// Name of the current document, set when its window is activated.
 		/// </summary>
-		public static string string_0 = "";
+		public static string CurrentName = "";
 
 		/// <summary>
 		/// Shape count of the current document when its lists were last rebuilt.
 		/// </summary>
-		public static int int_0 = 0;
+		public static int ListedShapeCount = 0;
 	}
 }

@@ -1608,9 +1608,9 @@ namespace Obvaza
         private void ToggleRuler()
         {
             AnnotationCanvas.ShowRuler = !AnnotationCanvas.ShowRuler;
-            for (int i = 0; i < DocumentCache.sortedList_0.Count; i++)
+            for (int i = 0; i < DocumentCache.PicturesByPath.Count; i++)
             {
-                ((Picture)DocumentCache.sortedList_0.GetByIndex(i)).panel2.Refresh();
+                ((Picture)DocumentCache.PicturesByPath.GetByIndex(i)).panel2.Refresh();
             }
             if (this.CameraWindow != null)
             {
@@ -1731,7 +1731,7 @@ namespace Obvaza
         /// </summary>
         private bool CanExport()
         {
-            if ((DocumentCache.string_0 != "Camera") || !this.toolButtons.Contains("Play") || ((((ToolStripButton)this.toolButtons["Play"]).Text == "동영상 재생") && (this.CameraWindow != null)))
+            if ((DocumentCache.CurrentName != "Camera") || !this.toolButtons.Contains("Play") || ((((ToolStripButton)this.toolButtons["Play"]).Text == "동영상 재생") && (this.CameraWindow != null)))
             {
                 return true;
             }
@@ -1775,9 +1775,9 @@ namespace Obvaza
                 item.To = "";
                 item.CC = "";
                 string str3 = "";
-                if (DocumentCache.string_0 != "Camera")
+                if (DocumentCache.CurrentName != "Camera")
                 {
-                    str3 = Localizer.SelectLocalized("Project: ", "测量项目：", "測量項目：", "측정 항목：") + Path.GetFileName(DocumentCache.string_0);
+                    str3 = Localizer.SelectLocalized("Project: ", "测量项目：", "測量項目：", "측정 항목：") + Path.GetFileName(DocumentCache.CurrentName);
                 }
                 else
                 {
@@ -1902,13 +1902,13 @@ namespace Obvaza
                 app.Selection.Font.Size = 16f;
                 app.Application.Selection.Font.Bold = 1;
                 app.Application.Selection.ParagraphFormat.Alignment = Word.WdParagraphAlignment.wdAlignParagraphCenter;
-                if (DocumentCache.string_0 == "Camera")
+                if (DocumentCache.CurrentName == "Camera")
                 {
                     app.Application.Selection.TypeText(Localizer.SelectLocalized("Project: real time measure", "测量项目：实时测量", "測量項目：實時測量", "측정 항목: 실시간 측정"));
                 }
                 else
                 {
-                    app.Application.Selection.TypeText(Localizer.SelectLocalized("Project: ", "测量项目：", "測量項目：", "측정 항목：") + Path.GetFileName(DocumentCache.string_0));
+                    app.Application.Selection.TypeText(Localizer.SelectLocalized("Project: ", "测量项目：", "測量項目：", "측정 항목：") + Path.GetFileName(DocumentCache.CurrentName));
                 }
                 app.Selection.TypeParagraph();
                 app.Selection.Font.Size = 14f;
@@ -2099,18 +2099,18 @@ namespace Obvaza
         /// </summary>
         public void ToggleFullScreenView()
         {
-            if (ActiveFormHolder.form_0 != null)
+            if (ActiveFormHolder.ActiveForm != null)
             {
-                if (ActiveFormHolder.form_0.GetType().ToString().IndexOf(".Video") > 0)
+                if (ActiveFormHolder.ActiveForm.GetType().ToString().IndexOf(".Video") > 0)
                 {
-                    ((Video)ActiveFormHolder.form_0).method_6();
+                    ((Video)ActiveFormHolder.ActiveForm).method_6();
                 }
-                else if ((ActiveFormHolder.form_0.GetType().ToString().IndexOf(".Camera") > 0) && (this.captureDevice != null))
+                else if ((ActiveFormHolder.ActiveForm.GetType().ToString().IndexOf(".Camera") > 0) && (this.captureDevice != null))
                 {
                     this.captureDevice.method_6();
                     if (this.captureDevice.ivideoWindow_0 != null)
                     {
-                        ((Camera)ActiveFormHolder.form_0).ivideoWindow_0 = this.captureDevice.ivideoWindow_0;
+                        ((Camera)ActiveFormHolder.ActiveForm).ivideoWindow_0 = this.captureDevice.ivideoWindow_0;
                     }
                 }
             }
@@ -2305,7 +2305,7 @@ namespace Obvaza
         }
 
         /// <summary>
-        /// Each file opens at most once. The full path is the key in sortedList_0, and opening an
+        /// Each file opens at most once. The full path is the key in PicturesByPath, and opening an
         /// already open path only activates its window.
         /// </summary>
         public void OpenImageFile()
@@ -2317,17 +2317,17 @@ namespace Obvaza
                 string str;
                 Picture picture;
                 str = dialog.FileName;
-                if (!DocumentCache.sortedList_0.ContainsKey(str))
+                if (!DocumentCache.PicturesByPath.ContainsKey(str))
                 {
                     picture = new Picture(str);
                     picture.FileName = str;
                     picture.MdiParent = this;
-                    DocumentCache.sortedList_0[str] = picture;
+                    DocumentCache.PicturesByPath[str] = picture;
                     picture.Show();
                 }
                 else
                 {
-                    ((Picture)DocumentCache.sortedList_0.GetByIndex(DocumentCache.sortedList_0.IndexOfKey(str))).Activate();
+                    ((Picture)DocumentCache.PicturesByPath.GetByIndex(DocumentCache.PicturesByPath.IndexOfKey(str))).Activate();
                 }
             }
         }
@@ -2383,12 +2383,12 @@ namespace Obvaza
             if (OpenFormsChecker.LibrariesInstance != null)
             {
                 OpenFormsChecker.LibrariesInstance.method_0();
-                for (int i = 0; i < DocumentCache.sortedList_0.Count; i++)
+                for (int i = 0; i < DocumentCache.PicturesByPath.Count; i++)
                 {
                     // Forces the canvas to redraw labels in the new language instead of reusing
                     // cached output.
                     AnnotationCanvas.ForceRefresh = true;
-                    ((Picture)DocumentCache.sortedList_0.GetByIndex(i)).panel2.Refresh();
+                    ((Picture)DocumentCache.PicturesByPath.GetByIndex(i)).panel2.Refresh();
                 }
             }
         }
@@ -2398,7 +2398,7 @@ namespace Obvaza
             SaveFileDialog dialog = new SaveFileDialog();
             dialog.Filter = "Jpeg files(*.jpg;*.jpeg)|*.jpg|Gif files(*.gif)|*.gif|Bmp files(*.bmp)|*.bmp|Png files(*.png)|*.png|Tiff files(*.tif;*.tiff)|*.tif";
             dialog.FilterIndex = 1;
-            dialog.FileName = "draw_" + Path.GetFileNameWithoutExtension(DocumentCache.string_0);
+            dialog.FileName = "draw_" + Path.GetFileNameWithoutExtension(DocumentCache.CurrentName);
             dialog.RestoreDirectory = true;
             if (dialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {
@@ -2413,8 +2413,8 @@ namespace Obvaza
         private void SaveRenderedImage(string fileName)
         {
             // The lookup is keyed by the current document name, so a name missing from
-            // sortedList_2 throws here.
-            Image image = ((AnnotationCanvas)DocumentCache.sortedList_2[DocumentCache.string_0]).RenderedImage;
+            // CanvasesByName throws here.
+            Image image = ((AnnotationCanvas)DocumentCache.CanvasesByName[DocumentCache.CurrentName]).RenderedImage;
             if (image != null)
             {
                 switch (Path.GetExtension(fileName.ToLower()))
@@ -2453,7 +2453,7 @@ namespace Obvaza
 
         private Image GetRenderedImage()
         {
-            return ((AnnotationCanvas)DocumentCache.sortedList_2[DocumentCache.string_0]).RenderedImage;
+            return ((AnnotationCanvas)DocumentCache.CanvasesByName[DocumentCache.CurrentName]).RenderedImage;
         }
 
         private void SaveFormBounds()

@@ -154,7 +154,7 @@ namespace Obvaza
 
 		private void ShowCalibration()
 		{
-			this.label1.Text = string.Format("{0} {1} = {2} {3}", CalibrateAdd.double_0, CalibrateAdd.string_2, CalibrateAdd.double_1, Localizer.Translate("像素(pix)"));
+			this.label1.Text = string.Format("{0} {1} = {2} {3}", CalibrateAdd.RealLength, CalibrateAdd.Unit, CalibrateAdd.PixelLength, Localizer.Translate("像素(pix)"));
 		}
 
 		private void button1_Click(object sender, EventArgs e)

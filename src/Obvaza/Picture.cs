@@ -25,7 +25,7 @@ namespace Obvaza
             this.Canvas = new AnnotationCanvas(in_fileName);
             // Registration is keyed by file name, so a second window for the same file replaces
             // the earlier entry.
-            DocumentCache.sortedList_2[in_fileName] = this.Canvas;
+            DocumentCache.CanvasesByName[in_fileName] = this.Canvas;
         }
 
         private void InitializeComponent()
@@ -92,16 +92,16 @@ namespace Obvaza
         private void Picture_Activated(object sender, EventArgs e)
         {
             // Activation marks this window and its file as current for other forms.
-            ActiveFormHolder.form_0 = this;
-            DocumentCache.string_0 = this.FileName;
+            ActiveFormHolder.ActiveForm = this;
+            DocumentCache.CurrentName = this.FileName;
         }
 
         private void Picture_FormClosing(object sender, FormClosingEventArgs e)
         {
-            bool flag = DocumentCache.sortedList_0.Contains(this.FileName);
+            bool flag = DocumentCache.PicturesByPath.Contains(this.FileName);
             if (flag)
             {
-                DocumentCache.sortedList_0.Remove(this.FileName);
+                DocumentCache.PicturesByPath.Remove(this.FileName);
             }
             // The canvas drops its image references here before this window lets go of it. A
             // window without a canvas, or one already closed, has none to drop.

@@ -11,28 +11,28 @@ namespace Obvaza
 	{
 		public ShapeEntry(string in_type, object in_shape)
 		{
-			this.string_0 = in_type;
-			this.object_0 = in_shape;
+			this.Type = in_type;
+			this.Shape = in_shape;
 		}
 
-		public string string_0;
+		public string Type;
 
-		public object object_0;
+		public object Shape;
 
-		public Label label_0;
+		public Label MeasureLabel;
 
-		public Graphics Graphics_0;
+		public Graphics ImageGraphics;
 
 		/// <summary>
 		/// Creates the measurement label in the back colour, the same font as the drag preview.
 		/// </summary>
-		public void method_0()
+		public void CreateLabel()
 		{
-			this.label_0 = new Label();
-			this.label_0.AutoSize = true;
-			this.label_0.BackColor = Color.Transparent;
-			this.label_0.ForeColor = DrawingSettings.BackColor;
-			this.label_0.Font = new Font("Arial", 12f, FontStyle.Bold);
+			this.MeasureLabel = new Label();
+			this.MeasureLabel.AutoSize = true;
+			this.MeasureLabel.BackColor = Color.Transparent;
+			this.MeasureLabel.ForeColor = DrawingSettings.BackColor;
+			this.MeasureLabel.Font = new Font("Arial", 12f, FontStyle.Bold);
 		}
 	}
 }

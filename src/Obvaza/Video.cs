@@ -28,7 +28,7 @@ namespace Obvaza
 
 		private void Video_Activated(object sender, EventArgs e)
 		{
-			ActiveFormHolder.form_0 = this;
+			ActiveFormHolder.ActiveForm = this;
 		}
 
 		private void Video_Shown(object sender, EventArgs e)

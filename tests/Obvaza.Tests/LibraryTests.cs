@@ -27,7 +27,7 @@ namespace Obvaza.Tests
             Fill(dialog, "1", "100");
             Get<Button>(dialog, "button1").PerformClick();
 
-            Assert.Equal("mm", CalibrateAdd.string_2);
+            Assert.Equal("mm", CalibrateAdd.Unit);
             Assert.Contains("Straight Line\tmm\t5.000", ReportRows());
             Assert.Contains("Length 5.000 500", DetailRows());
         }
@@ -47,9 +47,9 @@ namespace Obvaza.Tests
             Get<Button>(dialog, "button1").PerformClick();
 
             Assert.True(refused);
-            Assert.Equal(1.0, CalibrateAdd.double_0);
-            Assert.Equal(1.0, CalibrateAdd.double_1);
-            Assert.Equal("pix", CalibrateAdd.string_2);
+            Assert.Equal(1.0, CalibrateAdd.RealLength);
+            Assert.Equal(1.0, CalibrateAdd.PixelLength);
+            Assert.Equal("pix", CalibrateAdd.Unit);
             dialog.Dispose();
         }
 

@@ -29,7 +29,7 @@ namespace Obvaza.Tests
             AnswerFileDialog(path);
             Get<ToolStripMenuItem>(this.form, "OpenPicToolStripMenuItem").PerformClick();
 
-            Picture picture = (Picture)DocumentCache.sortedList_0[path];
+            Picture picture = (Picture)DocumentCache.PicturesByPath[path];
             Assert.Single(this.form.MdiChildren.OfType<Picture>());
             Assert.Equal(path, picture.FileName);
             Assert.Same(picture.pictureBox1.Parent, picture.panel2);
@@ -48,7 +48,7 @@ namespace Obvaza.Tests
             PressTool(this.form, "Line");
             Drag(picture, 100, 100, 400, 500);
 
-            Pen pen = ((DoubleLineConnector)((ShapeEntry)((DrawingSettings)DocumentCache.sortedList_1[picture.FileName]).Shapes[0]).object_0).FrontPen;
+            Pen pen = ((DoubleLineConnector)((ShapeEntry)((DrawingSettings)DocumentCache.SettingsByName[picture.FileName]).Shapes[0]).Shape).FrontPen;
             Assert.Equal(4f, pen.Width);
             Assert.Equal(DashStyle.DashDotDot, pen.DashStyle);
             Assert.Equal(Color.FromArgb(0, 0, 0x80).ToArgb(), pen.Color.ToArgb());
@@ -60,7 +60,7 @@ namespace Obvaza.Tests
         {
             Picture first = this.OpenPicture(this.WriteImage("first.png", 640, 480), this.form);
             Picture second = this.OpenPicture(this.WriteImage("second.png", 640, 480), this.form);
-            Func<Picture, Color> tick = picture => ((Bitmap)((AnnotationCanvas)DocumentCache.sortedList_2[picture.FileName]).RenderedImage).GetPixel(100, 10);
+            Func<Picture, Color> tick = picture => ((Bitmap)((AnnotationCanvas)DocumentCache.CanvasesByName[picture.FileName]).RenderedImage).GetPixel(100, 10);
 
             PressTool(this.form, "Ruler");
             Assert.Equal(Color.Red.ToArgb(), tick(first).ToArgb());

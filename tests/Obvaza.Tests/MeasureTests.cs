@@ -158,8 +158,8 @@ namespace Obvaza.Tests
             Assert.Contains("Dot-Line Distance\tpix\t100.000", rows);
             Assert.Contains("parallel\tpix\t150.000", rows);
             Assert.Contains("Dot-Line Distance\tpix\t60.000", rows);
-            ShapeEntry vertical = (ShapeEntry)((DrawingSettings)DocumentCache.sortedList_1[this.picture.FileName]).Shapes[2];
-            Assert.Equal(new Point(200, 250), ((MeasureGraphic)vertical.object_0).CursorPoint);
+            ShapeEntry vertical = (ShapeEntry)((DrawingSettings)DocumentCache.SettingsByName[this.picture.FileName]).Shapes[2];
+            Assert.Equal(new Point(200, 250), ((MeasureGraphic)vertical.Shape).CursorPoint);
         }
 
         [Fact]
@@ -185,7 +185,7 @@ namespace Obvaza.Tests
         [Fact]
         public void MagnifierShowsTheSourceTwiceAsLargeUnderTheCursor()
         {
-            AnnotationCanvas canvas = (AnnotationCanvas)DocumentCache.sortedList_2[this.picture.FileName];
+            AnnotationCanvas canvas = (AnnotationCanvas)DocumentCache.CanvasesByName[this.picture.FileName];
             using (Graphics graphics = Graphics.FromImage(canvas.SourceBitmap))
             {
                 graphics.DrawLine(Pens.Black, 210, 0, 210, 479);

@@ -38,11 +38,11 @@ namespace Obvaza.Tests
             Environment.SetEnvironmentVariable("STUB_CAMERA", null);
             Localizer.Language = "EUC_KR";
             Localizer.RegisterToolTexts();
-            DocumentCache.sortedList_0.Clear();
-            DocumentCache.sortedList_1.Clear();
-            DocumentCache.sortedList_2.Clear();
-            DocumentCache.string_0 = "";
-            DocumentCache.int_0 = 0;
+            DocumentCache.PicturesByPath.Clear();
+            DocumentCache.SettingsByName.Clear();
+            DocumentCache.CanvasesByName.Clear();
+            DocumentCache.CurrentName = "";
+            DocumentCache.ListedShapeCount = 0;
             DrawingSettings.CurrentTool = "";
             DrawingSettings.PreviousTool = "";
             DrawingSettings.ReportText = "";
@@ -50,15 +50,15 @@ namespace Obvaza.Tests
             DrawingSettings.FrontPen = new Pen(Color.Red, 2f);
             DrawingSettings.BackPen = new Pen(Color.Red, 1f);
             DrawingSettings.PenDashStyle = DashStyle.Solid;
-            CalibrateAdd.double_0 = 1.0;
-            CalibrateAdd.double_1 = 1.0;
-            CalibrateAdd.string_2 = "pix";
+            CalibrateAdd.RealLength = 1.0;
+            CalibrateAdd.PixelLength = 1.0;
+            CalibrateAdd.Unit = "pix";
             AnnotationCanvas.ShowRuler = false;
             AnnotationCanvas.ForceRefresh = false;
             PubCapture.SelectedSize = 1;
             PubCapture.ApplyResolution();
             OpenFormsChecker.LibrariesInstance = null;
-            ActiveFormHolder.form_0 = null;
+            ActiveFormHolder.ActiveForm = null;
         }
 
         public void Dispose()
@@ -176,7 +176,7 @@ namespace Obvaza.Tests
             Picture picture = new Picture(path);
             picture.FileName = path;
             picture.MdiParent = parent;
-            DocumentCache.sortedList_0[path] = picture;
+            DocumentCache.PicturesByPath[path] = picture;
             picture.Show();
             Call(picture, "OnActivated", EventArgs.Empty);
             picture.panel2.Refresh();
