@@ -3,20 +3,20 @@ using System.Drawing;
 namespace Obvaza
 {
 	/// <summary>
-	/// Angle at point_2 between the rays to point_0 and point_1, in degrees.
+	/// Angle at Vertex between the rays to FirstEnd and SecondEnd, in degrees.
 	/// </summary>
 	internal class AngleShape
 	{
-		public Pen pen_0;
+		public Pen FrontPen;
 
-		public Pen pen_1;
+		public Pen BackPen;
 
-		public Point point_0 = Point.Empty;
+		public Point FirstEnd = Point.Empty;
 
-		public Point point_1 = Point.Empty;
+		public Point SecondEnd = Point.Empty;
 
-		public Point point_2 = Point.Empty;
+		public Point Vertex = Point.Empty;
 
-		public double double_0;
+		public double Angle;
 	}
 }

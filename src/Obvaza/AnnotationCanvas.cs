@@ -72,18 +72,18 @@ internal class AnnotationCanvas
 
 	private void DrawSquareLabel(ShapeDrawState label, Graphics graphics)
 	{
-		graphics.DrawString(Convert.ToString(label.Radius), label.LabelFont, label.FillBrush, label.Offset.X, label.Offset.Y);
+		graphics.DrawString(Convert.ToString(label.Number), label.LabelFont, label.FillBrush, label.TextPoint.X, label.TextPoint.Y);
 		// The square's side is the text width plus 12, centered on the origin.
-		var size = label.Thickness + 12;
+		var size = label.TextWidth + 12;
 		graphics.DrawRectangle(DrawingSettings.BackPen, label.Origin.X - (size / 2), label.Origin.Y - (size / 2), size, size);
 	}
 
 	private void DrawRhombusLabel(ShapeDrawCache label, Graphics graphics)
 	{
-		graphics.DrawString(Convert.ToString(label.Radius), label.LabelFont, label.FillBrush, label.Offset.X, label.Offset.Y);
+		graphics.DrawString(Convert.ToString(label.Number), label.LabelFont, label.FillBrush, label.TextPoint.X, label.TextPoint.Y);
 		// Half-diagonal of the rhombus: half of the text width plus 12, plus 5. Example: a width
 		// of 20 gives 21.
-		var half = (label.Thickness + 12) / 2 + 5;
+		var half = (label.TextWidth + 12) / 2 + 5;
 		var left = new Point(label.Origin.X - half, label.Origin.Y);
 		var top = new Point(label.Origin.X, label.Origin.Y - half);
 		var right = new Point(label.Origin.X + half, label.Origin.Y);
@@ -138,7 +138,7 @@ internal class AnnotationCanvas
 
 	public void DrawText(ref Graphics graphics_1, ref TextLabel class21_0)
 	{
-		graphics_1.DrawString(class21_0.string_0, class21_0.font_0, class21_0.brush_0, class21_0.point_0.X, class21_0.point_0.Y);
+		graphics_1.DrawString(class21_0.Text, class21_0.Font, class21_0.Brush, class21_0.Location.X, class21_0.Location.Y);
 	}
 
 	private void DrawRuler(ref Graphics graphics, ref Panel panel)
@@ -436,7 +436,7 @@ internal class AnnotationCanvas
 				case "Ellipse":
 				{
 					var ellipse = (EllipseShape)entry.Shape;
-					imageGraphics.DrawEllipse(ellipse.pen_0, ellipse.int_0, ellipse.int_1, ellipse.int_2, ellipse.int_3);
+					imageGraphics.DrawEllipse(ellipse.FrontPen, ellipse.X, ellipse.Y, ellipse.Width, ellipse.Height);
 					if (!ShouldRefreshLists())
 					{
 						break;
@@ -457,28 +457,28 @@ internal class AnnotationCanvas
 					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
 					detailItem = new ListViewItem();
 					detailItem.SubItems.Add(Localizer.Translate("长直径"));
-					var longAxisText = string.Format("{0:0.000}", ellipse.int_4 * scale);
+					var longAxisText = string.Format("{0:0.000}", ellipse.LongDiameter * scale);
 					detailItem.SubItems.Add(longAxisText);
-					detailItem.SubItems.Add(Convert.ToString(ellipse.int_4));
+					detailItem.SubItems.Add(Convert.ToString(ellipse.LongDiameter));
 					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
 					detailItem = new ListViewItem();
 					detailItem.SubItems.Add(Localizer.Translate("短直径"));
-					var shortAxisText = string.Format("{0:0.000}", ellipse.int_5 * scale);
+					var shortAxisText = string.Format("{0:0.000}", ellipse.ShortDiameter * scale);
 					detailItem.SubItems.Add(shortAxisText);
-					detailItem.SubItems.Add(Convert.ToString(ellipse.int_5));
+					detailItem.SubItems.Add(Convert.ToString(ellipse.ShortDiameter));
 					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
 					detailItem = new ListViewItem();
 					detailItem.SubItems.Add(Localizer.Translate("周长"));
-					var perimeterText = string.Format("{0:0.000}", ellipse.double_0 * scale);
+					var perimeterText = string.Format("{0:0.000}", ellipse.Perimeter * scale);
 					detailItem.SubItems.Add(perimeterText);
-					detailItem.SubItems.Add(Convert.ToString((int)ellipse.double_0));
+					detailItem.SubItems.Add(Convert.ToString((int)ellipse.Perimeter));
 					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
 					detailItem = new ListViewItem();
 					detailItem.SubItems.Add(Localizer.Translate("面积"));
 					// Area scales with the square of the unit per pixel.
-					var areaText = string.Format("{0:0.000}", ellipse.double_1 * scale * scale);
+					var areaText = string.Format("{0:0.000}", ellipse.Area * scale * scale);
 					detailItem.SubItems.Add(areaText);
-					detailItem.SubItems.Add(Convert.ToString((int)ellipse.double_1));
+					detailItem.SubItems.Add(Convert.ToString((int)ellipse.Area));
 					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
 					if (entry.Type != previousType)
 					{
@@ -490,7 +490,7 @@ internal class AnnotationCanvas
 				case "Rectangle":
 				{
 					var rectangle = (RectangleShape)entry.Shape;
-					imageGraphics.DrawRectangle(rectangle.pen_0, rectangle.int_0, rectangle.int_1, rectangle.int_2, rectangle.int_3);
+					imageGraphics.DrawRectangle(rectangle.FrontPen, rectangle.X, rectangle.Y, rectangle.Width, rectangle.Height);
 					if (!ShouldRefreshLists())
 					{
 						break;
@@ -511,27 +511,27 @@ internal class AnnotationCanvas
 					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
 					detailItem = new ListViewItem();
 					detailItem.SubItems.Add(Localizer.Translate("宽度"));
-					var widthText = string.Format("{0:0.000}", rectangle.int_2 * scale);
+					var widthText = string.Format("{0:0.000}", rectangle.Width * scale);
 					detailItem.SubItems.Add(widthText);
-					detailItem.SubItems.Add(Convert.ToString(rectangle.int_2));
+					detailItem.SubItems.Add(Convert.ToString(rectangle.Width));
 					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
 					detailItem = new ListViewItem();
 					detailItem.SubItems.Add(Localizer.Translate("高度"));
-					var heightText = string.Format("{0:0.000}", rectangle.int_3 * scale);
+					var heightText = string.Format("{0:0.000}", rectangle.Height * scale);
 					detailItem.SubItems.Add(heightText);
-					detailItem.SubItems.Add(Convert.ToString(rectangle.int_3));
+					detailItem.SubItems.Add(Convert.ToString(rectangle.Height));
 					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
 					detailItem = new ListViewItem();
 					detailItem.SubItems.Add(Localizer.Translate("周长"));
-					var perimeterText = string.Format("{0:0.000}", rectangle.int_4 * scale);
+					var perimeterText = string.Format("{0:0.000}", rectangle.Perimeter * scale);
 					detailItem.SubItems.Add(perimeterText);
-					detailItem.SubItems.Add(Convert.ToString(rectangle.int_4));
+					detailItem.SubItems.Add(Convert.ToString(rectangle.Perimeter));
 					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
 					detailItem = new ListViewItem();
 					detailItem.SubItems.Add(Localizer.Translate("面积"));
-					var areaText = string.Format("{0:0.000}", rectangle.int_5 * scale * scale);
+					var areaText = string.Format("{0:0.000}", rectangle.Area * scale * scale);
 					detailItem.SubItems.Add(areaText);
-					detailItem.SubItems.Add(Convert.ToString(rectangle.int_5));
+					detailItem.SubItems.Add(Convert.ToString(rectangle.Area));
 					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
 					if (entry.Type != previousType)
 					{
@@ -605,14 +605,14 @@ internal class AnnotationCanvas
 				case "BreakLine":
 				{
 					var breakLine = (BreakLineShape)entry.Shape;
-					if (breakLine.arrayList_0.Count > 0)
+					if (breakLine.Points.Count > 0)
 					{
 						var previous = Point.Empty;
-						foreach (Point current in breakLine.arrayList_0)
+						foreach (Point current in breakLine.Points)
 						{
 							if (previous != Point.Empty)
 							{
-								imageGraphics.DrawLine(breakLine.pen_0, previous, current);
+								imageGraphics.DrawLine(breakLine.FrontPen, previous, current);
 							}
 							previous = current;
 						}
@@ -637,9 +637,9 @@ internal class AnnotationCanvas
 					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
 					detailItem = new ListViewItem();
 					detailItem.SubItems.Add(Localizer.Translate("长度"));
-					var lengthText = string.Format("{0:0.000}", breakLine.int_0 * scale);
+					var lengthText = string.Format("{0:0.000}", breakLine.Length * scale);
 					detailItem.SubItems.Add(lengthText);
-					detailItem.SubItems.Add(Convert.ToString(breakLine.int_0));
+					detailItem.SubItems.Add(Convert.ToString(breakLine.Length));
 					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
 					if (entry.Type != previousType)
 					{
@@ -719,7 +719,7 @@ internal class AnnotationCanvas
 					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
 					detailItem = new ListViewItem();
 					detailItem.SubItems.Add(Localizer.Translate("角度"));
-					var angleText = string.Format("{0:0.000}", angle.double_0);
+					var angleText = string.Format("{0:0.000}", angle.Angle);
 					detailItem.SubItems.Add(angleText);
 					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
 					if (entry.MeasureLabel != null)
@@ -758,7 +758,7 @@ internal class AnnotationCanvas
 					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
 					detailItem = new ListViewItem();
 					detailItem.SubItems.Add(Localizer.Translate("弧度"));
-					var sweepText = string.Format("{0:0.000}", arc.double_0);
+					var sweepText = string.Format("{0:0.000}", arc.Sweep);
 					detailItem.SubItems.Add(sweepText);
 					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
 					detailItem = new ListViewItem();
@@ -771,7 +771,7 @@ internal class AnnotationCanvas
 					// Arc length is 2πr times the sweep over 360. Example: a radius of 100 px and
 					// a sweep of 90° give 157.080 px, which is then multiplied by the calibration
 					// scale.
-					var arcLength = 6.283185307179586 * arc.double_1 * arc.double_0 / 360.0;
+					var arcLength = 6.283185307179586 * arc.Radius * arc.Sweep / 360.0;
 					var arcLengthText = string.Format("{0:0.000}", arcLength * scale);
 					detailItem.SubItems.Add(arcLengthText);
 					// Adding 0.5 before truncating rounds the non-negative pixel value to the
@@ -780,9 +780,9 @@ internal class AnnotationCanvas
 					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
 					detailItem = new ListViewItem();
 					detailItem.SubItems.Add(Localizer.Translate("半径"));
-					var radiusText = string.Format("{0:0.000}", arc.double_1 * scale);
+					var radiusText = string.Format("{0:0.000}", arc.Radius * scale);
 					detailItem.SubItems.Add(radiusText);
-					detailItem.SubItems.Add(Convert.ToString((int)(arc.double_1 + 0.5)));
+					detailItem.SubItems.Add(Convert.ToString((int)(arc.Radius + 0.5)));
 					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
 					if (entry.MeasureLabel != null)
 					{
@@ -821,9 +821,9 @@ internal class AnnotationCanvas
 					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
 					detailItem = new ListViewItem();
 					detailItem.SubItems.Add(Localizer.Translate("距离"));
-					var distanceText = string.Format("{0:0.000}", distance.double_0 * scale);
+					var distanceText = string.Format("{0:0.000}", distance.Distance * scale);
 					detailItem.SubItems.Add(distanceText);
-					detailItem.SubItems.Add(Convert.ToString((int)distance.double_0));
+					detailItem.SubItems.Add(Convert.ToString((int)distance.Distance));
 					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
 					if (entry.MeasureLabel != null)
 					{
@@ -857,7 +857,7 @@ internal class AnnotationCanvas
 					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
 					detailItem = new ListViewItem();
 					detailItem.SubItems.Add(Localizer.Translate("标注"));
-					detailItem.SubItems.Add(Convert.ToString(label.PageIndex));
+					detailItem.SubItems.Add(Convert.ToString(label.Number));
 					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
 					break;
 				}
@@ -880,7 +880,7 @@ internal class AnnotationCanvas
 					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
 					detailItem = new ListViewItem();
 					detailItem.SubItems.Add(Localizer.Translate("标注"));
-					detailItem.SubItems.Add(Convert.ToString(label.Radius));
+					detailItem.SubItems.Add(Convert.ToString(label.Number));
 					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
 					break;
 				}
@@ -903,7 +903,7 @@ internal class AnnotationCanvas
 					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
 					detailItem = new ListViewItem();
 					detailItem.SubItems.Add(Localizer.Translate("标注"));
-					detailItem.SubItems.Add(Convert.ToString(label.Radius));
+					detailItem.SubItems.Add(Convert.ToString(label.Number));
 					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
 					break;
 				}
@@ -926,7 +926,7 @@ internal class AnnotationCanvas
 					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
 					detailItem = new ListViewItem();
 					detailItem.SubItems.Add("内容");
-					detailItem.SubItems.Add(textLabel.string_0);
+					detailItem.SubItems.Add(textLabel.Text);
 					OpenFormsChecker.LibrariesInstance.listView3.Items.Add(detailItem);
 					break;
 				}
@@ -1103,34 +1103,34 @@ internal class AnnotationCanvas
 							if (pending.Type == "Angle")
 							{
 								var angle = (AngleShape)pending.Shape;
-								if (angle.pen_0 == null)
+								if (angle.FrontPen == null)
 								{
-									angle.pen_0 = DrawingSettings.FrontPen.Clone() as Pen;
+									angle.FrontPen = DrawingSettings.FrontPen.Clone() as Pen;
 								}
-								if (angle.pen_1 == null)
+								if (angle.BackPen == null)
 								{
-									angle.pen_1 = DrawingSettings.BackPen.Clone() as Pen;
+									angle.BackPen = DrawingSettings.BackPen.Clone() as Pen;
 								}
-								if (angle.point_0 == Point.Empty)
+								if (angle.FirstEnd == Point.Empty)
 								{
-									angle.point_0 = new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y);
+									angle.FirstEnd = new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y);
 								}
-								else if (!(angle.point_1 == Point.Empty))
+								else if (!(angle.SecondEnd == Point.Empty))
 								{
-									if (angle.point_2 == Point.Empty)
+									if (angle.Vertex == Point.Empty)
 									{
-										angle.point_2 = new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y);
-										var opposite = GetDistance(angle.point_0, angle.point_1);
-										var firstSide = GetDistance(angle.point_0, angle.point_2);
-										var secondSide = GetDistance(angle.point_1, angle.point_2);
-										// Law of cosines for the angle at point_2, the third
-										// click, between the sides to point_0 and point_1.
-										// Example: point_2 at (0,0), point_0 at (10,0) and point_1
+										angle.Vertex = new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y);
+										var opposite = GetDistance(angle.FirstEnd, angle.SecondEnd);
+										var firstSide = GetDistance(angle.FirstEnd, angle.Vertex);
+										var secondSide = GetDistance(angle.SecondEnd, angle.Vertex);
+										// Law of cosines for the angle at Vertex, the third
+										// click, between the sides to FirstEnd and SecondEnd.
+										// Example: Vertex at (0,0), FirstEnd at (10,0) and SecondEnd
 										// at (0,10) give sides 10 and 10 with an opposite side of
 										// 14.142. The cosine is (100 + 100 - 200) / 200 = 0, which
 										// is 90 degrees.
 										var cosine = (firstSide * firstSide + secondSide * secondSide - opposite * opposite) / (2.0 * firstSide * secondSide);
-										angle.double_0 = Math.Acos(cosine) * 180.0 / Math.PI;
+										angle.Angle = Math.Acos(cosine) * 180.0 / Math.PI;
 										var finished = new ShapeEntry(DrawingSettings.CurrentTool, angle);
 										finished.CreateLabel();
 										// Label names come from the time down to ten-thousandths
@@ -1138,29 +1138,29 @@ internal class AnnotationCanvas
 										// get distinct names.
 										finished.MeasureLabel.Name = string.Format("{0:yyyyMMddHHmmssffff}", DateTime.Now);
 										pictureBox_0.Controls.Add(finished.MeasureLabel);
-										finished.MeasureLabel.Left = angle.point_2.X;
-										finished.MeasureLabel.Top = angle.point_2.Y;
+										finished.MeasureLabel.Left = angle.Vertex.X;
+										finished.MeasureLabel.Top = angle.Vertex.Y;
 										Document.Shapes.Add(finished);
 										DrawingSettings.PendingShape = null;
 									}
 								}
 								else
 								{
-									angle.point_1 = new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y);
+									angle.SecondEnd = new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y);
 								}
 							}
 							else
 							{
 								var angle = new AngleShape();
-								if (angle.pen_0 == null)
+								if (angle.FrontPen == null)
 								{
-									angle.pen_0 = DrawingSettings.FrontPen.Clone() as Pen;
+									angle.FrontPen = DrawingSettings.FrontPen.Clone() as Pen;
 								}
-								if (angle.pen_1 == null)
+								if (angle.BackPen == null)
 								{
-									angle.pen_1 = DrawingSettings.BackPen.Clone() as Pen;
+									angle.BackPen = DrawingSettings.BackPen.Clone() as Pen;
 								}
-								angle.point_0 = new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y);
+								angle.FirstEnd = new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y);
 								pending.Type = DrawingSettings.CurrentTool;
 								pending.Shape = angle;
 							}
@@ -1168,15 +1168,15 @@ internal class AnnotationCanvas
 						else
 						{
 							var angle = new AngleShape();
-							if (angle.pen_0 == null)
+							if (angle.FrontPen == null)
 							{
-								angle.pen_0 = DrawingSettings.FrontPen.Clone() as Pen;
+								angle.FrontPen = DrawingSettings.FrontPen.Clone() as Pen;
 							}
-							if (angle.pen_1 == null)
+							if (angle.BackPen == null)
 							{
-								angle.pen_1 = DrawingSettings.BackPen.Clone() as Pen;
+								angle.BackPen = DrawingSettings.BackPen.Clone() as Pen;
 							}
-							angle.point_0 = new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y);
+							angle.FirstEnd = new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y);
 							pending = new ShapeEntry(DrawingSettings.CurrentTool, angle);
 							DrawingSettings.PendingShape = pending;
 						}
@@ -1196,27 +1196,27 @@ internal class AnnotationCanvas
 							if (pending.Type == "Arc")
 							{
 								var arc = (ArcShape)pending.Shape;
-								if (arc.pen_0 == null)
+								if (arc.FrontPen == null)
 								{
-									arc.pen_0 = DrawingSettings.FrontPen.Clone() as Pen;
+									arc.FrontPen = DrawingSettings.FrontPen.Clone() as Pen;
 								}
-								if (arc.pen_1 == null)
+								if (arc.BackPen == null)
 								{
-									arc.pen_1 = DrawingSettings.BackPen.Clone() as Pen;
+									arc.BackPen = DrawingSettings.BackPen.Clone() as Pen;
 								}
-								if (arc.point_0 == Point.Empty)
+								if (arc.StartPoint == Point.Empty)
 								{
-									arc.point_0 = new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y);
+									arc.StartPoint = new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y);
 								}
-								else if (!(arc.point_1 == Point.Empty))
+								else if (!(arc.EndPoint == Point.Empty))
 								{
-									arc.point_2 = new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y);
-									var center = ArcShape.smethod_0(arc.point_0, arc.point_1, arc.point_2);
-									arc.point_3 = center;
+									arc.MiddlePoint = new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y);
+									var center = ArcShape.CircleCenter(arc.StartPoint, arc.EndPoint, arc.MiddlePoint);
+									arc.Center = center;
 									var limit = 500;
 									// The arc is finished only when the computed center lies
 									// within 500 px of the image. Otherwise this click is dropped,
-									// and the shape stays pending with point_2 overwritten by the
+									// and the shape stays pending with MiddlePoint overwritten by the
 									// next click.
 									if (center.X > -limit && center.X < ImageWidth + limit && (center.Y > -limit && center.Y < ImageHeight + limit))
 									{
@@ -1226,29 +1226,29 @@ internal class AnnotationCanvas
 										finished.CreateLabel();
 										finished.MeasureLabel.Name = string.Format("{0:yyyyMMddHHmmssffff}", DateTime.Now);
 										pictureBox_0.Controls.Add(finished.MeasureLabel);
-										finished.MeasureLabel.Left = arc.point_3.X;
-										finished.MeasureLabel.Top = arc.point_3.Y;
+										finished.MeasureLabel.Left = arc.Center.X;
+										finished.MeasureLabel.Top = arc.Center.Y;
 										Document.Shapes.Add(finished);
 										DrawingSettings.PendingShape = null;
 									}
 								}
 								else
 								{
-									arc.point_1 = new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y);
+									arc.EndPoint = new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y);
 								}
 							}
 							else
 							{
 								var arc = new ArcShape();
-								if (arc.pen_0 == null)
+								if (arc.FrontPen == null)
 								{
-									arc.pen_0 = DrawingSettings.FrontPen.Clone() as Pen;
+									arc.FrontPen = DrawingSettings.FrontPen.Clone() as Pen;
 								}
-								if (arc.pen_1 == null)
+								if (arc.BackPen == null)
 								{
-									arc.pen_1 = DrawingSettings.BackPen.Clone() as Pen;
+									arc.BackPen = DrawingSettings.BackPen.Clone() as Pen;
 								}
-								arc.point_0 = new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y);
+								arc.StartPoint = new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y);
 								pending.Type = DrawingSettings.CurrentTool;
 								pending.Shape = arc;
 							}
@@ -1256,15 +1256,15 @@ internal class AnnotationCanvas
 						else
 						{
 							var arc = new ArcShape();
-							if (arc.pen_0 == null)
+							if (arc.FrontPen == null)
 							{
-								arc.pen_0 = DrawingSettings.FrontPen.Clone() as Pen;
+								arc.FrontPen = DrawingSettings.FrontPen.Clone() as Pen;
 							}
-							if (arc.pen_1 == null)
+							if (arc.BackPen == null)
 							{
-								arc.pen_1 = DrawingSettings.BackPen.Clone() as Pen;
+								arc.BackPen = DrawingSettings.BackPen.Clone() as Pen;
 							}
-							arc.point_0 = new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y);
+							arc.StartPoint = new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y);
 							pending = new ShapeEntry(DrawingSettings.CurrentTool, arc);
 							DrawingSettings.PendingShape = pending;
 						}
@@ -1283,30 +1283,30 @@ internal class AnnotationCanvas
 							if (pending.Type == "Distance")
 							{
 								var distance = (DistanceShape)pending.Shape;
-								if (distance.pen_0 == null)
+								if (distance.FrontPen == null)
 								{
-									distance.pen_0 = DrawingSettings.FrontPen.Clone() as Pen;
+									distance.FrontPen = DrawingSettings.FrontPen.Clone() as Pen;
 								}
-								if (distance.pen_1 == null)
+								if (distance.BackPen == null)
 								{
-									distance.pen_1 = DrawingSettings.BackPen.Clone() as Pen;
+									distance.BackPen = DrawingSettings.BackPen.Clone() as Pen;
 								}
-								if (distance.point_0 == Point.Empty)
+								if (distance.StartPoint == Point.Empty)
 								{
-									distance.point_0 = new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y);
+									distance.StartPoint = new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y);
 								}
-								else if (distance.point_1 == Point.Empty)
+								else if (distance.EndPoint == Point.Empty)
 								{
-									distance.point_1 = new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y);
-									distance.double_0 = GetDistance(distance.point_0, distance.point_1);
+									distance.EndPoint = new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y);
+									distance.Distance = GetDistance(distance.StartPoint, distance.EndPoint);
 									var finished = new ShapeEntry(DrawingSettings.CurrentTool, distance);
 									finished.CreateLabel();
 									finished.MeasureLabel.Name = string.Format("{0:yyyyMMddHHmmssffff}", DateTime.Now);
 									pictureBox_0.Controls.Add(finished.MeasureLabel);
 									// The measurement label sits at the midpoint of the two
 									// points.
-									finished.MeasureLabel.Left = distance.point_1.X + (distance.point_0.X - distance.point_1.X) / 2;
-									finished.MeasureLabel.Top = distance.point_1.Y + (distance.point_0.Y - distance.point_1.Y) / 2;
+									finished.MeasureLabel.Left = distance.EndPoint.X + (distance.StartPoint.X - distance.EndPoint.X) / 2;
+									finished.MeasureLabel.Top = distance.EndPoint.Y + (distance.StartPoint.Y - distance.EndPoint.Y) / 2;
 									Document.Shapes.Add(finished);
 									DrawingSettings.PendingShape = null;
 								}
@@ -1314,15 +1314,15 @@ internal class AnnotationCanvas
 							else
 							{
 								var distance = new DistanceShape();
-								if (distance.pen_0 == null)
+								if (distance.FrontPen == null)
 								{
-									distance.pen_0 = DrawingSettings.FrontPen.Clone() as Pen;
+									distance.FrontPen = DrawingSettings.FrontPen.Clone() as Pen;
 								}
-								if (distance.pen_1 == null)
+								if (distance.BackPen == null)
 								{
-									distance.pen_1 = DrawingSettings.BackPen.Clone() as Pen;
+									distance.BackPen = DrawingSettings.BackPen.Clone() as Pen;
 								}
-								distance.point_0 = new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y);
+								distance.StartPoint = new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y);
 								pending.Type = DrawingSettings.CurrentTool;
 								pending.Shape = distance;
 							}
@@ -1330,15 +1330,15 @@ internal class AnnotationCanvas
 						else
 						{
 							var distance = new DistanceShape();
-							if (distance.pen_0 == null)
+							if (distance.FrontPen == null)
 							{
-								distance.pen_0 = DrawingSettings.FrontPen.Clone() as Pen;
+								distance.FrontPen = DrawingSettings.FrontPen.Clone() as Pen;
 							}
-							if (distance.pen_1 == null)
+							if (distance.BackPen == null)
 							{
-								distance.pen_1 = DrawingSettings.BackPen.Clone() as Pen;
+								distance.BackPen = DrawingSettings.BackPen.Clone() as Pen;
 							}
-							distance.point_0 = new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y);
+							distance.StartPoint = new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y);
 							pending = new ShapeEntry(DrawingSettings.CurrentTool, distance);
 							DrawingSettings.PendingShape = pending;
 						}
@@ -1361,13 +1361,13 @@ internal class AnnotationCanvas
 						// at 1 and increases with each label placed.
 						var number = Document.LastCircleNumber + 1;
 						Document.LastCircleNumber = number;
-						label.PageIndex = number;
-						var textSize = graphics.MeasureString(Convert.ToString(label.PageIndex), label.TextFont, new PointF(0f, 0f), StringFormat.GenericTypographic);
+						label.Number = number;
+						var textSize = graphics.MeasureString(Convert.ToString(label.Number), label.TextFont, new PointF(0f, 0f), StringFormat.GenericTypographic);
 						// Shifts the number left by two thirds of its width and up by half its
 						// height so that it sits at the clicked point.
-						label.CursorPoint = new Point(label.OriginPoint.X - (int)((textSize.Width + 0.5) / 1.5), label.OriginPoint.Y - (int)((textSize.Height + 0.5) / 2.0));
-						label.LineHeight = (int)textSize.Width;
-						label.ColumnCount = (int)textSize.Height;
+						label.TextPoint = new Point(label.OriginPoint.X - (int)((textSize.Width + 0.5) / 1.5), label.OriginPoint.Y - (int)((textSize.Height + 0.5) / 2.0));
+						label.TextWidth = (int)textSize.Width;
+						label.TextHeight = (int)textSize.Height;
 						Document.Shapes.Add(new ShapeEntry(DrawingSettings.CurrentTool, label));
 						DrawingSettings.PendingShape = null;
 						panel_0.Refresh();
@@ -1384,11 +1384,11 @@ internal class AnnotationCanvas
 						label.Origin = new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y);
 						var number = Document.LastSquareNumber + 1;
 						Document.LastSquareNumber = number;
-						label.Radius = number;
-						var textSize = graphics.MeasureString(Convert.ToString(label.Radius), label.LabelFont, new PointF(0f, 0f), StringFormat.GenericTypographic);
-						label.Offset = new Point(label.Origin.X - (int)((textSize.Width + 0.5) / 1.5), label.Origin.Y - (int)((textSize.Height + 0.5) / 2.0));
-						label.Thickness = (int)textSize.Width;
-						label.Opacity = (int)textSize.Height;
+						label.Number = number;
+						var textSize = graphics.MeasureString(Convert.ToString(label.Number), label.LabelFont, new PointF(0f, 0f), StringFormat.GenericTypographic);
+						label.TextPoint = new Point(label.Origin.X - (int)((textSize.Width + 0.5) / 1.5), label.Origin.Y - (int)((textSize.Height + 0.5) / 2.0));
+						label.TextWidth = (int)textSize.Width;
+						label.TextHeight = (int)textSize.Height;
 						Document.Shapes.Add(new ShapeEntry(DrawingSettings.CurrentTool, label));
 						DrawingSettings.PendingShape = null;
 						panel_0.Refresh();
@@ -1405,11 +1405,11 @@ internal class AnnotationCanvas
 						label.Origin = new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y);
 						var number = Document.LastRhombusNumber + 1;
 						Document.LastRhombusNumber = number;
-						label.Radius = number;
-						var textSize = graphics.MeasureString(Convert.ToString(label.Radius), label.LabelFont, new PointF(0f, 0f), StringFormat.GenericTypographic);
-						label.Offset = new Point(label.Origin.X - (int)((textSize.Width + 0.5) / 1.5), label.Origin.Y - (int)((textSize.Height + 0.5) / 2.0));
-						label.Thickness = (int)textSize.Width;
-						label.Opacity = (int)textSize.Height;
+						label.Number = number;
+						var textSize = graphics.MeasureString(Convert.ToString(label.Number), label.LabelFont, new PointF(0f, 0f), StringFormat.GenericTypographic);
+						label.TextPoint = new Point(label.Origin.X - (int)((textSize.Width + 0.5) / 1.5), label.Origin.Y - (int)((textSize.Height + 0.5) / 2.0));
+						label.TextWidth = (int)textSize.Width;
+						label.TextHeight = (int)textSize.Height;
 						Document.Shapes.Add(new ShapeEntry(DrawingSettings.CurrentTool, label));
 						DrawingSettings.PendingShape = null;
 						panel_0.Refresh();
@@ -1638,22 +1638,22 @@ internal class AnnotationCanvas
 					if (pending != null && pending.Type == "Angle" && pending.Shape != null)
 					{
 						var angle = (AngleShape)pending.Shape;
-						if (angle.point_0 != Point.Empty && angle.point_1 != Point.Empty)
+						if (angle.FirstEnd != Point.Empty && angle.SecondEnd != Point.Empty)
 						{
 							panel_0.Refresh();
-							graphics_1.DrawLine(angle.pen_0, angle.point_0, new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y));
-							graphics_1.DrawLine(angle.pen_0, angle.point_1, new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y));
+							graphics_1.DrawLine(angle.FrontPen, angle.FirstEnd, new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y));
+							graphics_1.DrawLine(angle.FrontPen, angle.SecondEnd, new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y));
 						}
 					}
 				}
 				else if (tool == "Arc" && pending != null && pending.Type == "Arc" && pending.Shape != null)
 				{
 					var arc = (ArcShape)pending.Shape;
-					if (arc.point_0 != Point.Empty && arc.point_1 != Point.Empty)
+					if (arc.StartPoint != Point.Empty && arc.EndPoint != Point.Empty)
 					{
-						arc.point_2 = new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y);
-						var center = ArcShape.smethod_0(arc.point_0, arc.point_1, arc.point_2);
-						arc.point_3 = center;
+						arc.MiddlePoint = new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y);
+						var center = ArcShape.CircleCenter(arc.StartPoint, arc.EndPoint, arc.MiddlePoint);
+						arc.Center = center;
 						var limit = 500;
 						// The preview is drawn only for centers within 500 px of the image, the
 						// same bound that decides whether a click finishes the arc.
@@ -1903,10 +1903,10 @@ internal class AnnotationCanvas
 	public void CommitText(ref TextBox textBox_0, ref Graphics graphics_1)
 	{
 		var textLabel = new TextLabel();
-		textLabel.point_0 = new Point(textBox_0.Left, textBox_0.Top);
-		textLabel.string_0 = textBox_0.Text;
-		textLabel.font_0 = (DrawingSettings.TextFont.Clone() as Font);
-		textLabel.brush_0 = (DrawingSettings.FrontBrush.Clone() as Brush);
+		textLabel.Location = new Point(textBox_0.Left, textBox_0.Top);
+		textLabel.Text = textBox_0.Text;
+		textLabel.Font = (DrawingSettings.TextFont.Clone() as Font);
+		textLabel.Brush = (DrawingSettings.FrontBrush.Clone() as Brush);
 		Document.Shapes.Add(new ShapeEntry("Text", textLabel));
 		// The text is drawn straight away as well as stored, so it shows before the next full
 		// paint.
@@ -1948,55 +1948,55 @@ internal class AnnotationCanvas
 
 	private void DrawDistance(DistanceShape distance, Graphics graphics)
 	{
-		DrawCross(distance.pen_1, distance.point_0, graphics);
-		DrawCross(distance.pen_1, distance.point_1, graphics);
-		if (distance.point_0 != Point.Empty && distance.point_1 != Point.Empty)
+		DrawCross(distance.BackPen, distance.StartPoint, graphics);
+		DrawCross(distance.BackPen, distance.EndPoint, graphics);
+		if (distance.StartPoint != Point.Empty && distance.EndPoint != Point.Empty)
 		{
-			graphics.DrawLine(distance.pen_0, distance.point_0, distance.point_1);
+			graphics.DrawLine(distance.FrontPen, distance.StartPoint, distance.EndPoint);
 		}
 	}
 
 	private void DrawAngle(AngleShape angle, Graphics graphics)
 	{
-		DrawCross(angle.pen_1, angle.point_0, graphics);
-		DrawCross(angle.pen_1, angle.point_1, graphics);
-		if (angle.point_2 != Point.Empty && angle.point_0 != Point.Empty)
+		DrawCross(angle.BackPen, angle.FirstEnd, graphics);
+		DrawCross(angle.BackPen, angle.SecondEnd, graphics);
+		if (angle.Vertex != Point.Empty && angle.FirstEnd != Point.Empty)
 		{
-			graphics.DrawLine(angle.pen_0, angle.point_2, angle.point_0);
+			graphics.DrawLine(angle.FrontPen, angle.Vertex, angle.FirstEnd);
 		}
-		if (angle.point_2 != Point.Empty && angle.point_1 != Point.Empty)
+		if (angle.Vertex != Point.Empty && angle.SecondEnd != Point.Empty)
 		{
-			graphics.DrawLine(angle.pen_0, angle.point_2, angle.point_1);
+			graphics.DrawLine(angle.FrontPen, angle.Vertex, angle.SecondEnd);
 		}
 	}
 
 	private void DrawArc(ref ArcShape arc, Graphics graphics)
 	{
-		DrawCross(arc.pen_1, arc.point_0, graphics);
-		DrawCross(arc.pen_1, arc.point_1, graphics);
-		if (arc.point_3 != Point.Empty)
+		DrawCross(arc.BackPen, arc.StartPoint, graphics);
+		DrawCross(arc.BackPen, arc.EndPoint, graphics);
+		if (arc.Center != Point.Empty)
 		{
-			if (arc.point_0 != Point.Empty)
+			if (arc.StartPoint != Point.Empty)
 			{
-				graphics.DrawLine(arc.pen_1, arc.point_3, arc.point_0);
+				graphics.DrawLine(arc.BackPen, arc.Center, arc.StartPoint);
 			}
-			if (arc.point_1 != Point.Empty)
+			if (arc.EndPoint != Point.Empty)
 			{
-				graphics.DrawLine(arc.pen_1, arc.point_3, arc.point_1);
+				graphics.DrawLine(arc.BackPen, arc.Center, arc.EndPoint);
 			}
-			if (arc.point_0 != Point.Empty && arc.point_1 != Point.Empty && arc.point_2 != Point.Empty && arc.point_3 != Point.Empty)
+			if (arc.StartPoint != Point.Empty && arc.EndPoint != Point.Empty && arc.MiddlePoint != Point.Empty && arc.Center != Point.Empty)
 			{
-				var radius = GetDistance(arc.point_0, arc.point_3);
-				arc.double_1 = radius;
+				var radius = GetDistance(arc.StartPoint, arc.Center);
+				arc.Radius = radius;
 				// A vertical radius divides by zero and gives ±infinity. Math.Atan returns ±90°
 				// for that, so no special case is needed.
-				var startSlope = (arc.point_0.Y - arc.point_3.Y) / (double)(arc.point_0.X - arc.point_3.X);
-				var endSlope = (arc.point_1.Y - arc.point_3.Y) / (double)(arc.point_1.X - arc.point_3.X);
+				var startSlope = (arc.StartPoint.Y - arc.Center.Y) / (double)(arc.StartPoint.X - arc.Center.X);
+				var endSlope = (arc.EndPoint.Y - arc.Center.Y) / (double)(arc.EndPoint.X - arc.Center.X);
 				var startAngle = Math.Atan(startSlope) * 180.0 / Math.PI;
 				var endAngle = Math.Atan(endSlope) * 180.0 / Math.PI;
-				if (arc.point_0.Y < arc.point_3.Y)
+				if (arc.StartPoint.Y < arc.Center.Y)
 				{
-					if (arc.point_0.X < arc.point_3.X)
+					if (arc.StartPoint.X < arc.Center.X)
 					{
 						startAngle = 180.0 - startAngle;
 					}
@@ -2005,7 +2005,7 @@ internal class AnnotationCanvas
 						startAngle = 0.0 - startAngle;
 					}
 				}
-				else if (arc.point_0.X < arc.point_3.X)
+				else if (arc.StartPoint.X < arc.Center.X)
 				{
 					startAngle = 180.0 - startAngle;
 				}
@@ -2013,9 +2013,9 @@ internal class AnnotationCanvas
 				{
 					startAngle = 360.0 - startAngle;
 				}
-				if (arc.point_1.Y < arc.point_3.Y)
+				if (arc.EndPoint.Y < arc.Center.Y)
 				{
-					if (arc.point_1.X < arc.point_3.X)
+					if (arc.EndPoint.X < arc.Center.X)
 					{
 						endAngle = 180.0 - endAngle;
 					}
@@ -2024,7 +2024,7 @@ internal class AnnotationCanvas
 						endAngle = 0.0 - endAngle;
 					}
 				}
-				else if (arc.point_1.X < arc.point_3.X)
+				else if (arc.EndPoint.X < arc.Center.X)
 				{
 					endAngle = 180.0 - endAngle;
 				}
@@ -2041,15 +2041,15 @@ internal class AnnotationCanvas
 				// Sweep goes clockwise from the start ray to the end ray, wrapped into 0 to 360.
 				// Example: a start of 350 and an end of 20 give (20 - 350 + 360) % 360 = 30.
 				var arcSweep = (float)(endAngle - startAngle + 360.0) % 360f;
-				var lineDistance = AngleCalculator.DistanceToLine(arc.point_0, arc.point_1, arc.point_2);
+				var lineDistance = AngleCalculator.DistanceToLine(arc.StartPoint, arc.EndPoint, arc.MiddlePoint);
 				var offsetY = Math.Sqrt(lineDistance * lineDistance / (1.0 + AngleCalculator.LineSlope * AngleCalculator.LineSlope));
 				var offsetX = AngleCalculator.LineSlope * offsetY;
-				var probe = new Point(arc.point_3.X + (int)(AngleCalculator.LineSide * offsetX), arc.point_3.Y - (int)(AngleCalculator.LineSide * offsetY));
-				// The probe is point_2's side of the chord, pushed out from the center. When it
+				var probe = new Point(arc.Center.X + (int)(AngleCalculator.LineSide * offsetX), arc.Center.Y - (int)(AngleCalculator.LineSide * offsetY));
+				// The probe is MiddlePoint's side of the chord, pushed out from the center. When it
 				// lies on the far side from the short arc, the other arc is the one that passes
-				// through point_2.
-				var flipDown = arc.point_0.Y < arc.point_1.Y && probe.X > arc.point_3.X;
-				var flipUp = arc.point_0.Y > arc.point_1.Y && probe.X < arc.point_3.X;
+				// through MiddlePoint.
+				var flipDown = arc.StartPoint.Y < arc.EndPoint.Y && probe.X > arc.Center.X;
+				var flipUp = arc.StartPoint.Y > arc.EndPoint.Y && probe.X < arc.Center.X;
 				if (flipDown || flipUp)
 				{
 					// Take the complementary arc, which starts where the old one ended. Example:
@@ -2058,20 +2058,20 @@ internal class AnnotationCanvas
 					arcSweep = (360f - arcSweep) % 360f;
 				}
 				// The displayed sweep is stored on the shape during drawing. The Arc list rows
-				// read double_0 and double_1, so the shape must be drawn before its values are
+				// read Sweep and Radius, so the shape must be drawn before its values are
 				// listed.
-				arc.double_0 = arcSweep;
-				graphics.DrawArc(arc.pen_0, (float)(arc.point_3.X - (int)(radius + 0.5)), (float)(arc.point_3.Y - (int)(radius + 0.5)), (float)(int)(radius * 2.0 + 0.5), (float)(int)(radius * 2.0 + 0.5), arcStart, arcSweep);
+				arc.Sweep = arcSweep;
+				graphics.DrawArc(arc.FrontPen, (float)(arc.Center.X - (int)(radius + 0.5)), (float)(arc.Center.Y - (int)(radius + 0.5)), (float)(int)(radius * 2.0 + 0.5), (float)(int)(radius * 2.0 + 0.5), arcStart, arcSweep);
 			}
 		}
 	}
 
 	private void DrawCircleLabel(PaintSettings label, Graphics graphics)
 	{
-		graphics.DrawString(Convert.ToString(label.PageIndex), label.TextFont, label.FillBrush, label.CursorPoint.X, label.CursorPoint.Y);
+		graphics.DrawString(Convert.ToString(label.Number), label.TextFont, label.FillBrush, label.TextPoint.X, label.TextPoint.Y);
 		// The frame is 12 px wider than the number's measured width. Example: a width of 20 gives
 		// a 32 px circle centered on the click.
-		var size = label.LineHeight + 12;
+		var size = label.TextWidth + 12;
 		graphics.DrawEllipse(DrawingSettings.BackPen, label.OriginPoint.X - size / 2, label.OriginPoint.Y - size / 2, size, size);
 	}
 }

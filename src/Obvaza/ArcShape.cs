@@ -4,43 +4,43 @@ using System.Drawing;
 namespace Obvaza
 {
 	/// <summary>
-	/// Arc through three clicked points: it runs from point_0 through point_2 to point_1 around the
-	/// centre point_3. double_0 is its sweep in degrees and double_1 its radius in pixels.
+	/// Arc through three clicked points: it runs from StartPoint through MiddlePoint to EndPoint around the
+	/// Center. Sweep is in degrees and Radius in pixels.
 	/// </summary>
 	internal class ArcShape
 	{
-		public Pen pen_0;
+		public Pen FrontPen;
 
-		public Pen pen_1;
+		public Pen BackPen;
 
-		public Point point_0 = Point.Empty;
+		public Point StartPoint = Point.Empty;
 
-		public Point point_1 = Point.Empty;
+		public Point EndPoint = Point.Empty;
 
-		public Point point_2 = Point.Empty;
+		public Point MiddlePoint = Point.Empty;
 
-		public Point point_3 = Point.Empty;
+		public Point Center = Point.Empty;
 
-		public double double_0;
+		public double Sweep;
 
-		public double double_1;
+		public double Radius;
 
 		/// <summary>
 		/// Centre of the circle through three points, rounded to whole pixels. Points on one line
 		/// have no such circle and give int.MinValue for both coordinates.
 		/// </summary>
-		public static Point smethod_0(Point point_0, Point point_1, Point point_2)
+		public static Point CircleCenter(Point first, Point second, Point third)
 		{
-			double d = 2.0 * (point_0.X * (double)(point_1.Y - point_2.Y) + point_1.X * (double)(point_2.Y - point_0.Y) + point_2.X * (double)(point_0.Y - point_1.Y));
+			double d = 2.0 * (first.X * (double)(second.Y - third.Y) + second.X * (double)(third.Y - first.Y) + third.X * (double)(first.Y - second.Y));
 			if (d == 0.0)
 			{
 				return new Point(int.MinValue, int.MinValue);
 			}
-			double s0 = (double)point_0.X * point_0.X + (double)point_0.Y * point_0.Y;
-			double s1 = (double)point_1.X * point_1.X + (double)point_1.Y * point_1.Y;
-			double s2 = (double)point_2.X * point_2.X + (double)point_2.Y * point_2.Y;
-			double x = (s0 * (point_1.Y - point_2.Y) + s1 * (point_2.Y - point_0.Y) + s2 * (point_0.Y - point_1.Y)) / d;
-			double y = (s0 * (point_2.X - point_1.X) + s1 * (point_0.X - point_2.X) + s2 * (point_1.X - point_0.X)) / d;
+			double s0 = (double)first.X * first.X + (double)first.Y * first.Y;
+			double s1 = (double)second.X * second.X + (double)second.Y * second.Y;
+			double s2 = (double)third.X * third.X + (double)third.Y * third.Y;
+			double x = (s0 * (second.Y - third.Y) + s1 * (third.Y - first.Y) + s2 * (first.Y - second.Y)) / d;
+			double y = (s0 * (third.X - second.X) + s1 * (first.X - third.X) + s2 * (second.X - first.X)) / d;
 			return new Point((int)Math.Round(x), (int)Math.Round(y));
 		}
 	}

@@ -11,16 +11,16 @@ namespace Obvaza
 	/// </summary>
 	internal class BreakLineShape
 	{
-		public Pen pen_0;
+		public Pen FrontPen;
 
-		public ArrayList arrayList_0;
+		public ArrayList Points;
 
-		public int int_0;
+		public int Length;
 
 		public BreakLineShape(Pen in_pen_front, Pen in_pen_back, DashStyle in_pen_style, ArrayList in_Points)
 		{
-			this.pen_0 = in_pen_front;
-			this.arrayList_0 = in_Points;
+			this.FrontPen = in_pen_front;
+			this.Points = in_Points;
 			double length = 0.0;
 			for (int index = 1; index < in_Points.Count; index++)
 			{
@@ -29,7 +29,7 @@ namespace Obvaza
 				length += Math.Sqrt((double)((p1.X - p2.X) * (p1.X - p2.X) + (p1.Y - p2.Y) * (p1.Y - p2.Y)));
 			}
 			// Truncated once, after summing, as PolygonPerimeter does.
-			this.int_0 = (int)length;
+			this.Length = (int)length;
 		}
 	}
 }

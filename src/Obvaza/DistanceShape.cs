@@ -7,14 +7,14 @@ namespace Obvaza
 	/// </summary>
 	internal class DistanceShape
 	{
-		public Pen pen_0;
+		public Pen FrontPen;
 
-		public Pen pen_1;
+		public Pen BackPen;
 
-		public Point point_0 = Point.Empty;
+		public Point StartPoint = Point.Empty;
 
-		public Point point_1 = Point.Empty;
+		public Point EndPoint = Point.Empty;
 
-		public double double_0;
+		public double Distance;
 	}
 }

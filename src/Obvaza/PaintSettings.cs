@@ -12,13 +12,13 @@ namespace Obvaza
 		/// </summary>
 		public System.Drawing.Point OriginPoint = Point.Empty;
 		
-		public System.Drawing.Point CursorPoint = Point.Empty;
+		public System.Drawing.Point TextPoint = Point.Empty;
 		
-		public int LineHeight;
+		public int TextWidth;
 		
-		public int ColumnCount;
+		public int TextHeight;
 		
-		public int PageIndex;
+		public int Number;
 		
 		public System.Drawing.Brush FillBrush;
 		

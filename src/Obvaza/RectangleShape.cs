@@ -8,29 +8,29 @@ namespace Obvaza
 	/// </summary>
 	internal class RectangleShape
 	{
-		public Pen pen_0;
+		public Pen FrontPen;
 
-		public int int_0;
+		public int X;
 
-		public int int_1;
+		public int Y;
 
-		public int int_2;
+		public int Width;
 
-		public int int_3;
+		public int Height;
 
-		public int int_4;
+		public int Perimeter;
 
-		public int int_5;
+		public int Area;
 
 		public RectangleShape(Pen in_pen_front, Pen in_pen_back, DashStyle in_pen_style, int in_x, int in_y, int in_w, int in_h)
 		{
-			this.pen_0 = in_pen_front;
-			this.int_0 = in_x;
-			this.int_1 = in_y;
-			this.int_2 = in_w;
-			this.int_3 = in_h;
-			this.int_4 = 2 * (in_w + in_h);
-			this.int_5 = in_w * in_h;
+			this.FrontPen = in_pen_front;
+			this.X = in_x;
+			this.Y = in_y;
+			this.Width = in_w;
+			this.Height = in_h;
+			this.Perimeter = 2 * (in_w + in_h);
+			this.Area = in_w * in_h;
 		}
 	}
 }

@@ -13,13 +13,13 @@ namespace Obvaza
 
 		public Point Origin = Point.Empty;
 
-		public Point Offset = Point.Empty;
+		public Point TextPoint = Point.Empty;
 
-		public int Thickness;
+		public int TextWidth;
 
-		public int Opacity;
+		public int TextHeight;
 
-		public int Radius;
+		public int Number;
 
 		public Pen OutlinePen;
 

@@ -7,12 +7,12 @@ namespace Obvaza
 	/// </summary>
 	internal class TextLabel
 	{
-		public Point point_0 = Point.Empty;
+		public Point Location = Point.Empty;
 
-		public string string_0;
+		public string Text;
 
-		public Font font_0;
+		public Font Font;
 
-		public Brush brush_0;
+		public Brush Brush;
 	}
 }

@@ -123,8 +123,8 @@ namespace Obvaza.Tests
         [Fact]
         public void ArcTakesTheSideOfTheCircleThroughItsMiddleClick()
         {
-            Assert.Equal(new Point(300, 250), ArcShape.smethod_0(new Point(400, 250), new Point(300, 150), new Point(360, 170)));
-            Assert.Equal(new Point(int.MinValue, int.MinValue), ArcShape.smethod_0(new Point(0, 0), new Point(10, 10), new Point(20, 20)));
+            Assert.Equal(new Point(300, 250), ArcShape.CircleCenter(new Point(400, 250), new Point(300, 150), new Point(360, 170)));
+            Assert.Equal(new Point(int.MinValue, int.MinValue), ArcShape.CircleCenter(new Point(0, 0), new Point(10, 10), new Point(20, 20)));
 
             this.Use("Arc");
             Click(this.picture, 400, 250);
