@@ -13,7 +13,7 @@ namespace Obvaza
 	{
 		public Panel panel1;
 
-		public IVideoWindow ivideoWindow_0;
+		public IVideoWindow VideoWindow;
 
 		private bool recording;
 
@@ -29,13 +29,13 @@ namespace Obvaza
 
 		private void Camera_Shown(object sender, EventArgs e)
 		{
-			this.method_0();
+			this.ApplyLanguage();
 		}
 
 		/// <summary>
 		/// Relabels the window in the current language, marking a recording in progress.
 		/// </summary>
-		public void method_0()
+		public void ApplyLanguage()
 		{
 			this.Text = Localizer.SelectLocalized("Camera", "摄像头", "攝像頭", "카메라") + (this.recording ? " - " + Localizer.SelectLocalized("Recording", "录像中", "錄像中", "녹화 중") : "");
 		}
@@ -43,7 +43,7 @@ namespace Obvaza
 		/// <summary>
 		/// Shows a frozen frame for measuring in place of the live video.
 		/// </summary>
-		public void method_2(Bitmap frame)
+		public void ShowFrozenFrame(Bitmap frame)
 		{
 			AnnotationCanvas canvas = (AnnotationCanvas)DocumentCache.CanvasesByName["Camera"];
 			canvas.SourceBitmap = frame;
@@ -53,16 +53,16 @@ namespace Obvaza
 			this.panel2.Refresh();
 		}
 
-		public void method_3()
+		public void MarkRecordingOn()
 		{
 			this.recording = true;
-			this.method_0();
+			this.ApplyLanguage();
 		}
 
-		public void method_4()
+		public void MarkRecordingOff()
 		{
 			this.recording = false;
-			this.method_0();
+			this.ApplyLanguage();
 		}
 	}
 }

@@ -20,15 +20,15 @@ namespace Obvaza
 			base.Controls.Add(this.panel1);
 			base.Name = "Camera_AutoCalibrate";
 			base.FormClosed += this.Camera_AutoCalibrate_FormClosed;
-			this.method_0();
+			this.ApplyLanguage();
 		}
 
-		public void method_0()
+		public void ApplyLanguage()
 		{
 			this.Text = Localizer.SelectLocalized("Auto Calibration", "自动标定", "自動標定", "자동 켈리브레이션");
 		}
 
-		public void method_1(Bitmap frame)
+		public void ShowFrame(Bitmap frame)
 		{
 			Image previous = this.panel1.BackgroundImage;
 			this.panel1.BackgroundImage = frame;

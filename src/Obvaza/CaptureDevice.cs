@@ -22,12 +22,12 @@ namespace Obvaza
 
 		private string deviceName;
 
-		public IVideoWindow ivideoWindow_0;
+		public IVideoWindow VideoWindow;
 
 		/// <summary>
 		/// Window that owns the device's property page.
 		/// </summary>
-		public IntPtr intptr_1 = IntPtr.Zero;
+		public IntPtr OwnerHandle = IntPtr.Zero;
 
 		public CaptureDevice(int iWidth, int iHeight, short iBPP, Control hControl)
 		{
@@ -59,16 +59,16 @@ namespace Obvaza
 		/// <summary>
 		/// Frame width, height and stride (bytes a row, padded to four) of the grabbed frames.
 		/// </summary>
-		public int Int32_0 { get; private set; }
+		public int FrameWidth { get; private set; }
 
-		public int Int32_1 { get; private set; }
+		public int FrameHeight { get; private set; }
 
-		public int Int32_2 { get; private set; }
+		public int Stride { get; private set; }
 
 		/// <summary>
 		/// True once the grabber holds a frame.
 		/// </summary>
-		public bool bool_1
+		public bool HasFrames
 		{
 			get
 			{
@@ -103,14 +103,14 @@ namespace Obvaza
 				Marshal.ThrowExceptionForHR(this.sampleGrabber.GetConnectedMediaType(media));
 				VideoInfoHeader header = (VideoInfoHeader)Marshal.PtrToStructure(media.formatPtr, typeof(VideoInfoHeader));
 				DsUtils.FreeAMMediaType(media);
-				this.Int32_0 = header.BmiHeader.Width;
-				this.Int32_1 = header.BmiHeader.Height;
-				this.Int32_2 = (this.Int32_0 * (header.BmiHeader.BitCount / 8) + 3) & ~3;
-				this.ivideoWindow_0 = (IVideoWindow)this.filterGraph;
-				Marshal.ThrowExceptionForHR(this.ivideoWindow_0.put_Owner(control.Handle));
-				Marshal.ThrowExceptionForHR(this.ivideoWindow_0.put_WindowStyle(WindowStyle.Child | WindowStyle.ClipChildren | WindowStyle.ClipSiblings));
-				Marshal.ThrowExceptionForHR(this.ivideoWindow_0.SetWindowPosition(0, 0, control.Width, control.Height));
-				Marshal.ThrowExceptionForHR(this.ivideoWindow_0.put_Visible(OABool.True));
+				this.FrameWidth = header.BmiHeader.Width;
+				this.FrameHeight = header.BmiHeader.Height;
+				this.Stride = (this.FrameWidth * (header.BmiHeader.BitCount / 8) + 3) & ~3;
+				this.VideoWindow = (IVideoWindow)this.filterGraph;
+				Marshal.ThrowExceptionForHR(this.VideoWindow.put_Owner(control.Handle));
+				Marshal.ThrowExceptionForHR(this.VideoWindow.put_WindowStyle(WindowStyle.Child | WindowStyle.ClipChildren | WindowStyle.ClipSiblings));
+				Marshal.ThrowExceptionForHR(this.VideoWindow.SetWindowPosition(0, 0, control.Width, control.Height));
+				Marshal.ThrowExceptionForHR(this.VideoWindow.put_Visible(OABool.True));
 				Marshal.ThrowExceptionForHR(this.mediaControl.Run());
 			}
 			finally
@@ -145,9 +145,9 @@ namespace Obvaza
 		/// Copies the newest frame into a new CoTaskMem block, which the caller frees. The rows are
 		/// bottom-up, as RGB24 capture delivers them.
 		/// </summary>
-		public IntPtr method_1()
+		public IntPtr CopyFrame()
 		{
-			int size = this.Int32_2 * this.Int32_1;
+			int size = this.Stride * this.FrameHeight;
 			IntPtr buffer = Marshal.AllocCoTaskMem(size);
 			int hr = this.sampleGrabber.GetCurrentBuffer(ref size, buffer);
 			if (hr != 0)
@@ -161,7 +161,7 @@ namespace Obvaza
 		/// <summary>
 		/// Opens the device driver's property pages.
 		/// </summary>
-		public void method_3()
+		public void ShowPropertyPage()
 		{
 			ISpecifyPropertyPages pages = this.captureFilter as ISpecifyPropertyPages;
 			if (pages == null)
@@ -173,7 +173,7 @@ namespace Obvaza
 			try
 			{
 				object filter = this.captureFilter;
-				Marshal.ThrowExceptionForHR(CaptureDevice.OleCreatePropertyFrame(this.intptr_1, 0, 0, this.deviceName, 1, ref filter, cauuid.cElems, cauuid.pElems, 0, 0, IntPtr.Zero));
+				Marshal.ThrowExceptionForHR(CaptureDevice.OleCreatePropertyFrame(this.OwnerHandle, 0, 0, this.deviceName, 1, ref filter, cauuid.cElems, cauuid.pElems, 0, 0, IntPtr.Zero));
 			}
 			finally
 			{
@@ -184,11 +184,11 @@ namespace Obvaza
 			}
 		}
 
-		public void method_6()
+		public void ToggleFullScreen()
 		{
 			OABool mode;
-			Marshal.ThrowExceptionForHR(this.ivideoWindow_0.get_FullScreenMode(out mode));
-			Marshal.ThrowExceptionForHR(this.ivideoWindow_0.put_FullScreenMode(mode == OABool.True ? OABool.False : OABool.True));
+			Marshal.ThrowExceptionForHR(this.VideoWindow.get_FullScreenMode(out mode));
+			Marshal.ThrowExceptionForHR(this.VideoWindow.put_FullScreenMode(mode == OABool.True ? OABool.False : OABool.True));
 		}
 
 		public void Dispose()
@@ -199,10 +199,10 @@ namespace Obvaza
 				{
 					this.mediaControl.Stop();
 				}
-				if (this.ivideoWindow_0 != null)
+				if (this.VideoWindow != null)
 				{
-					this.ivideoWindow_0.put_Visible(OABool.False);
-					this.ivideoWindow_0.put_Owner(IntPtr.Zero);
+					this.VideoWindow.put_Visible(OABool.False);
+					this.VideoWindow.put_Owner(IntPtr.Zero);
 				}
 			}
 			catch (Exception)
@@ -213,7 +213,7 @@ namespace Obvaza
 			CaptureDevice.Release(this.captureFilter);
 			CaptureDevice.Release(this.filterGraph);
 			this.mediaControl = null;
-			this.ivideoWindow_0 = null;
+			this.VideoWindow = null;
 			this.sampleGrabber = null;
 			this.captureFilter = null;
 			this.filterGraph = null;

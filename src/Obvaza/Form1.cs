@@ -703,7 +703,7 @@ namespace Obvaza
             {
                 Localizer.Language = "tc";
                 this.ApplyLanguage();
-                this.settingsIni.method_0("program", "language", "tc");
+                this.settingsIni.WriteValue("program", "language", "tc");
             }
         }
 
@@ -763,7 +763,7 @@ namespace Obvaza
             {
                 Localizer.Language = "en";
                 this.ApplyLanguage();
-                this.settingsIni.method_0("program", "language", "en");
+                this.settingsIni.WriteValue("program", "language", "en");
             }
         }
 
@@ -773,7 +773,7 @@ namespace Obvaza
             {
                 Localizer.Language = "EUC_KR";
                 this.ApplyLanguage();
-                this.settingsIni.method_0("program", "language", "EUC_KR");
+                this.settingsIni.WriteValue("program", "language", "EUC_KR");
             }
         }
 
@@ -815,7 +815,7 @@ namespace Obvaza
             Localizer.RegisterToolTexts();
             // The stored language is accepted only if it is one of sc, en, tc or EUC_KR; anything
             // else keeps the default.
-            string str = this.settingsIni.method_1("program", "language", Localizer.Language);
+            string str = this.settingsIni.ReadValue("program", "language", Localizer.Language);
             if ((str == "sc") || (str == "en") || (str == "tc") || (str == "EUC_KR"))
             {
                 Localizer.Language = str;
@@ -823,7 +823,7 @@ namespace Obvaza
             // The size defaults to 2. Sizes 4 and 5 keep the normal window state, size 3 opens at
             // 980 × 720 shifted 50 pixels up and left, and sizes 1 and 2 open at 880 × 620. Other
             // values are ignored.
-            str = this.settingsIni.method_1("program", "size_type", "2");
+            str = this.settingsIni.ReadValue("program", "size_type", "2");
             if ((((str == "1") || (str == "2")) || ((str == "3") || (str == "4"))) || (str == "5"))
             {
                 PubCapture.SelectedSize = int.Parse(str);
@@ -901,7 +901,7 @@ namespace Obvaza
             {
                 Localizer.Language = "sc";
                 this.ApplyLanguage();
-                this.settingsIni.method_0("program", "language", "sc");
+                this.settingsIni.WriteValue("program", "language", "sc");
             }
         }
 
@@ -999,28 +999,28 @@ namespace Obvaza
             {
                 // A clone is passed so the calibration window gets pixels of its own. These stay
                 // valid after frameBuffer is freed by the next fetch.
-                this.AutoCalibrateWindow.method_1((Bitmap)this.capturedFrame.Clone());
+                this.AutoCalibrateWindow.ShowFrame((Bitmap)this.capturedFrame.Clone());
             }
         }
 
         /// <summary>
         /// Fetches the newest frame into frameBuffer and copies it into capturedFrame. It does nothing
-        /// while there is no capture device or bool_1 is false, and capturedFrame then keeps its
+        /// while there is no capture device or HasFrames is false, and capturedFrame then keeps its
         /// previous value.
         /// </summary>
         public void CaptureFrameToBitmap()
         {
-            if ((this.captureDevice != null) && this.captureDevice.bool_1)
+            if ((this.captureDevice != null) && this.captureDevice.HasFrames)
             {
                 // Only one unmanaged frame buffer is kept. The previous one is released before
-                // method_1 hands back a new block, and the field is zeroed so a failure in
-                // method_1 does not leave a freed pointer behind.
+                // CopyFrame hands back a new block, and the field is zeroed so a failure in
+                // CopyFrame does not leave a freed pointer behind.
                 if (this.frameBuffer != IntPtr.Zero)
                 {
                     Marshal.FreeCoTaskMem(this.frameBuffer);
                     this.frameBuffer = IntPtr.Zero;
                 }
-                this.frameBuffer = this.captureDevice.method_1();
+                this.frameBuffer = this.captureDevice.CopyFrame();
                 this.capturedFrame = this.FrameBitmap();
                 // DirectShow RGB24 frames are stored bottom-up. A 180° rotation combined with a
                 // horizontal flip equals a vertical flip, which turns the rows upright.
@@ -1029,17 +1029,17 @@ namespace Obvaza
         }
 
         /// <summary>
-        /// Copies the frame in frameBuffer, Int32_2 bytes a row, into a bitmap of its own. GDI+ on
+        /// Copies the frame in frameBuffer, Stride bytes a row, into a bitmap of its own. GDI+ on
         /// Mono cannot read 24-bit pixels in place, so they are copied rather than wrapped.
         /// </summary>
         private Bitmap FrameBitmap()
         {
-            Bitmap image = new Bitmap(this.captureDevice.Int32_0, this.captureDevice.Int32_1, System.Drawing.Imaging.PixelFormat.Format24bppRgb);
+            Bitmap image = new Bitmap(this.captureDevice.FrameWidth, this.captureDevice.FrameHeight, System.Drawing.Imaging.PixelFormat.Format24bppRgb);
             BitmapData data = image.LockBits(new Rectangle(0, 0, image.Width, image.Height), ImageLockMode.WriteOnly, System.Drawing.Imaging.PixelFormat.Format24bppRgb);
             byte[] row = new byte[image.Width * 3];
             for (int y = 0; y < image.Height; y++)
             {
-                Marshal.Copy(IntPtr.Add(this.frameBuffer, y * this.captureDevice.Int32_2), row, 0, row.Length);
+                Marshal.Copy(IntPtr.Add(this.frameBuffer, y * this.captureDevice.Stride), row, 0, row.Length);
                 Marshal.Copy(row, 0, IntPtr.Add(data.Scan0, y * data.Stride), row.Length);
             }
             image.UnlockBits(data);
@@ -1218,7 +1218,7 @@ namespace Obvaza
                     {
                         // The window handle is set only when the camera window is not being torn
                         // down.
-                        this.captureDevice.intptr_1 = this.CameraWindow.Handle;
+                        this.captureDevice.OwnerHandle = this.CameraWindow.Handle;
                     }
                 }
                 catch (Exception)
@@ -1516,7 +1516,7 @@ namespace Obvaza
                     {
                         if (this.captureDevice != null)
                         {
-                            this.captureDevice.method_3();
+                            this.captureDevice.ShowPropertyPage();
                         }
                     }
                     catch (Exception)
@@ -1634,7 +1634,7 @@ namespace Obvaza
             {
                 try
                 {
-                    OpenFormsChecker.LibrariesInstance.method_4();
+                    OpenFormsChecker.LibrariesInstance.RefreshWindow();
                 }
                 catch (Exception)
                 {
@@ -1657,7 +1657,7 @@ namespace Obvaza
             if (dialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {
                 string fileName = dialog.FileName;
-                new Video { string_0 = fileName, MdiParent = this }.Show();
+                new Video { FileName = fileName, MdiParent = this }.Show();
             }
         }
 
@@ -2018,7 +2018,7 @@ namespace Obvaza
                 if (((ToolStripButton)this.toolButtons["CapVideo"]).Text == "录像")
                 {
                     this.UpdateToolButton("CapVideo", "停止录像", "StopCapVideo");
-                    this.CameraWindow.method_3();
+                    this.CameraWindow.MarkRecordingOn();
                     if (this.videoRecorder == null)
                     {
                         this.CreateVideoRecorder();
@@ -2028,7 +2028,7 @@ namespace Obvaza
                 else
                 {
                     this.UpdateToolButton("CapVideo", "录像", "CapVideo");
-                    this.CameraWindow.method_4();
+                    this.CameraWindow.MarkRecordingOff();
                     if (this.videoRecorder != null)
                     {
                         this.videoRecorder.Dispose();
@@ -2103,14 +2103,14 @@ namespace Obvaza
             {
                 if (ActiveFormHolder.ActiveForm.GetType().ToString().IndexOf(".Video") > 0)
                 {
-                    ((Video)ActiveFormHolder.ActiveForm).method_6();
+                    ((Video)ActiveFormHolder.ActiveForm).ToggleFullScreen();
                 }
                 else if ((ActiveFormHolder.ActiveForm.GetType().ToString().IndexOf(".Camera") > 0) && (this.captureDevice != null))
                 {
-                    this.captureDevice.method_6();
-                    if (this.captureDevice.ivideoWindow_0 != null)
+                    this.captureDevice.ToggleFullScreen();
+                    if (this.captureDevice.VideoWindow != null)
                     {
-                        ((Camera)ActiveFormHolder.ActiveForm).ivideoWindow_0 = this.captureDevice.ivideoWindow_0;
+                        ((Camera)ActiveFormHolder.ActiveForm).VideoWindow = this.captureDevice.VideoWindow;
                     }
                 }
             }
@@ -2122,7 +2122,7 @@ namespace Obvaza
             {
                 return null;
             }
-            if (!this.captureDevice.bool_1)
+            if (!this.captureDevice.HasFrames)
             {
                 return null;
             }
@@ -2133,7 +2133,7 @@ namespace Obvaza
             }
             // Same buffer rule as CaptureFrameToBitmap: the next call from any capture method
             // frees frameBuffer.
-            this.frameBuffer = this.captureDevice.method_1();
+            this.frameBuffer = this.captureDevice.CopyFrame();
             Bitmap image = this.FrameBitmap();
             image.RotateFlip(RotateFlipType.Rotate180FlipX);
             return image;
@@ -2141,7 +2141,7 @@ namespace Obvaza
 
         public void CaptureStillPicture()
         {
-            if ((this.captureDevice != null) && this.captureDevice.bool_1)
+            if ((this.captureDevice != null) && this.captureDevice.HasFrames)
             {
                 Cursor.Current = System.Windows.Forms.Cursors.WaitCursor;
                 if (this.frameBuffer != IntPtr.Zero)
@@ -2149,7 +2149,7 @@ namespace Obvaza
                     Marshal.FreeCoTaskMem(this.frameBuffer);
                     this.frameBuffer = IntPtr.Zero;
                 }
-                this.frameBuffer = this.captureDevice.method_1();
+                this.frameBuffer = this.captureDevice.CopyFrame();
                 string str;
                 Bitmap image = this.FrameBitmap();
                 image.RotateFlip(RotateFlipType.Rotate180FlipX);
@@ -2180,7 +2180,7 @@ namespace Obvaza
                 // Lets the library window pick up the newly saved file.
                 if (OpenFormsChecker.LibrariesInstance != null)
                 {
-                    OpenFormsChecker.LibrariesInstance.method_2();
+                    OpenFormsChecker.LibrariesInstance.LoadPictureList();
                 }
                 Cursor.Current = System.Windows.Forms.Cursors.Default;
             }
@@ -2275,7 +2275,7 @@ namespace Obvaza
         /// </summary>
         public void ShowFrozenFrame()
         {
-            if ((this.captureDevice != null) && this.captureDevice.bool_1)
+            if ((this.captureDevice != null) && this.captureDevice.HasFrames)
             {
                 Cursor.Current = System.Windows.Forms.Cursors.WaitCursor;
                 if (this.frameBuffer != IntPtr.Zero)
@@ -2283,14 +2283,14 @@ namespace Obvaza
                     Marshal.FreeCoTaskMem(this.frameBuffer);
                     this.frameBuffer = IntPtr.Zero;
                 }
-                this.frameBuffer = this.captureDevice.method_1();
+                this.frameBuffer = this.captureDevice.CopyFrame();
                 Bitmap image = this.FrameBitmap();
                 image.RotateFlip(RotateFlipType.Rotate180FlipX);
                 // The new Bitmap copies the pixels, so the image passed on no longer depends on
                 // frameBuffer.
                 image = new Bitmap(image, PubCapture.ResultWidth, PubCapture.ResultHeight);
                 this.CameraWindow.panel1.Visible = false;
-                this.CameraWindow.method_2(image);
+                this.CameraWindow.ShowFrozenFrame(image);
                 Cursor.Current = System.Windows.Forms.Cursors.Default;
             }
         }
@@ -2374,15 +2374,15 @@ namespace Obvaza
             }
             if (this.CameraWindow != null)
             {
-                this.CameraWindow.method_0();
+                this.CameraWindow.ApplyLanguage();
             }
             if (this.AutoCalibrateWindow != null)
             {
-                this.AutoCalibrateWindow.method_0();
+                this.AutoCalibrateWindow.ApplyLanguage();
             }
             if (OpenFormsChecker.LibrariesInstance != null)
             {
-                OpenFormsChecker.LibrariesInstance.method_0();
+                OpenFormsChecker.LibrariesInstance.ApplyLanguage();
                 for (int i = 0; i < DocumentCache.PicturesByPath.Count; i++)
                 {
                     // Forces the canvas to redraw labels in the new language instead of reusing
@@ -2843,14 +2843,14 @@ namespace Obvaza
         }
 
         /// <summary>
-        /// Stops as soon as the device reports bool_1 true; until then every tick tries to create
+        /// Stops as soon as the device reports HasFrames true; until then every tick tries to create
         /// it again.
         /// </summary>
         private void deviceTimer_Tick(object sender, EventArgs e)
         {
             this.tickCount++;
             this.CreateCaptureDevice();
-            if ((this.captureDevice != null) && this.captureDevice.bool_1)
+            if ((this.captureDevice != null) && this.captureDevice.HasFrames)
             {
                 this.deviceTimer.Stop();
                 // Switches the Play button to its pause state now that live video is running.

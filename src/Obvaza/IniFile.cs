@@ -21,7 +21,7 @@ namespace Obvaza
 		/// Writes the value, replacing the key's line or adding it at the end of its section; a
 		/// missing section is added at the end of the file.
 		/// </summary>
-		public void method_0(string section, string key, string value)
+		public void WriteValue(string section, string key, string value)
 		{
 			List<string> lines = File.Exists(this.path) ? new List<string>(File.ReadAllLines(this.path)) : new List<string>();
 			int index = lines.FindIndex(line => IniFile.SectionOf(line) == section.ToLowerInvariant());
@@ -57,7 +57,7 @@ namespace Obvaza
 		/// <summary>
 		/// Reads the value of the key in the section, trimmed, or the default when either is missing.
 		/// </summary>
-		public string method_1(string section, string key, string defaultValue)
+		public string ReadValue(string section, string key, string defaultValue)
 		{
 			if (!File.Exists(this.path))
 			{

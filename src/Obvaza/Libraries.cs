@@ -35,7 +35,7 @@ namespace Obvaza
 		public Libraries()
 		{
 			this.InitializeComponent();
-			this.method_4();
+			this.RefreshWindow();
 		}
 
 		private void InitializeComponent()
@@ -109,7 +109,7 @@ namespace Obvaza
 		/// <summary>
 		/// Relabels the window in the current language.
 		/// </summary>
-		public void method_0()
+		public void ApplyLanguage()
 		{
 			this.Text = Localizer.SelectLocalized("Library", "库", "庫", "라이브러리");
 			this.tabPage1.Text = Localizer.SelectLocalized("Pictures", "图像库", "圖像庫", "그림 갤러리");
@@ -130,7 +130,7 @@ namespace Obvaza
 		/// <summary>
 		/// Lists the files of the picture folder.
 		/// </summary>
-		public void method_2()
+		public void LoadPictureList()
 		{
 			string folder = Application.StartupPath + @"\CapPicture";
 			this.listView1.Items.Clear();
@@ -146,10 +146,10 @@ namespace Obvaza
 		/// <summary>
 		/// Relabels the window and reloads the picture list.
 		/// </summary>
-		public void method_4()
+		public void RefreshWindow()
 		{
-			this.method_0();
-			this.method_2();
+			this.ApplyLanguage();
+			this.LoadPictureList();
 		}
 
 		private void ShowCalibration()

@@ -80,7 +80,7 @@ namespace Obvaza
 			base.DialogResult = DialogResult.OK;
 			// Stored as text under [program] size_type, so the saved value is the index 1 to 6,
 			// not a width.
-			this.settingsFile.method_0("program", "size_type", Convert.ToString(PubCapture.SelectedSize));
+			this.settingsFile.WriteValue("program", "size_type", Convert.ToString(PubCapture.SelectedSize));
 			// Owner must be a Form1, or this cast throws; the dialog has to be shown with its
 			// owner set.
 			Form1 form = (Form1)base.Owner;

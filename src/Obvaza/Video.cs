@@ -7,11 +7,11 @@ using DirectShowLib;
 namespace Obvaza
 {
 	/// <summary>
-	/// Plays the video file string_0 through a DirectShow graph inside this window.
+	/// Plays the video file FileName through a DirectShow graph inside this window.
 	/// </summary>
 	public class Video : Form
 	{
-		public string string_0 = "";
+		public string FileName = "";
 
 		private IGraphBuilder graph;
 
@@ -33,11 +33,11 @@ namespace Obvaza
 
 		private void Video_Shown(object sender, EventArgs e)
 		{
-			this.Text = Path.GetFileName(this.string_0);
+			this.Text = Path.GetFileName(this.FileName);
 			try
 			{
 				this.graph = (IGraphBuilder)new FilterGraph();
-				Marshal.ThrowExceptionForHR(this.graph.RenderFile(this.string_0, null));
+				Marshal.ThrowExceptionForHR(this.graph.RenderFile(this.FileName, null));
 				this.videoWindow = (IVideoWindow)this.graph;
 				Marshal.ThrowExceptionForHR(this.videoWindow.put_Owner(base.Handle));
 				Marshal.ThrowExceptionForHR(this.videoWindow.put_WindowStyle(WindowStyle.Child | WindowStyle.ClipChildren));
@@ -53,7 +53,7 @@ namespace Obvaza
 		/// <summary>
 		/// Toggles full screen for the playing video.
 		/// </summary>
-		public void method_6()
+		public void ToggleFullScreen()
 		{
 			if (this.videoWindow != null)
 			{

@@ -89,7 +89,7 @@ namespace Obvaza
             }
         }
 
-        public void Pause2()
+        public void Pause()
         {
             if (isRunning)
             {

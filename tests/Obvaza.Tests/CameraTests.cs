@@ -106,7 +106,7 @@ namespace Obvaza.Tests
             Func<Size> frame = () =>
             {
                 object device = Get<object>(form, "captureDevice");
-                return new Size((int)device.GetType().GetProperty("Int32_0").GetValue(device), (int)device.GetType().GetProperty("Int32_1").GetValue(device));
+                return new Size((int)device.GetType().GetProperty("FrameWidth").GetValue(device), (int)device.GetType().GetProperty("FrameHeight").GetValue(device));
             };
             Assert.Equal(new Size(1280, 960), frame());
 
@@ -143,7 +143,7 @@ namespace Obvaza.Tests
             form.ToggleFullScreenView();
 
             OABool mode;
-            form.CameraWindow.ivideoWindow_0.get_FullScreenMode(out mode);
+            form.CameraWindow.VideoWindow.get_FullScreenMode(out mode);
             Assert.Equal(OABool.True, mode);
         }
 

@@ -63,7 +63,7 @@ namespace Obvaza.Tests
             File.WriteAllText(file, "");
             try
             {
-                libraries.method_2();
+                libraries.LoadPictureList();
 
                 Assert.Contains("library-test.jpg", Get<ListView>(libraries, "listView1").Items.Cast<ListViewItem>().Select(item => item.Text));
             }

@@ -188,7 +188,7 @@ namespace Obvaza.Tests
         {
             OpenFormsChecker.LibrariesInstance = new Libraries();
             OpenFormsChecker.LibrariesInstance.Show();
-            OpenFormsChecker.LibrariesInstance.method_4();
+            OpenFormsChecker.LibrariesInstance.RefreshWindow();
             return OpenFormsChecker.LibrariesInstance;
         }
 
