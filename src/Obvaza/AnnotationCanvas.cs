@@ -136,9 +136,9 @@ internal class AnnotationCanvas
 		graphics.DrawRectangle(DrawingSettings.BackPen, e.X - 60, e.Y - 60, 120, 120);
 	}
 
-	public void DrawText(ref Graphics graphics_1, ref TextLabel class21_0)
+	public void DrawText(ref Graphics graphics, ref TextLabel label)
 	{
-		graphics_1.DrawString(class21_0.Text, class21_0.Font, class21_0.Brush, class21_0.Location.X, class21_0.Location.Y);
+		graphics.DrawString(label.Text, label.Font, label.Brush, label.Location.X, label.Location.Y);
 	}
 
 	private void DrawRuler(ref Graphics graphics, ref Panel panel)
@@ -252,33 +252,33 @@ internal class AnnotationCanvas
 		}
 	}
 
-	public void DrawRulerLabel(ref Graphics graphics_1, Point point_2, string string_1, string string_2)
+	public void DrawRulerLabel(ref Graphics graphics, Point location, string text, string side)
 	{
-		var textSize = graphics_1.MeasureString(string_1, DrawingSettings.TextFont);
-		switch (string_2)
+		var textSize = graphics.MeasureString(text, DrawingSettings.TextFont);
+		switch (side)
 		{
 		case "top":
-			graphics_1.DrawString(string_1, new Font("Arial", 8f, FontStyle.Regular), DrawingSettings.FrontBrush,
-				point_2.X - textSize.Width / 4f, point_2.Y);
+			graphics.DrawString(text, new Font("Arial", 8f, FontStyle.Regular), DrawingSettings.FrontBrush,
+				location.X - textSize.Width / 4f, location.Y);
 			return;
 		case "bottom":
-			graphics_1.DrawString(string_1, new Font("Arial", 8f, FontStyle.Regular), DrawingSettings.FrontBrush,
-				point_2.X - textSize.Width / 4f, point_2.Y - 13);
+			graphics.DrawString(text, new Font("Arial", 8f, FontStyle.Regular), DrawingSettings.FrontBrush,
+				location.X - textSize.Width / 4f, location.Y - 13);
 			return;
 		case "left":
-			graphics_1.DrawString(string_1, new Font("Arial", 8f, FontStyle.Regular), DrawingSettings.FrontBrush,
-				point_2.X + 2, point_2.Y - 6);
+			graphics.DrawString(text, new Font("Arial", 8f, FontStyle.Regular), DrawingSettings.FrontBrush,
+				location.X + 2, location.Y - 6);
 			return;
 		case "right":
-			graphics_1.DrawString(string_1, new Font("Arial", 8f, FontStyle.Regular), DrawingSettings.FrontBrush,
-				point_2.X - textSize.Width / 3f * 2f, point_2.Y - 6);
+			graphics.DrawString(text, new Font("Arial", 8f, FontStyle.Regular), DrawingSettings.FrontBrush,
+				location.X - textSize.Width / 3f * 2f, location.Y - 6);
 			return;
 		default:
 			return;
 		}
 	}
 
-	public void PaintShapes(object object_0, PaintEventArgs paintEventArgs_0, ref Graphics graphics_1, ref Panel panel_0, ref PictureBox pictureBox_0)
+	public void PaintShapes(object sender, PaintEventArgs e, ref Graphics graphics, ref Panel panel, ref PictureBox pictureBox)
 	{
 		try
 		{
@@ -289,10 +289,10 @@ internal class AnnotationCanvas
 				if (SourceBitmap != null)
 				{
 					ResizeBitmap();
-					panel_0.Width = SourceBitmap.Width;
-					pictureBox_0.Width = SourceBitmap.Width;
-					panel_0.Height = SourceBitmap.Height;
-					pictureBox_0.Height = SourceBitmap.Height;
+					panel.Width = SourceBitmap.Width;
+					pictureBox.Width = SourceBitmap.Width;
+					panel.Height = SourceBitmap.Height;
+					pictureBox.Height = SourceBitmap.Height;
 					ImageWidth = SourceBitmap.Width;
 					ImageHeight = SourceBitmap.Height;
 				}
@@ -303,10 +303,10 @@ internal class AnnotationCanvas
 					var fileBitmap = SourceBitmap;
 					ResizeBitmap();
 					fileBitmap.Dispose();
-					panel_0.Width = SourceBitmap.Width;
-					pictureBox_0.Width = SourceBitmap.Width;
-					panel_0.Height = SourceBitmap.Height;
-					pictureBox_0.Height = SourceBitmap.Height;
+					panel.Width = SourceBitmap.Width;
+					pictureBox.Width = SourceBitmap.Width;
+					panel.Height = SourceBitmap.Height;
+					pictureBox.Height = SourceBitmap.Height;
 				}
 			}
 			// Each paint starts from a fresh copy of the thumbnail, so shapes are drawn once per
@@ -1036,16 +1036,16 @@ internal class AnnotationCanvas
 			ForceRefresh = false;
 			if (ShowRuler)
 			{
-				DrawRuler(ref imageGraphics, ref panel_0);
+				DrawRuler(ref imageGraphics, ref panel);
 			}
 			// The composed image is copied to the screen here. The label text drawn below goes
 			// only into RenderedImage, not onto this paint.
-			graphics_1.DrawImage(RenderedImage, panel_0.ClientRectangle);
-			for (var i = 0; i < pictureBox_0.Controls.Count; i++)
+			graphics.DrawImage(RenderedImage, panel.ClientRectangle);
+			for (var i = 0; i < pictureBox.Controls.Count; i++)
 			{
 				// Every child control of the picture box is cast to Label, so only labels may be
 				// added to it.
-				var label = (Label)pictureBox_0.Controls[i];
+				var label = (Label)pictureBox.Controls[i];
 				using (var font = new Font("Arial", label.Font.Size, FontStyle.Bold))
 				using (var brush = new SolidBrush(label.ForeColor))
 				{
@@ -1059,42 +1059,42 @@ internal class AnnotationCanvas
 		}
 	}
 
-	public void HandleMouseDown(object object_0, MouseEventArgs mouseEventArgs_0, ref Panel panel_0, ref PictureBox pictureBox_0)
+	public void HandleMouseDown(object sender, MouseEventArgs e, ref Panel panel, ref PictureBox pictureBox)
 	{
 		if (ThumbnailImage != null)
 		{
 			try
 			{
-				if (mouseEventArgs_0.Button == MouseButtons.Left)
+				if (e.Button == MouseButtons.Left)
 				{
 					IsDrawing = true;
-					MouseDownPoint = new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y);
-					MouseCurrentPoint = new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y);
+					MouseDownPoint = new Point(e.X, e.Y);
+					MouseCurrentPoint = new Point(e.X, e.Y);
 					// Picking any other tool first finishes the open polyline or polygon that
 					// PreviousTool names, so those points are not lost or mixed into the next shape.
 					if (DrawingSettings.CurrentTool != "BreakLine" && DrawingSettings.CurrentTool != "Polygon")
 					{
 						if (CurrentPoints.Count > 0 && DrawingSettings.PreviousTool == "BreakLine")
 						{
-							FinishBreakLine(ref panel_0);
+							FinishBreakLine(ref panel);
 						}
 						if (CurrentPoints.Count > 0 && DrawingSettings.PreviousTool == "Polygon")
 						{
-							FinishPolygon(ref panel_0);
+							FinishPolygon(ref panel);
 						}
 					}
 					var pending = DrawingSettings.PendingShape;
-					var graphics = pictureBox_0.CreateGraphics();
+					var graphics = pictureBox.CreateGraphics();
 					var tool = DrawingSettings.CurrentTool;
 					switch (tool)
 					{
 					case "Text":
 						return;
 					case "BreakLine":
-						CurrentPoints.Add(new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y));
+						CurrentPoints.Add(new Point(e.X, e.Y));
 						return;
 					case "Polygon":
-						CurrentPoints.Add(new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y));
+						CurrentPoints.Add(new Point(e.X, e.Y));
 						return;
 					case "Angle":
 					{
@@ -1113,13 +1113,13 @@ internal class AnnotationCanvas
 								}
 								if (angle.FirstEnd == Point.Empty)
 								{
-									angle.FirstEnd = new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y);
+									angle.FirstEnd = new Point(e.X, e.Y);
 								}
 								else if (!(angle.SecondEnd == Point.Empty))
 								{
 									if (angle.Vertex == Point.Empty)
 									{
-										angle.Vertex = new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y);
+										angle.Vertex = new Point(e.X, e.Y);
 										var opposite = GetDistance(angle.FirstEnd, angle.SecondEnd);
 										var firstSide = GetDistance(angle.FirstEnd, angle.Vertex);
 										var secondSide = GetDistance(angle.SecondEnd, angle.Vertex);
@@ -1137,7 +1137,7 @@ internal class AnnotationCanvas
 										// of a second, so labels created in quick succession still
 										// get distinct names.
 										finished.MeasureLabel.Name = string.Format("{0:yyyyMMddHHmmssffff}", DateTime.Now);
-										pictureBox_0.Controls.Add(finished.MeasureLabel);
+										pictureBox.Controls.Add(finished.MeasureLabel);
 										finished.MeasureLabel.Left = angle.Vertex.X;
 										finished.MeasureLabel.Top = angle.Vertex.Y;
 										Document.Shapes.Add(finished);
@@ -1146,7 +1146,7 @@ internal class AnnotationCanvas
 								}
 								else
 								{
-									angle.SecondEnd = new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y);
+									angle.SecondEnd = new Point(e.X, e.Y);
 								}
 							}
 							else
@@ -1160,7 +1160,7 @@ internal class AnnotationCanvas
 								{
 									angle.BackPen = DrawingSettings.BackPen.Clone() as Pen;
 								}
-								angle.FirstEnd = new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y);
+								angle.FirstEnd = new Point(e.X, e.Y);
 								pending.Type = DrawingSettings.CurrentTool;
 								pending.Shape = angle;
 							}
@@ -1176,7 +1176,7 @@ internal class AnnotationCanvas
 							{
 								angle.BackPen = DrawingSettings.BackPen.Clone() as Pen;
 							}
-							angle.FirstEnd = new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y);
+							angle.FirstEnd = new Point(e.X, e.Y);
 							pending = new ShapeEntry(DrawingSettings.CurrentTool, angle);
 							DrawingSettings.PendingShape = pending;
 						}
@@ -1184,7 +1184,7 @@ internal class AnnotationCanvas
 						// is after the first paint loaded an image.
 						if (pending.Shape != null && thumbnailGraphics != null)
 						{
-							panel_0.Refresh();
+							panel.Refresh();
 							DrawAngle((AngleShape)pending.Shape, graphics);
 						}
 						return;
@@ -1206,11 +1206,11 @@ internal class AnnotationCanvas
 								}
 								if (arc.StartPoint == Point.Empty)
 								{
-									arc.StartPoint = new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y);
+									arc.StartPoint = new Point(e.X, e.Y);
 								}
 								else if (!(arc.EndPoint == Point.Empty))
 								{
-									arc.MiddlePoint = new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y);
+									arc.MiddlePoint = new Point(e.X, e.Y);
 									var center = ArcShape.CircleCenter(arc.StartPoint, arc.EndPoint, arc.MiddlePoint);
 									arc.Center = center;
 									var limit = 500;
@@ -1220,12 +1220,12 @@ internal class AnnotationCanvas
 									// next click.
 									if (center.X > -limit && center.X < ImageWidth + limit && (center.Y > -limit && center.Y < ImageHeight + limit))
 									{
-										panel_0.Refresh();
+										panel.Refresh();
 										DrawArc(ref arc, graphics);
 										var finished = new ShapeEntry(DrawingSettings.CurrentTool, arc);
 										finished.CreateLabel();
 										finished.MeasureLabel.Name = string.Format("{0:yyyyMMddHHmmssffff}", DateTime.Now);
-										pictureBox_0.Controls.Add(finished.MeasureLabel);
+										pictureBox.Controls.Add(finished.MeasureLabel);
 										finished.MeasureLabel.Left = arc.Center.X;
 										finished.MeasureLabel.Top = arc.Center.Y;
 										Document.Shapes.Add(finished);
@@ -1234,7 +1234,7 @@ internal class AnnotationCanvas
 								}
 								else
 								{
-									arc.EndPoint = new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y);
+									arc.EndPoint = new Point(e.X, e.Y);
 								}
 							}
 							else
@@ -1248,7 +1248,7 @@ internal class AnnotationCanvas
 								{
 									arc.BackPen = DrawingSettings.BackPen.Clone() as Pen;
 								}
-								arc.StartPoint = new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y);
+								arc.StartPoint = new Point(e.X, e.Y);
 								pending.Type = DrawingSettings.CurrentTool;
 								pending.Shape = arc;
 							}
@@ -1264,13 +1264,13 @@ internal class AnnotationCanvas
 							{
 								arc.BackPen = DrawingSettings.BackPen.Clone() as Pen;
 							}
-							arc.StartPoint = new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y);
+							arc.StartPoint = new Point(e.X, e.Y);
 							pending = new ShapeEntry(DrawingSettings.CurrentTool, arc);
 							DrawingSettings.PendingShape = pending;
 						}
 						if (pending.Shape != null && thumbnailGraphics != null)
 						{
-							panel_0.Refresh();
+							panel.Refresh();
 							var arc = (ArcShape)pending.Shape;
 							DrawArc(ref arc, graphics);
 						}
@@ -1293,16 +1293,16 @@ internal class AnnotationCanvas
 								}
 								if (distance.StartPoint == Point.Empty)
 								{
-									distance.StartPoint = new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y);
+									distance.StartPoint = new Point(e.X, e.Y);
 								}
 								else if (distance.EndPoint == Point.Empty)
 								{
-									distance.EndPoint = new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y);
+									distance.EndPoint = new Point(e.X, e.Y);
 									distance.Distance = GetDistance(distance.StartPoint, distance.EndPoint);
 									var finished = new ShapeEntry(DrawingSettings.CurrentTool, distance);
 									finished.CreateLabel();
 									finished.MeasureLabel.Name = string.Format("{0:yyyyMMddHHmmssffff}", DateTime.Now);
-									pictureBox_0.Controls.Add(finished.MeasureLabel);
+									pictureBox.Controls.Add(finished.MeasureLabel);
 									// The measurement label sits at the midpoint of the two
 									// points.
 									finished.MeasureLabel.Left = distance.EndPoint.X + (distance.StartPoint.X - distance.EndPoint.X) / 2;
@@ -1322,7 +1322,7 @@ internal class AnnotationCanvas
 								{
 									distance.BackPen = DrawingSettings.BackPen.Clone() as Pen;
 								}
-								distance.StartPoint = new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y);
+								distance.StartPoint = new Point(e.X, e.Y);
 								pending.Type = DrawingSettings.CurrentTool;
 								pending.Shape = distance;
 							}
@@ -1338,13 +1338,13 @@ internal class AnnotationCanvas
 							{
 								distance.BackPen = DrawingSettings.BackPen.Clone() as Pen;
 							}
-							distance.StartPoint = new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y);
+							distance.StartPoint = new Point(e.X, e.Y);
 							pending = new ShapeEntry(DrawingSettings.CurrentTool, distance);
 							DrawingSettings.PendingShape = pending;
 						}
 						if (pending.Shape != null && thumbnailGraphics != null)
 						{
-							panel_0.Refresh();
+							panel.Refresh();
 							DrawDistance((DistanceShape)pending.Shape, graphics);
 						}
 						return;
@@ -1356,7 +1356,7 @@ internal class AnnotationCanvas
 						label.DividerPen = (DrawingSettings.BackPen.Clone() as Pen);
 						label.TextFont = new Font("Arial", 15f, FontStyle.Regular);
 						label.FillBrush = new SolidBrush(DrawingSettings.FrontColor);
-						label.OriginPoint = new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y);
+						label.OriginPoint = new Point(e.X, e.Y);
 						// Each label kind keeps its own per-document counter, so numbering starts
 						// at 1 and increases with each label placed.
 						var number = Document.LastCircleNumber + 1;
@@ -1370,7 +1370,7 @@ internal class AnnotationCanvas
 						label.TextHeight = (int)textSize.Height;
 						Document.Shapes.Add(new ShapeEntry(DrawingSettings.CurrentTool, label));
 						DrawingSettings.PendingShape = null;
-						panel_0.Refresh();
+						panel.Refresh();
 						DrawCircleLabel(label, graphics);
 						return;
 					}
@@ -1381,7 +1381,7 @@ internal class AnnotationCanvas
 						label.HighlightPen = (DrawingSettings.BackPen.Clone() as Pen);
 						label.FillBrush = new SolidBrush(DrawingSettings.FrontColor);
 						label.LabelFont = new Font("Arial", 15f, FontStyle.Regular);
-						label.Origin = new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y);
+						label.Origin = new Point(e.X, e.Y);
 						var number = Document.LastSquareNumber + 1;
 						Document.LastSquareNumber = number;
 						label.Number = number;
@@ -1391,7 +1391,7 @@ internal class AnnotationCanvas
 						label.TextHeight = (int)textSize.Height;
 						Document.Shapes.Add(new ShapeEntry(DrawingSettings.CurrentTool, label));
 						DrawingSettings.PendingShape = null;
-						panel_0.Refresh();
+						panel.Refresh();
 						DrawSquareLabel(label, graphics);
 						return;
 					}
@@ -1402,7 +1402,7 @@ internal class AnnotationCanvas
 						label.HighlightPen = (DrawingSettings.BackPen.Clone() as Pen);
 						label.FillBrush = new SolidBrush(DrawingSettings.FrontColor);
 						label.LabelFont = new Font("Arial", 15f, FontStyle.Regular);
-						label.Origin = new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y);
+						label.Origin = new Point(e.X, e.Y);
 						var number = Document.LastRhombusNumber + 1;
 						Document.LastRhombusNumber = number;
 						label.Number = number;
@@ -1412,7 +1412,7 @@ internal class AnnotationCanvas
 						label.TextHeight = (int)textSize.Height;
 						Document.Shapes.Add(new ShapeEntry(DrawingSettings.CurrentTool, label));
 						DrawingSettings.PendingShape = null;
-						panel_0.Refresh();
+						panel.Refresh();
 						DrawRhombusLabel(label, graphics);
 						return;
 					}
@@ -1425,9 +1425,9 @@ internal class AnnotationCanvas
 								var pointLine = (MeasureGraphic)pending.Shape;
 								if (pointLine.StartPoint != Point.Empty && pointLine.EndPoint != Point.Empty && pointLine.VertexPoint == Point.Empty)
 								{
-									pointLine.VertexPoint = new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y);
+									pointLine.VertexPoint = new Point(e.X, e.Y);
 									pointLine.ComputeAngle();
-									var lineDistance = AngleCalculator.DistanceToLine(pointLine.StartPoint, pointLine.EndPoint, new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y));
+									var lineDistance = AngleCalculator.DistanceToLine(pointLine.StartPoint, pointLine.EndPoint, new Point(e.X, e.Y));
 									// Splits the perpendicular distance into X and Y parts along
 									// the slope in AngleCalculator.LineSlope, with
 									// AngleCalculator.LineSide giving the direction. Example: a
@@ -1450,13 +1450,13 @@ internal class AnnotationCanvas
 									var finished = new ShapeEntry(DrawingSettings.CurrentTool, pointLine);
 									finished.CreateLabel();
 									finished.MeasureLabel.Name = string.Format("{0:yyyyMMddHHmmssffff}", DateTime.Now);
-									pictureBox_0.Controls.Add(finished.MeasureLabel);
-									finished.MeasureLabel.Left = mouseEventArgs_0.X + (pointLine.CursorPoint.X - mouseEventArgs_0.X) / 2;
-									finished.MeasureLabel.Top = mouseEventArgs_0.Y + (pointLine.CursorPoint.Y - mouseEventArgs_0.Y) / 2;
+									pictureBox.Controls.Add(finished.MeasureLabel);
+									finished.MeasureLabel.Left = e.X + (pointLine.CursorPoint.X - e.X) / 2;
+									finished.MeasureLabel.Top = e.Y + (pointLine.CursorPoint.Y - e.Y) / 2;
 									Document.Shapes.Add(finished);
 									DrawPointLine(pointLine, graphics);
 									DrawingSettings.PendingShape = null;
-									panel_0.Refresh();
+									panel.Refresh();
 								}
 							}
 						}
@@ -1471,7 +1471,7 @@ internal class AnnotationCanvas
 								var parallel = (MeasureGraphic)pending.Shape;
 								if (parallel.StartPoint != Point.Empty && parallel.EndPoint != Point.Empty && parallel.VertexPoint == Point.Empty)
 								{
-									parallel.VertexPoint = new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y);
+									parallel.VertexPoint = new Point(e.X, e.Y);
 									parallel.ComputeAngle();
 									// The same split as for the point-to-line case, using the
 									// distance parallel.ComputeAngle stored in Angle. The second
@@ -1487,13 +1487,13 @@ internal class AnnotationCanvas
 									var finished = new ShapeEntry(DrawingSettings.CurrentTool, parallel);
 									finished.CreateLabel();
 									finished.MeasureLabel.Name = string.Format("{0:yyyyMMddHHmmssffff}", DateTime.Now);
-									pictureBox_0.Controls.Add(finished.MeasureLabel);
-									finished.MeasureLabel.Left = mouseEventArgs_0.X + (parallel.CursorPoint.X - mouseEventArgs_0.X) / 2;
-									finished.MeasureLabel.Top = mouseEventArgs_0.Y + (parallel.CursorPoint.Y - mouseEventArgs_0.Y) / 2;
+									pictureBox.Controls.Add(finished.MeasureLabel);
+									finished.MeasureLabel.Left = e.X + (parallel.CursorPoint.X - e.X) / 2;
+									finished.MeasureLabel.Top = e.Y + (parallel.CursorPoint.Y - e.Y) / 2;
 									Document.Shapes.Add(finished);
 									DrawParallel(parallel, graphics);
 									DrawingSettings.PendingShape = null;
-									panel_0.Refresh();
+									panel.Refresh();
 								}
 							}
 						}
@@ -1502,13 +1502,13 @@ internal class AnnotationCanvas
 					case "Magnifier":
 						if (SourceBitmap != null)
 						{
-							pictureBox_0.Refresh();
-							DrawMagnifier(graphics, mouseEventArgs_0);
+							pictureBox.Refresh();
+							DrawMagnifier(graphics, e);
 						}
 						return;
 					}
 				}
-				if (mouseEventArgs_0.Button == MouseButtons.Right)
+				if (e.Button == MouseButtons.Right)
 				{
 					var tool = DrawingSettings.CurrentTool;
 					if (tool != null)
@@ -1517,16 +1517,16 @@ internal class AnnotationCanvas
 						{
 							if (tool == "Polygon")
 							{
-								FinishPolygon(ref panel_0);
+								FinishPolygon(ref panel);
 								// The second call finds the point list already cleared, so it only
 								// discards and refreshes.
-								FinishPolygon(ref panel_0);
+								FinishPolygon(ref panel);
 								IsDrawing = false;
 							}
 						}
 						else
 						{
-							FinishBreakLine(ref panel_0);
+							FinishBreakLine(ref panel);
 							IsDrawing = false;
 						}
 					}
@@ -1558,7 +1558,7 @@ internal class AnnotationCanvas
 		}
 	}
 
-	public void HandleMouseMove(object object_0, MouseEventArgs mouseEventArgs_0, ref Graphics graphics_1, ref Panel panel_0, ref PictureBox pictureBox_0)
+	public void HandleMouseMove(object sender, MouseEventArgs e, ref Graphics graphics, ref Panel panel, ref PictureBox pictureBox)
 	{
 		if (!(ThumbnailImage != null))
 		{
@@ -1574,15 +1574,15 @@ internal class AnnotationCanvas
 					if (tool == "Polygon" && CurrentPoints.Count > 0)
 					{
 						var lastPoint = (Point)CurrentPoints[CurrentPoints.Count - 1];
-						panel_0.Refresh();
-						graphics_1.DrawLine(DrawingSettings.BackPen, lastPoint, new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y));
+						panel.Refresh();
+						graphics.DrawLine(DrawingSettings.BackPen, lastPoint, new Point(e.X, e.Y));
 					}
 				}
 				else if (CurrentPoints.Count > 0)
 				{
 					var lastPoint = (Point)CurrentPoints[CurrentPoints.Count - 1];
-					panel_0.Refresh();
-					graphics_1.DrawLine(DrawingSettings.BackPen, lastPoint, new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y));
+					panel.Refresh();
+					graphics.DrawLine(DrawingSettings.BackPen, lastPoint, new Point(e.X, e.Y));
 				}
 			}
 		}
@@ -1597,13 +1597,13 @@ internal class AnnotationCanvas
 					if (pending != null && pending.Type == "Distance")
 					{
 						// Rubber-band preview from the mouse-down point, labelled in raw pixels.
-						pictureBox_0.Refresh();
-						graphics_1.DrawLine(DrawingSettings.FrontPen, MouseDownPoint, new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y));
-						var text = string.Format("{0:0.00}", GetDistance(MouseDownPoint, new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y))) + Localizer.SelectLocalized("Pixel", "像素", "像素", "Pixel");
+						pictureBox.Refresh();
+						graphics.DrawLine(DrawingSettings.FrontPen, MouseDownPoint, new Point(e.X, e.Y));
+						var text = string.Format("{0:0.00}", GetDistance(MouseDownPoint, new Point(e.X, e.Y))) + Localizer.SelectLocalized("Pixel", "像素", "像素", "Pixel");
 						using (var font = new Font("Arial", 12f, FontStyle.Bold))
 						using (var brush = new SolidBrush(DrawingSettings.BackColor))
 						{
-							graphics_1.DrawString(text, font, brush, (MouseDownPoint.X + mouseEventArgs_0.X) / 2, (MouseDownPoint.Y + mouseEventArgs_0.Y) / 2);
+							graphics.DrawString(text, font, brush, (MouseDownPoint.X + e.X) / 2, (MouseDownPoint.Y + e.Y) / 2);
 						}
 					}
 				}
@@ -1614,18 +1614,18 @@ internal class AnnotationCanvas
 						var parallel = (MeasureGraphic)pending.Shape;
 						if (parallel.StartPoint != Point.Empty && parallel.EndPoint != Point.Empty && parallel.VertexPoint == Point.Empty)
 						{
-							var lineDistance = AngleCalculator.DistanceToLine(parallel.StartPoint, parallel.EndPoint, new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y));
+							var lineDistance = AngleCalculator.DistanceToLine(parallel.StartPoint, parallel.EndPoint, new Point(e.X, e.Y));
 							var offsetY = Math.Sqrt(lineDistance * lineDistance / (1.0 + AngleCalculator.LineSlope * AngleCalculator.LineSlope));
 							var offsetX = double.IsInfinity(AngleCalculator.LineSlope) ? lineDistance : AngleCalculator.LineSlope * offsetY;
-							panel_0.Refresh();
-							graphics_1.DrawLine(parallel.BackPen, parallel.StartPoint, parallel.EndPoint);
+							panel.Refresh();
+							graphics.DrawLine(parallel.BackPen, parallel.StartPoint, parallel.EndPoint);
 							parallel.AnchorPoint = new Point(parallel.StartPoint.X - (int)(AngleCalculator.LineSide * offsetX), parallel.StartPoint.Y + (int)(AngleCalculator.LineSide * offsetY));
 							parallel.HandlePoint = new Point(parallel.EndPoint.X - (int)(AngleCalculator.LineSide * offsetX), parallel.EndPoint.Y + (int)(AngleCalculator.LineSide * offsetY));
-							graphics_1.DrawLine(parallel.BackPen, parallel.AnchorPoint, parallel.HandlePoint);
-							parallel.CursorPoint = new Point(mouseEventArgs_0.X + parallel.EndPoint.X - parallel.HandlePoint.X, mouseEventArgs_0.Y + parallel.EndPoint.Y - parallel.HandlePoint.Y);
+							graphics.DrawLine(parallel.BackPen, parallel.AnchorPoint, parallel.HandlePoint);
+							parallel.CursorPoint = new Point(e.X + parallel.EndPoint.X - parallel.HandlePoint.X, e.Y + parallel.EndPoint.Y - parallel.HandlePoint.Y);
 							if (parallel.CursorPoint.X >= 0 && parallel.CursorPoint.Y >= 0)
 							{
-								graphics_1.DrawLine(parallel.FrontPen, parallel.CursorPoint, new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y));
+								graphics.DrawLine(parallel.FrontPen, parallel.CursorPoint, new Point(e.X, e.Y));
 							}
 							// The pending entry is replaced on every move so that the next
 							// mouse-down sees the latest shifted line.
@@ -1640,9 +1640,9 @@ internal class AnnotationCanvas
 						var angle = (AngleShape)pending.Shape;
 						if (angle.FirstEnd != Point.Empty && angle.SecondEnd != Point.Empty)
 						{
-							panel_0.Refresh();
-							graphics_1.DrawLine(angle.FrontPen, angle.FirstEnd, new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y));
-							graphics_1.DrawLine(angle.FrontPen, angle.SecondEnd, new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y));
+							panel.Refresh();
+							graphics.DrawLine(angle.FrontPen, angle.FirstEnd, new Point(e.X, e.Y));
+							graphics.DrawLine(angle.FrontPen, angle.SecondEnd, new Point(e.X, e.Y));
 						}
 					}
 				}
@@ -1651,7 +1651,7 @@ internal class AnnotationCanvas
 					var arc = (ArcShape)pending.Shape;
 					if (arc.StartPoint != Point.Empty && arc.EndPoint != Point.Empty)
 					{
-						arc.MiddlePoint = new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y);
+						arc.MiddlePoint = new Point(e.X, e.Y);
 						var center = ArcShape.CircleCenter(arc.StartPoint, arc.EndPoint, arc.MiddlePoint);
 						arc.Center = center;
 						var limit = 500;
@@ -1659,20 +1659,20 @@ internal class AnnotationCanvas
 						// same bound that decides whether a click finishes the arc.
 						if (center.X > -limit && center.X < ImageWidth + limit && (center.Y > -limit && center.Y < ImageHeight + limit))
 						{
-							panel_0.Refresh();
-							DrawArc(ref arc, graphics_1);
+							panel.Refresh();
+							DrawArc(ref arc, graphics);
 						}
 					}
 				}
 			}
 		}
-		if (IsDrawing && mouseEventArgs_0.Button == MouseButtons.Left)
+		if (IsDrawing && e.Button == MouseButtons.Left)
 		{
 			SelectionX = MouseDownPoint.X;
 			SelectionY = MouseDownPoint.Y;
 			// Width and height are absolute, so they stay non-negative for drags going up or left.
-			SelectionWidth = Math.Abs(mouseEventArgs_0.X - MouseDownPoint.X);
-			SelectionHeight = Math.Abs(mouseEventArgs_0.Y - MouseDownPoint.Y);
+			SelectionWidth = Math.Abs(e.X - MouseDownPoint.X);
+			SelectionHeight = Math.Abs(e.Y - MouseDownPoint.Y);
 			var tool = DrawingSettings.CurrentTool;
 			switch (tool)
 			{
@@ -1680,88 +1680,88 @@ internal class AnnotationCanvas
 				return;
 			case "Line":
 			{
-				pictureBox_0.Refresh();
-				graphics_1.DrawLine(DrawingSettings.FrontPen, MouseDownPoint, new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y));
-				var text = string.Format("{0:0.00}", GetDistance(MouseDownPoint, new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y))) + Localizer.SelectLocalized("Pixel", "像素", "像素", "Pixel");
+				pictureBox.Refresh();
+				graphics.DrawLine(DrawingSettings.FrontPen, MouseDownPoint, new Point(e.X, e.Y));
+				var text = string.Format("{0:0.00}", GetDistance(MouseDownPoint, new Point(e.X, e.Y))) + Localizer.SelectLocalized("Pixel", "像素", "像素", "Pixel");
 				using (var font = new Font("Arial", 12f, FontStyle.Bold))
 				using (var brush = new SolidBrush(DrawingSettings.BackColor))
 				{
-					graphics_1.DrawString(text, font, brush, (MouseDownPoint.X + mouseEventArgs_0.X) / 2, (MouseDownPoint.Y + mouseEventArgs_0.Y) / 2);
+					graphics.DrawString(text, font, brush, (MouseDownPoint.X + e.X) / 2, (MouseDownPoint.Y + e.Y) / 2);
 				}
 				return;
 			}
 			case "PointLine":
-				pictureBox_0.Refresh();
-				graphics_1.DrawLine(DrawingSettings.BackPen, MouseDownPoint, new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y));
+				pictureBox.Refresh();
+				graphics.DrawLine(DrawingSettings.BackPen, MouseDownPoint, new Point(e.X, e.Y));
 				return;
 			case "Parallel":
-				pictureBox_0.Refresh();
-				graphics_1.DrawLine(DrawingSettings.BackPen, MouseDownPoint, new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y));
+				pictureBox.Refresh();
+				graphics.DrawLine(DrawingSettings.BackPen, MouseDownPoint, new Point(e.X, e.Y));
 				return;
 			case "Ellipse":
-				pictureBox_0.Refresh();
-				if (mouseEventArgs_0.X < MouseDownPoint.X)
+				pictureBox.Refresh();
+				if (e.X < MouseDownPoint.X)
 				{
 					// Normalizes the box so that X and Y are its top-left corner whichever way the
 					// drag goes.
-					SelectionX = MouseDownPoint.X - Math.Abs(mouseEventArgs_0.X - MouseDownPoint.X);
+					SelectionX = MouseDownPoint.X - Math.Abs(e.X - MouseDownPoint.X);
 				}
-				if (mouseEventArgs_0.Y < MouseDownPoint.Y)
+				if (e.Y < MouseDownPoint.Y)
 				{
-					SelectionY = MouseDownPoint.Y - Math.Abs(mouseEventArgs_0.Y - MouseDownPoint.Y);
+					SelectionY = MouseDownPoint.Y - Math.Abs(e.Y - MouseDownPoint.Y);
 				}
-				graphics_1.DrawEllipse(DrawingSettings.FrontPen, SelectionX, SelectionY, SelectionWidth, SelectionHeight);
-				graphics_1.DrawRectangle(DrawingSettings.BackPen, SelectionX, SelectionY, SelectionWidth, SelectionHeight);
+				graphics.DrawEllipse(DrawingSettings.FrontPen, SelectionX, SelectionY, SelectionWidth, SelectionHeight);
+				graphics.DrawRectangle(DrawingSettings.BackPen, SelectionX, SelectionY, SelectionWidth, SelectionHeight);
 				return;
 			case "Rectangle":
-				pictureBox_0.Refresh();
-				if (mouseEventArgs_0.X < MouseDownPoint.X)
+				pictureBox.Refresh();
+				if (e.X < MouseDownPoint.X)
 				{
-					SelectionX = MouseDownPoint.X - Math.Abs(mouseEventArgs_0.X - MouseDownPoint.X);
+					SelectionX = MouseDownPoint.X - Math.Abs(e.X - MouseDownPoint.X);
 				}
-				if (mouseEventArgs_0.Y < MouseDownPoint.Y)
+				if (e.Y < MouseDownPoint.Y)
 				{
-					SelectionY = MouseDownPoint.Y - Math.Abs(mouseEventArgs_0.Y - MouseDownPoint.Y);
+					SelectionY = MouseDownPoint.Y - Math.Abs(e.Y - MouseDownPoint.Y);
 				}
-				graphics_1.DrawRectangle(DrawingSettings.FrontPen, SelectionX, SelectionY, SelectionWidth, SelectionHeight);
+				graphics.DrawRectangle(DrawingSettings.FrontPen, SelectionX, SelectionY, SelectionWidth, SelectionHeight);
 				return;
 			case "Cricle":
 			{
-				pictureBox_0.Refresh();
+				pictureBox.Refresh();
 				// The drag length is the circle's diameter and the drag midpoint is its center.
 				// Example: dragging from (0,0) to (30,40) gives a diameter of 50 and a center of
 				// (15,20), so the box starts at (-10,-5).
-				DragLength = Math.Sqrt((MouseDownPoint.X - mouseEventArgs_0.X) * (MouseDownPoint.X - mouseEventArgs_0.X) + (MouseDownPoint.Y - mouseEventArgs_0.Y) * (MouseDownPoint.Y - mouseEventArgs_0.Y));
+				DragLength = Math.Sqrt((MouseDownPoint.X - e.X) * (MouseDownPoint.X - e.X) + (MouseDownPoint.Y - e.Y) * (MouseDownPoint.Y - e.Y));
 				var diameter = (int)DragLength;
 				SelectionHeight = diameter;
 				SelectionWidth = diameter;
-				var centerX = mouseEventArgs_0.X - Math.Abs(MouseDownPoint.X - mouseEventArgs_0.X) / 2.0;
-				var centerY = mouseEventArgs_0.Y - Math.Abs(MouseDownPoint.Y - mouseEventArgs_0.Y) / 2.0;
-				if (mouseEventArgs_0.X < MouseDownPoint.X)
+				var centerX = e.X - Math.Abs(MouseDownPoint.X - e.X) / 2.0;
+				var centerY = e.Y - Math.Abs(MouseDownPoint.Y - e.Y) / 2.0;
+				if (e.X < MouseDownPoint.X)
 				{
-					centerX = mouseEventArgs_0.X + Math.Abs(MouseDownPoint.X - mouseEventArgs_0.X) / 2.0;
+					centerX = e.X + Math.Abs(MouseDownPoint.X - e.X) / 2.0;
 				}
-				if (mouseEventArgs_0.Y < MouseDownPoint.Y)
+				if (e.Y < MouseDownPoint.Y)
 				{
-					centerY = mouseEventArgs_0.Y + Math.Abs(MouseDownPoint.Y - mouseEventArgs_0.Y) / 2.0;
+					centerY = e.Y + Math.Abs(MouseDownPoint.Y - e.Y) / 2.0;
 				}
 				SelectionX = (int)(centerX - DragLength / 2.0);
 				SelectionY = (int)(centerY - DragLength / 2.0);
-				graphics_1.DrawEllipse(DrawingSettings.FrontPen, SelectionX, SelectionY, SelectionWidth, SelectionHeight);
+				graphics.DrawEllipse(DrawingSettings.FrontPen, SelectionX, SelectionY, SelectionWidth, SelectionHeight);
 				return;
 			}
 			case "Magnifier":
 				if (SourceBitmap != null)
 				{
-					pictureBox_0.Refresh();
-					DrawMagnifier(graphics_1, mouseEventArgs_0);
+					pictureBox.Refresh();
+					DrawMagnifier(graphics, e);
 				}
 				return;
 			}
 		}
 	}
 
-	public void HandleMouseUp(object object_0, MouseEventArgs mouseEventArgs_0, ref Panel panel_0, ref PictureBox pictureBox_0)
+	public void HandleMouseUp(object sender, MouseEventArgs e, ref Panel panel, ref PictureBox pictureBox)
 	{
 		if (ThumbnailImage != null)
 		{
@@ -1769,9 +1769,9 @@ internal class AnnotationCanvas
 			// Refreshing on release clears the magnifier box.
 			if (tool != null && tool == "Magnifier")
 			{
-				pictureBox_0.Refresh();
+				pictureBox.Refresh();
 			}
-			if (IsDrawing && mouseEventArgs_0.Button == MouseButtons.Left)
+			if (IsDrawing && e.Button == MouseButtons.Left)
 			{
 				ShapeEntry entry = null;
 				var currentTool = DrawingSettings.CurrentTool;
@@ -1782,26 +1782,26 @@ internal class AnnotationCanvas
 					case "Line":
 						// Drags of 10 px or less are ignored, so a plain click does not create a
 						// line.
-						if (GetDistance(MouseDownPoint, new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y)) > 10.0)
+						if (GetDistance(MouseDownPoint, new Point(e.X, e.Y)) > 10.0)
 						{
-							var line = new DoubleLineConnector(DrawingSettings.FrontPen.Clone() as Pen, DrawingSettings.BackPen.Clone() as Pen, DrawingSettings.PenDashStyle, MouseDownPoint, new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y));
+							var line = new DoubleLineConnector(DrawingSettings.FrontPen.Clone() as Pen, DrawingSettings.BackPen.Clone() as Pen, DrawingSettings.PenDashStyle, MouseDownPoint, new Point(e.X, e.Y));
 							entry = new ShapeEntry(DrawingSettings.CurrentTool, line);
 							entry.CreateLabel();
 							entry.MeasureLabel.Name = string.Format("{0:yyyyMMddHHmmssffff}", DateTime.Now);
-							pictureBox_0.Controls.Add(entry.MeasureLabel);
-							entry.MeasureLabel.Left = mouseEventArgs_0.X + (MouseDownPoint.X - mouseEventArgs_0.X) / 2;
-							entry.MeasureLabel.Top = mouseEventArgs_0.Y + (MouseDownPoint.Y - mouseEventArgs_0.Y) / 2;
+							pictureBox.Controls.Add(entry.MeasureLabel);
+							entry.MeasureLabel.Left = e.X + (MouseDownPoint.X - e.X) / 2;
+							entry.MeasureLabel.Top = e.Y + (MouseDownPoint.Y - e.Y) / 2;
 							Document.Shapes.Add(entry);
 							DrawingSettings.PendingShape = null;
 						}
-						panel_0.Refresh();
+						panel.Refresh();
 						break;
 					case "PointLine":
 						// The first drag only records the base line as pending. The point-to-line
 						// shape is completed by the next left click.
-						if (GetDistance(MouseDownPoint, new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y)) > 10.0)
+						if (GetDistance(MouseDownPoint, new Point(e.X, e.Y)) > 10.0)
 						{
-							var pointLine = new MeasureGraphic(DrawingSettings.FrontPen.Clone() as Pen, DrawingSettings.BackPen.Clone() as Pen, DrawingSettings.PenDashStyle, MouseDownPoint, new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y));
+							var pointLine = new MeasureGraphic(DrawingSettings.FrontPen.Clone() as Pen, DrawingSettings.BackPen.Clone() as Pen, DrawingSettings.PenDashStyle, MouseDownPoint, new Point(e.X, e.Y));
 							var pending = DrawingSettings.PendingShape;
 							if (pending != null)
 							{
@@ -1824,9 +1824,9 @@ internal class AnnotationCanvas
 						}
 						break;
 					case "Parallel":
-						if (GetDistance(MouseDownPoint, new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y)) > 10.0)
+						if (GetDistance(MouseDownPoint, new Point(e.X, e.Y)) > 10.0)
 						{
-							var parallel = new MeasureGraphic(DrawingSettings.FrontPen.Clone() as Pen, DrawingSettings.BackPen.Clone() as Pen, DrawingSettings.PenDashStyle, MouseDownPoint, new Point(mouseEventArgs_0.X, mouseEventArgs_0.Y));
+							var parallel = new MeasureGraphic(DrawingSettings.FrontPen.Clone() as Pen, DrawingSettings.BackPen.Clone() as Pen, DrawingSettings.PenDashStyle, MouseDownPoint, new Point(e.X, e.Y));
 							var pending = DrawingSettings.PendingShape;
 							if (pending != null)
 							{
@@ -1853,7 +1853,7 @@ internal class AnnotationCanvas
 						var ellipse = new EllipseShape(DrawingSettings.FrontPen.Clone() as Pen, DrawingSettings.BackPen.Clone() as Pen, DrawingSettings.PenDashStyle, SelectionX, SelectionY, SelectionWidth, SelectionHeight);
 						Document.Shapes.Add(new ShapeEntry(DrawingSettings.CurrentTool, ellipse));
 						DrawingSettings.PendingShape = null;
-						panel_0.Refresh();
+						panel.Refresh();
 						break;
 					}
 					case "Rectangle":
@@ -1861,7 +1861,7 @@ internal class AnnotationCanvas
 						var rectangle = new RectangleShape(DrawingSettings.FrontPen.Clone() as Pen, DrawingSettings.BackPen.Clone() as Pen, DrawingSettings.PenDashStyle, SelectionX, SelectionY, SelectionWidth, SelectionHeight);
 						Document.Shapes.Add(new ShapeEntry(DrawingSettings.CurrentTool, rectangle));
 						DrawingSettings.PendingShape = null;
-						panel_0.Refresh();
+						panel.Refresh();
 						break;
 					}
 					case "Cricle":
@@ -1872,12 +1872,12 @@ internal class AnnotationCanvas
 						entry = new ShapeEntry(DrawingSettings.CurrentTool, circle);
 						entry.CreateLabel();
 						entry.MeasureLabel.Name = string.Format("{0:yyyyMMddHHmmssffff}", DateTime.Now);
-						pictureBox_0.Controls.Add(entry.MeasureLabel);
+						pictureBox.Controls.Add(entry.MeasureLabel);
 						entry.MeasureLabel.Left = circle.PointX + circle.Distance;
 						entry.MeasureLabel.Top = circle.PointY + circle.Distance - 15;
 						Document.Shapes.Add(entry);
 						DrawingSettings.PendingShape = null;
-						panel_0.Refresh();
+						panel.Refresh();
 						break;
 					}
 					}
@@ -1893,24 +1893,24 @@ internal class AnnotationCanvas
 		}
 	}
 
-	public void OnTextEditEnd(object object_0, EventArgs eventArgs_0, ref Graphics graphics_1, ref Panel panel_0, ref PictureBox pictureBox_0)
+	public void OnTextEditEnd(object sender, EventArgs e, ref Graphics graphics, ref Panel panel, ref PictureBox pictureBox)
 	{
-		var textBox = (TextBox)object_0;
-		CommitText(ref textBox, ref graphics_1);
+		var textBox = (TextBox)sender;
+		CommitText(ref textBox, ref graphics);
 		textBox.Hide();
 	}
 
-	public void CommitText(ref TextBox textBox_0, ref Graphics graphics_1)
+	public void CommitText(ref TextBox textBox, ref Graphics graphics)
 	{
 		var textLabel = new TextLabel();
-		textLabel.Location = new Point(textBox_0.Left, textBox_0.Top);
-		textLabel.Text = textBox_0.Text;
+		textLabel.Location = new Point(textBox.Left, textBox.Top);
+		textLabel.Text = textBox.Text;
 		textLabel.Font = (DrawingSettings.TextFont.Clone() as Font);
 		textLabel.Brush = (DrawingSettings.FrontBrush.Clone() as Brush);
 		Document.Shapes.Add(new ShapeEntry("Text", textLabel));
 		// The text is drawn straight away as well as stored, so it shows before the next full
 		// paint.
-		DrawText(ref graphics_1, ref textLabel);
+		DrawText(ref graphics, ref textLabel);
 	}
 
 	private bool ShouldRefreshLists()

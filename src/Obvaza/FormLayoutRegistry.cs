@@ -25,16 +25,16 @@ namespace Obvaza
             return retstr;
         }
         /// <summary>
-        /// The offset X is the gap between the right edge of form string_0 and the right edge of
+        /// The offset X is the gap between the right edge of form formName and the right edge of
         /// "Form1". The offset Y is the difference between their top edges. Example: Form1 at
         /// (100,50) with size (800,600) and a tool at (600,80) with size (300,400) gives (0,30).
         /// </summary>
-        public static void RecalculateOffsets(string string_0)
+        public static void RecalculateOffsets(string formName)
         {
             // When "Form1" itself has moved or resized, every other form's offset is refreshed.
             // Each key in SizeByForm needs LocationByForm entries for both that key and "Form1",
             // because unboxing a missing (null) entry to Point throws.
-            if (string_0 == "Form1")
+            if (formName == "Form1")
             {
                 for (int i = 0; i < SizeByForm.Count; i++)
                 {
@@ -57,16 +57,16 @@ namespace Obvaza
             {
                 // For any other form, the offset is computed only when its location and the bounds
                 // of "Form1" are already recorded.
-                if ((LocationByForm.Contains(string_0) & (LocationByForm.Contains("Form1") & SizeByForm.Contains("Form1"))))
+                if ((LocationByForm.Contains(formName) & (LocationByForm.Contains("Form1") & SizeByForm.Contains("Form1"))))
                 {
                     Point tempPoint = (Point)LocationByForm["Form1"];
                     Point tempPoint0 = (Point)SizeByForm["Form1"];
-                    Point tempPoint1 = (Point)LocationByForm[string_0];
-                    Point tempPoint2 = (Point)SizeByForm[string_0];
+                    Point tempPoint1 = (Point)LocationByForm[formName];
+                    Point tempPoint2 = (Point)SizeByForm[formName];
 
                     int X = tempPoint.X + tempPoint0.X - tempPoint1.X - tempPoint2.X;
                     int Y = tempPoint1.Y - tempPoint.Y;
-                    OffsetByForm[string_0] = new Point(X, Y);
+                    OffsetByForm[formName] = new Point(X, Y);
                 };
             };
         }

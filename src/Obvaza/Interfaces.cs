@@ -43,12 +43,12 @@ namespace Obvaza
 		int reserved2, out ICompoundContainer ppstgOpen);
 		
 		/// <summary>
-		/// The int_0 and Guid[] arguments are passed through the interop marshaller unchanged. Both
+		/// The ciidExclude and Guid[] arguments are passed through the interop marshaller unchanged. Both
 		/// belong to the same call and must stay in this position.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.PreserveSig)]
 		[return :MarshalAs(UnmanagedType.I4)]
-        int CopyExcludingInterfaces([In][MarshalAs(UnmanagedType.I4)]int int_0,
+        int CopyExcludingInterfaces([In][MarshalAs(UnmanagedType.I4)]int ciidExclude,
 		[In]Guid[] rgiid,
 		[In]string[] rgwszNames, [MarshalAs(UnmanagedType.Interface)]
 		[In]
@@ -77,20 +77,20 @@ namespace Obvaza
 		/// </summary>
 		[MethodImpl(MethodImplOptions.PreserveSig)]
         [return: MarshalAs(UnmanagedType.I4)]
-		int EnumerateElements([In][MarshalAs(UnmanagedType.I4)]int int_0, [In]IntPtr intptr_0, [MarshalAs(UnmanagedType.I4)]
-		[In]int int_1, [MarshalAs(UnmanagedType.Interface)]out object interface_0);
+		int EnumerateElements([In][MarshalAs(UnmanagedType.I4)]int reserved1, [In]IntPtr reserved2, [MarshalAs(UnmanagedType.I4)]
+		[In]int reserved3, [MarshalAs(UnmanagedType.Interface)]out object ppenum);
 		
 		[return :MarshalAs(UnmanagedType.I4)]
 		[MethodImpl(MethodImplOptions.PreserveSig)]
-        int DestroyElement([In][MarshalAs(UnmanagedType.LPWStr)]string string_0);
+        int DestroyElement([In][MarshalAs(UnmanagedType.LPWStr)]string pwcsName);
 		
 		[MethodImpl(MethodImplOptions.PreserveSig)]
         [return: MarshalAs(UnmanagedType.I4)]
-		int RenameElement([In][MarshalAs(UnmanagedType.LPWStr)]string string_0, [In][MarshalAs(UnmanagedType.LPWStr)]string string_1);
+		int RenameElement([In][MarshalAs(UnmanagedType.LPWStr)]string pwcsOldName, [In][MarshalAs(UnmanagedType.LPWStr)]string pwcsNewName);
 		
 		[MethodImpl(MethodImplOptions.PreserveSig)]
         [return: MarshalAs(UnmanagedType.I4)]
-		int SetElementTimes([In][MarshalAs(UnmanagedType.LPWStr)]string string_0, [In]
+		int SetElementTimes([In][MarshalAs(UnmanagedType.LPWStr)]string pwcsName, [In]
 		System.Runtime.InteropServices.ComTypes.FILETIME lpFileTime,[In] 
 		System.Runtime.InteropServices.ComTypes.FILETIME lpFileTime2, [In]
 		System.Runtime.InteropServices.ComTypes.FILETIME lpFileTime3);
@@ -101,13 +101,13 @@ namespace Obvaza
 		
 		[return :MarshalAs(UnmanagedType.I4)]
         [MethodImpl(MethodImplOptions.PreserveSig)]
-		int SetStateBits([In]int int_0, [In][MarshalAs(UnmanagedType.I4)]
-		int int_1);
+		int SetStateBits([In]int grfStateBits, [In][MarshalAs(UnmanagedType.I4)]
+		int grfMask);
 		
 		[MethodImpl(MethodImplOptions.PreserveSig)]
 		[return :MarshalAs(UnmanagedType.I4)]
 		int GetStatistics(out System.Runtime.InteropServices.ComTypes.STATSTG pstatstg, [In][MarshalAs(UnmanagedType.I4)]
-		int int_0);
+		int grfStatFlag);
 	}
 
 
