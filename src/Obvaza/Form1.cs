@@ -919,7 +919,7 @@ namespace Obvaza
         private void RestoreFormOrder()
         {
             // This is the exclusive upper bound for the first pass.
-            int num = 0x1869f;
+            int num = 99999;
             for (int i = 0; i < FormLayoutRegistry.ZOrderByForm.Count; i++)
             {
                 int num2 = 0;
@@ -1191,27 +1191,27 @@ namespace Obvaza
                     switch (PubCapture.SelectedSize)
                     {
                         case 1:
-                            this.captureDevice = new CaptureDevice(320, 240, 0x18, this.CameraWindow.panel1);
+                            this.captureDevice = new CaptureDevice(320, 240, 24, this.CameraWindow.panel1);
                             break;
 
                         case 2:
-                            this.captureDevice = new CaptureDevice(480, 360, 0x18, this.CameraWindow.panel1);
+                            this.captureDevice = new CaptureDevice(480, 360, 24, this.CameraWindow.panel1);
                             break;
 
                         case 3:
-                            this.captureDevice = new CaptureDevice(640, 480, 0x18, this.CameraWindow.panel1);
+                            this.captureDevice = new CaptureDevice(640, 480, 24, this.CameraWindow.panel1);
                             break;
 
                         case 4:
-                            this.captureDevice = new CaptureDevice(0x500, 960, 0x18, this.CameraWindow.panel1);
+                            this.captureDevice = new CaptureDevice(1280, 960, 24, this.CameraWindow.panel1);
                             break;
 
                         case 5:
-                            this.captureDevice = new CaptureDevice(0x640, 0x4b0, 0x18, this.CameraWindow.panel1);
+                            this.captureDevice = new CaptureDevice(1600, 1200, 24, this.CameraWindow.panel1);
                             break;
 
                         case 6:
-                            this.captureDevice = new CaptureDevice(0xcc0, 0x990, 0x18, this.CameraWindow.panel1);
+                            this.captureDevice = new CaptureDevice(3264, 2448, 24, this.CameraWindow.panel1);
                             break;
                     }
                     if (!this.CameraWindow.Disposing)
@@ -1274,12 +1274,12 @@ namespace Obvaza
         private Image CropToolIcon(ref Bitmap sheet, int index)
         {
             Bitmap image = sheet;
-            Bitmap image2 = new Bitmap(0x20, 0x20);
+            Bitmap image2 = new Bitmap(32, 32);
             using (Graphics graphics = Graphics.FromImage(image2))
             {
-                graphics.DrawImage(image, new Rectangle(0, 0, 0x20, 0x20), (index * 0x20), 0, 0x20, 0x20, GraphicsUnit.Pixel);
+                graphics.DrawImage(image, new Rectangle(0, 0, 32, 32), (index * 32), 0, 32, 32, GraphicsUnit.Pixel);
             }
-            Image icon = image2.GetThumbnailImage(0x20, 0x20, null, IntPtr.Zero);
+            Image icon = image2.GetThumbnailImage(32, 32, null, IntPtr.Zero);
             image2.Dispose();
             return icon;
         }
@@ -1679,23 +1679,23 @@ namespace Obvaza
                 switch (PubCapture.SelectedSize)
                 {
                     case 1:
-                        this.videoRecorder = new VideoRecorder(0, 320, 240, 0x18, this.videoFolder, this.CameraWindow.panel1);
+                        this.videoRecorder = new VideoRecorder(0, 320, 240, 24, this.videoFolder, this.CameraWindow.panel1);
                         break;
 
                     case 2:
-                        this.videoRecorder = new VideoRecorder(0, 480, 360, 0x18, this.videoFolder, this.CameraWindow.panel1);
+                        this.videoRecorder = new VideoRecorder(0, 480, 360, 24, this.videoFolder, this.CameraWindow.panel1);
                         break;
 
                     case 3:
-                        this.videoRecorder = new VideoRecorder(0, 640, 480, 0x18, this.videoFolder, this.CameraWindow.panel1);
+                        this.videoRecorder = new VideoRecorder(0, 640, 480, 24, this.videoFolder, this.CameraWindow.panel1);
                         break;
 
                     case 4:
-                        this.videoRecorder = new VideoRecorder(0, 0x500, 960, 0x18, this.videoFolder, this.CameraWindow.panel1);
+                        this.videoRecorder = new VideoRecorder(0, 1280, 960, 24, this.videoFolder, this.CameraWindow.panel1);
                         break;
 
                     case 5:
-                        this.videoRecorder = new VideoRecorder(0, 0x640, 0x4b0, 0x18, this.videoFolder, this.CameraWindow.panel1);
+                        this.videoRecorder = new VideoRecorder(0, 1600, 1200, 24, this.videoFolder, this.CameraWindow.panel1);
                         break;
                 }
             }
@@ -2169,7 +2169,7 @@ namespace Obvaza
                 {
                     // After 999,999 taken names on one day the search stops and a full timestamp
                     // name is used instead, which ends the loop.
-                    if (num > 0xf423f)
+                    if (num > 999999)
                     {
                         str = this.pictureFolder + @"\" + string.Format("{0:yyyyMMddHHmmssffff}", DateTime.Now) + ".jpg";
                         break;
@@ -2345,7 +2345,7 @@ namespace Obvaza
         {
             if (OpenFormsChecker.IsLibrariesOpen())
             {
-                int num3 = (base.Width - OpenFormsChecker.LibrariesInstance.Width) - 0x15;
+                int num3 = (base.Width - OpenFormsChecker.LibrariesInstance.Width) - 21;
                 OpenFormsChecker.LibrariesInstance.SetDesktopLocation(num3, 0);
                 OpenFormsChecker.LibrariesInstance.Height = base.Height - 200;
             }
@@ -2505,16 +2505,16 @@ namespace Obvaza
             // = 52 and y = 2. For example, e.X = 80 gives (80 − 51) / 26 = 1 with remainder 3 <
             // 23, so column 1. For e.X = 100 the remainder is 23, which falls in the 3-pixel gap,
             // so no column is chosen.
-            if (((e.X > 0x33) && (e.X < 0x19f)) && (((e.X - 0x33) % 0x1a) < 0x17))
+            if (((e.X > 51) && (e.X < 415)) && (((e.X - 51) % 26) < 23))
             {
                 // The upper bound of 415 keeps the column at 13 or below: (414 − 51) / 26 = 13.
-                num = (e.X - 0x33) / 0x1a;
+                num = (e.X - 51) / 26;
             }
             // Rows use the same 26-pixel pitch from y = 2. The bound of 53 allows only row 0
             // (darker shade) and row 1 (lighter shade).
-            if (((e.Y > 1) && (e.Y < 0x35)) && (((e.Y - 1) % 0x1a) < 0x17))
+            if (((e.Y > 1) && (e.Y < 53)) && (((e.Y - 1) % 26) < 23))
             {
-                num2 = (e.Y - 1) / 0x1a;
+                num2 = (e.Y - 1) / 26;
             }
             // A click in a gap or outside the grid leaves both colours unchanged.
             if ((num >= 0) && (num2 >= 0))
