@@ -43,23 +43,23 @@ namespace Obvaza
 
 		private void CalculateOffsetPoints()
 		{
-			// Perpendicular offset of about 8 pixels: dx 30, dy 40, Length 50 give num1 4, num2 6.
-			int num1 = Math.Abs(this.Start.X - this.End.X) * 8 / this.Length;
-			int num2 = Math.Abs(this.Start.Y - this.End.Y) * 8 / this.Length;
+			// Perpendicular offset of about 8 pixels: dx 30, dy 40, Length 50 give offsetY 4, offsetX 6.
+			int offsetY = Math.Abs(this.Start.X - this.End.X) * 8 / this.Length;
+			int offsetX = Math.Abs(this.Start.Y - this.End.Y) * 8 / this.Length;
 			// The sign of the slope picks how the two offset components combine.
 			if ((this.Start.X - this.End.X) * (this.Start.Y - this.End.Y) >= 0)
 			{
-				this.OffsetPoints[0] = new Point(this.Start.X + num2, this.Start.Y - num1);
-				this.OffsetPoints[1] = new Point(this.Start.X - num2, this.Start.Y + num1);
-				this.OffsetPoints[2] = new Point(this.End.X + num2, this.End.Y - num1);
-				this.OffsetPoints[3] = new Point(this.End.X - num2, this.End.Y + num1);
+				this.OffsetPoints[0] = new Point(this.Start.X + offsetX, this.Start.Y - offsetY);
+				this.OffsetPoints[1] = new Point(this.Start.X - offsetX, this.Start.Y + offsetY);
+				this.OffsetPoints[2] = new Point(this.End.X + offsetX, this.End.Y - offsetY);
+				this.OffsetPoints[3] = new Point(this.End.X - offsetX, this.End.Y + offsetY);
 			}
 			else
 			{
-				this.OffsetPoints[0] = new Point(this.Start.X + num2, this.Start.Y + num1);
-				this.OffsetPoints[1] = new Point(this.Start.X - num2, this.Start.Y - num1);
-				this.OffsetPoints[2] = new Point(this.End.X + num2, this.End.Y + num1);
-				this.OffsetPoints[3] = new Point(this.End.X - num2, this.End.Y - num1);
+				this.OffsetPoints[0] = new Point(this.Start.X + offsetX, this.Start.Y + offsetY);
+				this.OffsetPoints[1] = new Point(this.Start.X - offsetX, this.Start.Y - offsetY);
+				this.OffsetPoints[2] = new Point(this.End.X + offsetX, this.End.Y + offsetY);
+				this.OffsetPoints[3] = new Point(this.End.X - offsetX, this.End.Y - offsetY);
 			}
 		}
 	}

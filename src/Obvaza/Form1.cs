@@ -815,18 +815,18 @@ namespace Obvaza
             Localizer.RegisterToolTexts();
             // The stored language is accepted only if it is one of sc, en, tc or EUC_KR; anything
             // else keeps the default.
-            string str = this.settingsIni.ReadValue("program", "language", Localizer.Language);
-            if ((str == "sc") || (str == "en") || (str == "tc") || (str == "EUC_KR"))
+            string value = this.settingsIni.ReadValue("program", "language", Localizer.Language);
+            if ((value == "sc") || (value == "en") || (value == "tc") || (value == "EUC_KR"))
             {
-                Localizer.Language = str;
+                Localizer.Language = value;
             }
             // The size defaults to 2. Sizes 4 and 5 keep the normal window state, size 3 opens at
             // 980 × 720 shifted 50 pixels up and left, and sizes 1 and 2 open at 880 × 620. Other
             // values are ignored.
-            str = this.settingsIni.ReadValue("program", "size_type", "2");
-            if ((((str == "1") || (str == "2")) || ((str == "3") || (str == "4"))) || (str == "5"))
+            value = this.settingsIni.ReadValue("program", "size_type", "2");
+            if ((((value == "1") || (value == "2")) || ((value == "3") || (value == "4"))) || (value == "5"))
             {
-                PubCapture.SelectedSize = int.Parse(str);
+                PubCapture.SelectedSize = int.Parse(value);
                 PubCapture.ApplyResolution();
                 if (PubCapture.SelectedSize > 3)
                 {
@@ -919,22 +919,22 @@ namespace Obvaza
         private void RestoreFormOrder()
         {
             // This is the exclusive upper bound for the first pass.
-            int num = 99999;
+            int upperBound = 99999;
             for (int i = 0; i < FormLayoutRegistry.ZOrderByForm.Count; i++)
             {
-                int num2 = 0;
+                int highest = 0;
                 for (int j = 0; j < FormLayoutRegistry.ZOrderByForm.Count; j++)
                 {
-                    int num4 = (int)FormLayoutRegistry.ZOrderByForm.GetByIndex(j);
-                    if ((num4 >= num2) && (num4 < num))
+                    int order = (int)FormLayoutRegistry.ZOrderByForm.GetByIndex(j);
+                    if ((order >= highest) && (order < upperBound))
                     {
-                        num2 = num4;
+                        highest = order;
                     }
                 }
-                num = num2;
+                upperBound = highest;
                 for (int k = 0; k < FormLayoutRegistry.ZOrderByForm.Count; k++)
                 {
-                    if (num == ((int)FormLayoutRegistry.ZOrderByForm.GetByIndex(k)))
+                    if (upperBound == ((int)FormLayoutRegistry.ZOrderByForm.GetByIndex(k)))
                     {
                         this.ActivateFormByName((string)FormLayoutRegistry.ZOrderByForm.GetKey(k));
                     }
@@ -946,7 +946,7 @@ namespace Obvaza
         {
             if (OpenFormsChecker.LibrariesInstance != null)
             {
-                bool flag = formName == OpenFormsChecker.LibrariesInstance.Name;
+                bool isLibraries = formName == OpenFormsChecker.LibrariesInstance.Name;
             }
         }
 
@@ -1274,13 +1274,13 @@ namespace Obvaza
         private Image CropToolIcon(ref Bitmap sheet, int index)
         {
             Bitmap image = sheet;
-            Bitmap image2 = new Bitmap(32, 32);
-            using (Graphics graphics = Graphics.FromImage(image2))
+            Bitmap slice = new Bitmap(32, 32);
+            using (Graphics graphics = Graphics.FromImage(slice))
             {
                 graphics.DrawImage(image, new Rectangle(0, 0, 32, 32), (index * 32), 0, 32, 32, GraphicsUnit.Pixel);
             }
-            Image icon = image2.GetThumbnailImage(32, 32, null, IntPtr.Zero);
-            image2.Dispose();
+            Image icon = slice.GetThumbnailImage(32, 32, null, IntPtr.Zero);
+            slice.Dispose();
             return icon;
         }
 
@@ -1289,29 +1289,29 @@ namespace Obvaza
             // The order of these names must match the left-to-right order of the icons in the
             // tool1 and tool3 sheets. Each name is bound to the 32-pixel slice at its position, so
             // inserting a name shifts every later icon by one slot.
-            string str = "OpenVideo|FileVideo|FilePic|CapPic|File|Bmp|Jpg|OutWord|OutExcel|Play|Pause|Stop|FullScreen|CapVideo|StopCapVideo|Undo|Redo|Big|Small|Ruler|Calibrate|Color|Contrast|PicFilter|VideoFilter|Setting|Outlook";
+            string mainToolNames = "OpenVideo|FileVideo|FilePic|CapPic|File|Bmp|Jpg|OutWord|OutExcel|Play|Pause|Stop|FullScreen|CapVideo|StopCapVideo|Undo|Redo|Big|Small|Ruler|Calibrate|Color|Contrast|PicFilter|VideoFilter|Setting|Outlook";
             // The same positional rule applies to the mea1 and mea3 sheets. For example,
             // "Rectangle" is at index 2 and takes the slice starting at x = 64.
-            string str2 = "Magnifier|Line|Rectangle|Ellipse|Arc|BreakLine|Polygon|Distance|PointLine|Cricle|Angle|PointAngle|Parallel|Text|CricleLabel|SquareLabel|RhombusLabel";
-            string[] strArray = str.Split(new char[] { '|' });
-            string[] strArray2 = str2.Split(new char[] { '|' });
+            string measureToolNames = "Magnifier|Line|Rectangle|Ellipse|Arc|BreakLine|Polygon|Distance|PointLine|Cricle|Angle|PointAngle|Parallel|Text|CricleLabel|SquareLabel|RhombusLabel";
+            string[] mainNames = mainToolNames.Split(new char[] { '|' });
+            string[] measureNames = measureToolNames.Split(new char[] { '|' });
             Bitmap normalSheet = Resources.tool1;
             Bitmap hotSheet = Resources.tool3;
-            int num = 0;
-            foreach (string text in strArray)
+            int index = 0;
+            foreach (string name in mainNames)
             {
-                this.toolImages[text] = this.CropToolIcon(ref normalSheet, num);
-                this.toolHotImages[text] = this.CropToolIcon(ref hotSheet, num);
-                num++;
+                this.toolImages[name] = this.CropToolIcon(ref normalSheet, index);
+                this.toolHotImages[name] = this.CropToolIcon(ref hotSheet, index);
+                index++;
             }
             normalSheet = Resources.mea1;
             hotSheet = Resources.mea3;
-            num = 0;
-            foreach (string text2 in strArray2)
+            index = 0;
+            foreach (string name in measureNames)
             {
-                this.toolImages[text2] = this.CropToolIcon(ref normalSheet, num);
-                this.toolHotImages[text2] = this.CropToolIcon(ref hotSheet, num);
-                num++;
+                this.toolImages[name] = this.CropToolIcon(ref normalSheet, index);
+                this.toolHotImages[name] = this.CropToolIcon(ref hotSheet, index);
+                index++;
             }
         }
 
@@ -1410,17 +1410,17 @@ namespace Obvaza
         /// </summary>
         public void ShowLibrariesWindow()
         {
-            bool flag = false;
+            bool found = false;
             foreach (Form form in Application.OpenForms)
             {
                 if (form.GetType().ToString().IndexOf(".Libraries") > 0)
                 {
                     form.Activate();
-                    flag = true;
+                    found = true;
                     break;
                 }
             }
-            if (!flag)
+            if (!found)
             {
                 OpenFormsChecker.LibrariesInstance = new Libraries();
                 OpenFormsChecker.LibrariesInstance.MdiParent = this;
@@ -1431,18 +1431,18 @@ namespace Obvaza
         private void ToolButton_MouseDown(object sender, MouseEventArgs e)
         {
             ToolStripButton button = (ToolStripButton)sender;
-            string text2 = "Magnifier|Line|Rectangle|Ellipse|Arc|BreakLine|Polygon|Distance|PointLine|Cricle|Angle|PointAngle|Parallel|Text|CricleLabel|SquareLabel|RhombusLabel";
+            string measureToolNames = "Magnifier|Line|Rectangle|Ellipse|Arc|BreakLine|Polygon|Distance|PointLine|Cricle|Angle|PointAngle|Parallel|Text|CricleLabel|SquareLabel|RhombusLabel";
             // The "@|" and "|@" padding gives the first and last names a surrounding '|' and keeps
             // any match index above 0. Only drawing and measuring tools pass this test; main-strip
             // buttons never change the selected tool.
-            if (("@|" + text2 + "|@").IndexOf("|" + button.Name + "|") > 0)
+            if (("@|" + measureToolNames + "|@").IndexOf("|" + button.Name + "|") > 0)
             {
-                foreach (string text in text2.Split(new char[] { '|' }))
+                foreach (string name in measureToolNames.Split(new char[] { '|' }))
                 {
-                    ToolStripButton button2 = (ToolStripButton)this.toolButtons[text];
-                    if (button2 != null)
+                    ToolStripButton toolButton = (ToolStripButton)this.toolButtons[name];
+                    if (toolButton != null)
                     {
-                        button2.BackColor = Color.Transparent;
+                        toolButton.BackColor = Color.Transparent;
                     }
                 }
                 // Only one measuring tool is highlighted at a time: all of them were reset to
@@ -1753,96 +1753,96 @@ namespace Obvaza
         /// </summary>
         private void SendOutlookMail()
         {
-            string str = string.Format("{0:yyyyMMddHHmmssffff}", DateTime.Now);
+            string timestamp = string.Format("{0:yyyyMMddHHmmssffff}", DateTime.Now);
             string path = Application.StartupPath + @"\temp";
             if (!Directory.Exists(path))
             {
                 Directory.CreateDirectory(path);
             }
-            path = path + @"\" + str;
+            path = path + @"\" + timestamp;
             if (!Directory.Exists(path))
             {
                 Directory.CreateDirectory(path);
             }
-            string text2 = Localizer.SelectLocalized("Measurements Picture", "测量结果图片", "測量結果圖片", "측정 결과") + ".jpg";
-            string text3 = path + @"\" + text2;
+            string pictureName = Localizer.SelectLocalized("Measurements Picture", "测量结果图片", "測量結果圖片", "측정 결과") + ".jpg";
+            string picturePath = path + @"\" + pictureName;
             // The picture must be on disk before Attachments.Add references it by path.
-            this.SaveRenderedImage(text3);
+            this.SaveRenderedImage(picturePath);
             try
             {
                 Outlook.Application application = new Outlook.ApplicationClass();
                 Outlook.MailItem item = (Outlook.MailItem)application.CreateItem(Outlook.OlItemType.olMailItem);
                 item.To = "";
                 item.CC = "";
-                string str3 = "";
+                string subject = "";
                 if (DocumentCache.CurrentName != "Camera")
                 {
-                    str3 = Localizer.SelectLocalized("Project: ", "测量项目：", "測量項目：", "측정 항목：") + Path.GetFileName(DocumentCache.CurrentName);
+                    subject = Localizer.SelectLocalized("Project: ", "测量项目：", "測量項目：", "측정 항목：") + Path.GetFileName(DocumentCache.CurrentName);
                 }
                 else
                 {
-                    str3 = Localizer.SelectLocalized("Project: real time measure", "测量项目：实时测量", "測量項目：實時測量", "측정 항목: 실시간 측정");
+                    subject = Localizer.SelectLocalized("Project: real time measure", "测量项目：实时测量", "測量項目：實時測量", "측정 항목: 실시간 측정");
                 }
-                item.Subject = str3;
-                item.Attachments.Add(text3, Outlook.OlAttachmentType.olByValue, 1, text2);
-                string str4 = "<html>";
-                str4 = str4 + "<head><title>" + str3 + "</title></head><body bgcolor=\"#FFFFFF\"><div style=\"font-weight:bold;\">";
-                str4 = str4 + Localizer.SelectLocalized("Time: ", "测量时间：", "測量時間：", "시간 측정：") + string.Format("{0:yyyy-MM-dd  HH:mm}", DateTime.Now);
-                str4 = str4 + "</div>\r\n<div style=\"font-weight:bold;\">" + Localizer.SelectLocalized("Data: ", "测量结果数据：", "測量結果數據：", "측정 결과 데이터：");
-                str4 = str4 + "</div>\r\n<div>";
-                str4 = str4 + "<table border=\"1\">";
+                item.Subject = subject;
+                item.Attachments.Add(picturePath, Outlook.OlAttachmentType.olByValue, 1, pictureName);
+                string html = "<html>";
+                html = html + "<head><title>" + subject + "</title></head><body bgcolor=\"#FFFFFF\"><div style=\"font-weight:bold;\">";
+                html = html + Localizer.SelectLocalized("Time: ", "测量时间：", "測量時間：", "시간 측정：") + string.Format("{0:yyyy-MM-dd  HH:mm}", DateTime.Now);
+                html = html + "</div>\r\n<div style=\"font-weight:bold;\">" + Localizer.SelectLocalized("Data: ", "测量结果数据：", "測量結果數據：", "측정 결과 데이터：");
+                html = html + "</div>\r\n<div>";
+                html = html + "<table border=\"1\">";
                 char[] separator = new char[] { '\n' };
                 ArrayList list = new ArrayList();
-                int num = 0;
-                int num2 = 0;
+                int columnCount = 0;
+                int rowCount = 0;
                 // ReportText is read as tab-separated rows with blank lines between tables. The
                 // first row of each block is bold. A block is emitted only when a blank line
                 // follows it, and every blank line also opens a new, possibly empty, table.
-                foreach (string str8 in DrawingSettings.ReportText.Replace("\r", "").Split(separator))
+                foreach (string line in DrawingSettings.ReportText.Replace("\r", "").Split(separator))
                 {
-                    if (str8.Trim() == "")
+                    if (line.Trim() == "")
                     {
-                        if ((num2 > 0) && (num > 0))
+                        if ((rowCount > 0) && (columnCount > 0))
                         {
                             for (int i = 0; i < list.Count; i++)
                             {
-                                string[] strArray3 = (string[])list[i];
+                                string[] row = (string[])list[i];
                                 if (i != 0)
                                 {
-                                    str4 = str4 + "<tr>";
-                                    for (int j = 0; j < strArray3.Length; j++)
+                                    html = html + "<tr>";
+                                    for (int j = 0; j < row.Length; j++)
                                     {
-                                        str4 = str4 + "<td>" + strArray3[j] + "</td>";
+                                        html = html + "<td>" + row[j] + "</td>";
                                     }
-                                    str4 = str4 + "</tr>\r\n";
+                                    html = html + "</tr>\r\n";
                                 }
                                 else
                                 {
-                                    str4 = str4 + "<tr>";
-                                    for (int m = 0; m < strArray3.Length; m++)
+                                    html = html + "<tr>";
+                                    for (int m = 0; m < row.Length; m++)
                                     {
-                                        str4 = str4 + "<td style=\"font-weight:bold;\">" + strArray3[m] + "</td>";
+                                        html = html + "<td style=\"font-weight:bold;\">" + row[m] + "</td>";
                                     }
-                                    str4 = str4 + "</tr>\r\n";
+                                    html = html + "</tr>\r\n";
                                 }
                             }
                         }
                         list = new ArrayList();
-                        num = 0;
-                        num2 = 0;
-                        str4 = str4 + "</table>\r\n<table border=\"1\">";
+                        columnCount = 0;
+                        rowCount = 0;
+                        html = html + "</table>\r\n<table border=\"1\">";
                     }
                     else
                     {
-                        string[] strArray2 = str8.Split(new char[] { '\t' });
-                        num = strArray2.Length;
-                        num2++;
-                        list.Add(strArray2);
+                        string[] cells = line.Split(new char[] { '\t' });
+                        columnCount = cells.Length;
+                        rowCount++;
+                        list.Add(cells);
                     }
                 }
-                str4 = str4 + "</table>\r\n</div>\r\n</body></html>";
+                html = html + "</table>\r\n</div>\r\n</body></html>";
                 item.BodyFormat = Outlook.OlBodyFormat.olFormatHTML;
-                item.HTMLBody = str4;
+                item.HTMLBody = html;
                 // Display(true) opens the draft modally and blocks until the user closes it. The
                 // mail is never sent from here.
                 item.Display(true);
@@ -1883,9 +1883,9 @@ namespace Obvaza
         {
             // The timestamp name, down to ten-thousandths of a second, keeps the temporary picture
             // from clashing with files already in the target folder.
-            string text = Path.GetDirectoryName(documentPath) + @"\" + string.Format("{0:yyyyMMddHHmmssffff}", DateTime.Now) + ".jpg";
-            this.SaveRenderedImage(text);
-            string str2 = "a";
+            string picturePath = Path.GetDirectoryName(documentPath) + @"\" + string.Format("{0:yyyyMMddHHmmssffff}", DateTime.Now) + ".jpg";
+            this.SaveRenderedImage(picturePath);
+            string status = "a";
             try
             {
                 object value = Missing.Value;
@@ -1928,44 +1928,44 @@ namespace Obvaza
                 app.Selection.Font.Size = 12f;
                 char[] separator = new char[] { '\n' };
                 ArrayList list = new ArrayList();
-                int num = 0;
-                int num2 = 0;
-                foreach (string str6 in DrawingSettings.ReportText.Replace("\r", "").Split(separator))
+                int columnCount = 0;
+                int rowCount = 0;
+                foreach (string line in DrawingSettings.ReportText.Replace("\r", "").Split(separator))
                 {
-                    if (!(str6.Trim() == ""))
+                    if (!(line.Trim() == ""))
                     {
-                        string[] strArray2 = str6.Split(new char[] { '\t' });
-                        num = strArray2.Length;
-                        num2++;
-                        list.Add(strArray2);
+                        string[] cells = line.Split(new char[] { '\t' });
+                        columnCount = cells.Length;
+                        rowCount++;
+                        list.Add(cells);
                     }
                     else
                     {
-                        if ((num2 > 0) && (num > 0))
+                        if ((rowCount > 0) && (columnCount > 0))
                         {
                             // Table dimensions come from the row count and the column count of the
                             // last row read. A row with more cells than that last one would
                             // address a missing column.
-                            Word.Table table = doc.Tables.Add(app.Selection.Range, num2, num, ref value, ref value);
+                            Word.Table table = doc.Tables.Add(app.Selection.Range, rowCount, columnCount, ref value, ref value);
                             table.Borders.OutsideLineStyle = Word.WdLineStyle.wdLineStyleSingle;
                             table.Borders.InsideLineStyle = Word.WdLineStyle.wdLineStyleSingle;
                             for (int i = 0; i < list.Count; i++)
                             {
-                                string[] strArray3 = (string[])list[i];
+                                string[] row = (string[])list[i];
                                 if (i == 0)
                                 {
-                                    for (int j = 0; j < strArray3.Length; j++)
+                                    for (int j = 0; j < row.Length; j++)
                                     {
                                         table.Cell(i + 1, j + 1).Range.Font.Bold = 1;
-                                        table.Cell(i + 1, j + 1).Range.Text = strArray3[j];
+                                        table.Cell(i + 1, j + 1).Range.Text = row[j];
                                     }
                                 }
                                 else
                                 {
-                                    for (int k = 0; k < strArray3.Length; k++)
+                                    for (int k = 0; k < row.Length; k++)
                                     {
                                         table.Cell(i + 1, k + 1).Range.Font.Bold = 0;
-                                        table.Cell(i + 1, k + 1).Range.Text = strArray3[k];
+                                        table.Cell(i + 1, k + 1).Range.Text = row[k];
                                     }
                                 }
                             }
@@ -1973,8 +1973,8 @@ namespace Obvaza
                         app.Selection.MoveDown(ref unit, ref count, ref value);
                         app.Selection.TypeParagraph();
                         list = new ArrayList();
-                        num = 0;
-                        num2 = 0;
+                        columnCount = 0;
+                        rowCount = 0;
                     }
                 }
                 app.Selection.MoveDown(ref unit, ref count, ref value);
@@ -1983,27 +1983,27 @@ namespace Obvaza
                 app.Application.Selection.ParagraphFormat.Alignment = Word.WdParagraphAlignment.wdAlignParagraphLeft;
                 app.Application.Selection.TypeText(Localizer.SelectLocalized("Picture: ", "结果图：", "結果圖：", "결과 그래픽："));
                 app.Selection.TypeParagraph();
-                if (File.Exists(text))
+                if (File.Exists(picturePath))
                 {
                     object linkToFile = false;
                     object saveWithDocument = true;
                     object anchor = Missing.Value;
-                    app.Application.Selection.InlineShapes.AddPicture(text, ref linkToFile, ref saveWithDocument, ref anchor);
+                    app.Application.Selection.InlineShapes.AddPicture(picturePath, ref linkToFile, ref saveWithDocument, ref anchor);
                 }
                 // Word's SaveAs takes every optional argument by ref, so Missing.Value is passed
                 // in each unused slot.
                 doc.SaveAs(ref fileName, ref value, ref value, ref value, ref value, ref value, ref value, ref value, ref value, ref value, ref value, ref value, ref value, ref value, ref value, ref value);
-                str2 = filePath + "文档生成成功，以保存到下";
+                status = filePath + "文档生成成功，以保存到下";
             }
             catch (Exception exception)
             {
-                str2 = "文件导出异常！";
+                status = "文件导出异常！";
                 MessageBox.Show(Localizer.SelectLocalized("Output Word Failed: ", "导出Word出错了：", "導出Word出錯了：", " Word 내보내기 오류：") + exception.Message);
             }
             // Delete does nothing when the file is absent, so this also covers a render that
             // produced no image.
-            File.Delete(text);
-            return str2;
+            File.Delete(picturePath);
+            return status;
         }
 
         /// <summary>
@@ -2080,7 +2080,7 @@ namespace Obvaza
                     Point point2 = (Point)FormLayoutRegistry.SizeByForm["Form1"];
                     Point point3 = (Point)FormLayoutRegistry.OffsetByForm[OpenFormsChecker.LibrariesInstance.Name];
                     int x = point2.X;
-                    int num2 = point3.X;
+                    int offsetX = point3.X;
                     int width = OpenFormsChecker.LibrariesInstance.Width;
                     int y = point3.Y;
                 }
@@ -2150,7 +2150,7 @@ namespace Obvaza
                     this.frameBuffer = IntPtr.Zero;
                 }
                 this.frameBuffer = this.captureDevice.CopyFrame();
-                string str;
+                string path;
                 Bitmap image = this.FrameBitmap();
                 image.RotateFlip(RotateFlipType.Rotate180FlipX);
                 // The saved still is scaled to the size chosen in PubCapture, not kept at the
@@ -2163,20 +2163,20 @@ namespace Obvaza
                 // Names follow "MMdd-NN.jpg" in the picture folder, for example "0312-01.jpg",
                 // "0312-02.jpg". FormatNum pads only to two digits, so the hundredth file on a day
                 // is "0312-100.jpg".
-                string str2 = string.Format("{0:MMdd}", DateTime.Now);
-                int num = 1;
-                for (str = this.pictureFolder + @"\" + str2 + "-" + this.FormatNum(1) + ".jpg"; File.Exists(str); str = this.pictureFolder + @"\" + str2 + "-" + this.FormatNum(num) + ".jpg")
+                string day = string.Format("{0:MMdd}", DateTime.Now);
+                int counter = 1;
+                for (path = this.pictureFolder + @"\" + day + "-" + this.FormatNum(1) + ".jpg"; File.Exists(path); path = this.pictureFolder + @"\" + day + "-" + this.FormatNum(counter) + ".jpg")
                 {
                     // After 999,999 taken names on one day the search stops and a full timestamp
                     // name is used instead, which ends the loop.
-                    if (num > 999999)
+                    if (counter > 999999)
                     {
-                        str = this.pictureFolder + @"\" + string.Format("{0:yyyyMMddHHmmssffff}", DateTime.Now) + ".jpg";
+                        path = this.pictureFolder + @"\" + string.Format("{0:yyyyMMddHHmmssffff}", DateTime.Now) + ".jpg";
                         break;
                     }
-                    num++;
+                    counter++;
                 }
-                this.SaveJpeg(thumbnailImage, str);
+                this.SaveJpeg(thumbnailImage, path);
                 // Lets the library window pick up the newly saved file.
                 if (OpenFormsChecker.LibrariesInstance != null)
                 {
@@ -2218,8 +2218,8 @@ namespace Obvaza
         /// </summary>
         private string FormatNum(int num)
         {
-            string str = num.ToString();
-            return str.PadLeft(2, '0');
+            string text = num.ToString();
+            return text.PadLeft(2, '0');
         }
 
         /// <summary>
@@ -2314,20 +2314,20 @@ namespace Obvaza
             dialog.Filter = Localizer.SelectLocalized("All Image Files", "所有图像文件", "所有圖像文件", "모든 그림 파일") + "(jpeg, gif, bmp, etc.)|*.jpg;*.jpeg;*.gif;*.bmp;*.tif; *.tiff; *.png|JPEG" + Localizer.SelectLocalized(" Image File", "图像文件") + "(*.jpg;*.jpeg)|*.jpg;*.jpeg |GIF" + Localizer.SelectLocalized(" Image File", "图像文件") + "(*.gif)|*.gif |BMP" + Localizer.SelectLocalized(" Image File", "图像文件") + "(*.bmp)|*.bmp|TIFF" + Localizer.SelectLocalized(" Image File", "图像文件") + "(*.tif;*.tiff)|*.tif;*.tiff|PNG" + Localizer.SelectLocalized(" Image File", "图像文件") + "(*.png)| *.png |" + Localizer.SelectLocalized("All Files", "所有文件") + "(*.*)|*.*";
             if (dialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {
-                string str;
+                string path;
                 Picture picture;
-                str = dialog.FileName;
-                if (!DocumentCache.PicturesByPath.ContainsKey(str))
+                path = dialog.FileName;
+                if (!DocumentCache.PicturesByPath.ContainsKey(path))
                 {
-                    picture = new Picture(str);
-                    picture.FileName = str;
+                    picture = new Picture(path);
+                    picture.FileName = path;
                     picture.MdiParent = this;
-                    DocumentCache.PicturesByPath[str] = picture;
+                    DocumentCache.PicturesByPath[path] = picture;
                     picture.Show();
                 }
                 else
                 {
-                    ((Picture)DocumentCache.PicturesByPath.GetByIndex(DocumentCache.PicturesByPath.IndexOfKey(str))).Activate();
+                    ((Picture)DocumentCache.PicturesByPath.GetByIndex(DocumentCache.PicturesByPath.IndexOfKey(path))).Activate();
                 }
             }
         }
@@ -2345,8 +2345,8 @@ namespace Obvaza
         {
             if (OpenFormsChecker.IsLibrariesOpen())
             {
-                int num3 = (base.Width - OpenFormsChecker.LibrariesInstance.Width) - 21;
-                OpenFormsChecker.LibrariesInstance.SetDesktopLocation(num3, 0);
+                int left = (base.Width - OpenFormsChecker.LibrariesInstance.Width) - 21;
+                OpenFormsChecker.LibrariesInstance.SetDesktopLocation(left, 0);
                 OpenFormsChecker.LibrariesInstance.Height = base.Height - 200;
             }
         }
@@ -2499,8 +2499,8 @@ namespace Obvaza
 
         private void panel3_MouseDown(object sender, MouseEventArgs e)
         {
-            int num = -1;
-            int num2 = -1;
+            int column = -1;
+            int row = -1;
             // The palette is a 14 × 2 grid of 23-pixel swatches on a 26-pixel pitch, starting at x
             // = 52 and y = 2. For example, e.X = 80 gives (80 − 51) / 26 = 1 with remainder 3 <
             // 23, so column 1. For e.X = 100 the remainder is 23, which falls in the 3-pixel gap,
@@ -2508,22 +2508,22 @@ namespace Obvaza
             if (((e.X > 51) && (e.X < 415)) && (((e.X - 51) % 26) < 23))
             {
                 // The upper bound of 415 keeps the column at 13 or below: (414 − 51) / 26 = 13.
-                num = (e.X - 51) / 26;
+                column = (e.X - 51) / 26;
             }
             // Rows use the same 26-pixel pitch from y = 2. The bound of 53 allows only row 0
             // (darker shade) and row 1 (lighter shade).
             if (((e.Y > 1) && (e.Y < 53)) && (((e.Y - 1) % 26) < 23))
             {
-                num2 = (e.Y - 1) / 26;
+                row = (e.Y - 1) / 26;
             }
             // A click in a gap or outside the grid leaves both colours unchanged.
-            if ((num >= 0) && (num2 >= 0))
+            if ((column >= 0) && (row >= 0))
             {
                 Color black = Color.Black;
-                switch (num)
+                switch (column)
                 {
                     case 0:
-                        if (num2 != 0)
+                        if (row != 0)
                         {
                             black = Color.White;
                         }
@@ -2534,7 +2534,7 @@ namespace Obvaza
                         break;
 
                     case 1:
-                        if (num2 != 0)
+                        if (row != 0)
                         {
                             black = Color.FromArgb(0xc0, 0xc0, 0xc0);
                         }
@@ -2545,7 +2545,7 @@ namespace Obvaza
                         break;
 
                     case 2:
-                        if (num2 != 0)
+                        if (row != 0)
                         {
                             black = Color.FromArgb(0xff, 0, 0);
                         }
@@ -2556,7 +2556,7 @@ namespace Obvaza
                         break;
 
                     case 3:
-                        if (num2 != 0)
+                        if (row != 0)
                         {
                             black = Color.FromArgb(0xff, 0xff, 0);
                         }
@@ -2567,7 +2567,7 @@ namespace Obvaza
                         break;
 
                     case 4:
-                        if (num2 != 0)
+                        if (row != 0)
                         {
                             black = Color.FromArgb(0, 0xff, 0);
                         }
@@ -2578,7 +2578,7 @@ namespace Obvaza
                         break;
 
                     case 5:
-                        if (num2 != 0)
+                        if (row != 0)
                         {
                             black = Color.FromArgb(0, 0xff, 0xff);
                         }
@@ -2589,7 +2589,7 @@ namespace Obvaza
                         break;
 
                     case 6:
-                        if (num2 != 0)
+                        if (row != 0)
                         {
                             black = Color.FromArgb(0, 0, 0xff);
                         }
@@ -2600,7 +2600,7 @@ namespace Obvaza
                         break;
 
                     case 7:
-                        if (num2 != 0)
+                        if (row != 0)
                         {
                             black = Color.FromArgb(0xff, 0, 0xff);
                         }
@@ -2611,7 +2611,7 @@ namespace Obvaza
                         break;
 
                     case 8:
-                        if (num2 != 0)
+                        if (row != 0)
                         {
                             black = Color.FromArgb(0xff, 0xff, 0x80);
                         }
@@ -2622,7 +2622,7 @@ namespace Obvaza
                         break;
 
                     case 9:
-                        if (num2 != 0)
+                        if (row != 0)
                         {
                             black = Color.FromArgb(0, 0xff, 0x80);
                         }
@@ -2633,7 +2633,7 @@ namespace Obvaza
                         break;
 
                     case 10:
-                        if (num2 != 0)
+                        if (row != 0)
                         {
                             black = Color.FromArgb(0x80, 0xff, 0xff);
                         }
@@ -2644,7 +2644,7 @@ namespace Obvaza
                         break;
 
                     case 11:
-                        if (num2 != 0)
+                        if (row != 0)
                         {
                             black = Color.FromArgb(0x80, 0x80, 0xff);
                         }
@@ -2655,7 +2655,7 @@ namespace Obvaza
                         break;
 
                     case 12:
-                        if (num2 != 0)
+                        if (row != 0)
                         {
                             black = Color.FromArgb(0xff, 0, 0x80);
                         }
@@ -2666,7 +2666,7 @@ namespace Obvaza
                         break;
 
                     case 13:
-                        if (num2 != 0)
+                        if (row != 0)
                         {
                             black = Color.FromArgb(0xff, 0x80, 0x40);
                         }
@@ -2808,21 +2808,21 @@ namespace Obvaza
             deviceCount = 0;
             foreach (DsDevice device in devicesOfCat)
             {
-                string str = device.DevicePath.ToUpper();
+                string path = device.DevicePath.ToUpper();
                 // While ProductName differs from the product-id string, the name part of this test
                 // is true. Only the VID and PID substrings of the upper-cased device path decide
                 // the match.
-                if (((Form1.ProductName == "SydeLia Microscope") || (Form1.ProductName != "PID_0304")) && (str.IndexOf("VID_A16F") >= 0) && (str.IndexOf("PID_0304") >= 0))
+                if (((Form1.ProductName == "SydeLia Microscope") || (Form1.ProductName != "PID_0304")) && (path.IndexOf("VID_A16F") >= 0) && (path.IndexOf("PID_0304") >= 0))
                 {
                     frameRate = 30.0;
                     return;
                 }
-                if (((Form1.ProductName == "SydeLia Microscope") || (Form1.ProductName != "PID_2CE9")) && (str.IndexOf("VID_5E2C") >= 0) && (str.IndexOf("PID_2CE9") >= 0))
+                if (((Form1.ProductName == "SydeLia Microscope") || (Form1.ProductName != "PID_2CE9")) && (path.IndexOf("VID_5E2C") >= 0) && (path.IndexOf("PID_2CE9") >= 0))
                 {
                     frameRate = 40.0;
                     return;
                 }
-                if (((Form1.ProductName == "SydeLia Microscope") || (Form1.ProductName != "PID_5004")) && (str.IndexOf("VID_A16F") >= 0) && (str.IndexOf("PID_5004") >= 0))
+                if (((Form1.ProductName == "SydeLia Microscope") || (Form1.ProductName != "PID_5004")) && (path.IndexOf("VID_A16F") >= 0) && (path.IndexOf("PID_5004") >= 0))
                 {
                     frameRate = 20.0;
                     return;
@@ -2917,9 +2917,9 @@ namespace Obvaza
                 {
                     this.alertForm.textBox1.Text = Localizer.SelectLocalized("Please connect device", "请连接好设备", "請連接好設備", "현미경을 연결합니다");
                 }
-                int num = 0;
+                int deviceCount = 0;
                 // The device count is discarded; only the frame rate drives startup.
-                Form1.DetectDeviceFrameRate(ref num, ref this.deviceFrameRate);
+                Form1.DetectDeviceFrameRate(ref deviceCount, ref this.deviceFrameRate);
             }
         }
 

@@ -16,13 +16,13 @@ namespace Obvaza
         /// </summary>
         public static string BuildOrderSummary()
         {
-            string retstr = "";
+            string summary = "";
             for (int i = 0; i < ZOrderByForm.Count; i++)
             {
-                retstr = string.Format("{0}{1} {2}|", retstr, ZOrderByForm.GetKey(i), ZOrderByForm.GetByIndex(i));
+                summary = string.Format("{0}{1} {2}|", summary, ZOrderByForm.GetKey(i), ZOrderByForm.GetByIndex(i));
             };
 
-            return retstr;
+            return summary;
         }
         /// <summary>
         /// The offset X is the gap between the right edge of form formName and the right edge of
@@ -38,18 +38,18 @@ namespace Obvaza
             {
                 for (int i = 0; i < SizeByForm.Count; i++)
                 {
-                    string tempstring = (string)SizeByForm.GetKey(i);
-                    if ((tempstring != "Form1"))
+                    string name = (string)SizeByForm.GetKey(i);
+                    if ((name != "Form1"))
                     {
 
-                        Point tempPoint = (Point)LocationByForm["Form1"];
-                        Point tempPoint0 = (Point)SizeByForm["Form1"];
-                        Point tempPoint1 = (Point)LocationByForm[tempstring];
-                        Point tempPoint2 = (Point)SizeByForm[tempstring];
+                        Point mainLocation = (Point)LocationByForm["Form1"];
+                        Point mainSize = (Point)SizeByForm["Form1"];
+                        Point location = (Point)LocationByForm[name];
+                        Point size = (Point)SizeByForm[name];
 
-                        int X = tempPoint.X + tempPoint0.X - tempPoint1.X - tempPoint2.X;
-                        int Y = tempPoint1.Y - tempPoint.Y;
-                        OffsetByForm[tempstring] = new Point(X, Y);
+                        int X = mainLocation.X + mainSize.X - location.X - size.X;
+                        int Y = location.Y - mainLocation.Y;
+                        OffsetByForm[name] = new Point(X, Y);
                     };
                 };
             }
@@ -59,13 +59,13 @@ namespace Obvaza
                 // of "Form1" are already recorded.
                 if ((LocationByForm.Contains(formName) & (LocationByForm.Contains("Form1") & SizeByForm.Contains("Form1"))))
                 {
-                    Point tempPoint = (Point)LocationByForm["Form1"];
-                    Point tempPoint0 = (Point)SizeByForm["Form1"];
-                    Point tempPoint1 = (Point)LocationByForm[formName];
-                    Point tempPoint2 = (Point)SizeByForm[formName];
+                    Point mainLocation = (Point)LocationByForm["Form1"];
+                    Point mainSize = (Point)SizeByForm["Form1"];
+                    Point location = (Point)LocationByForm[formName];
+                    Point size = (Point)SizeByForm[formName];
 
-                    int X = tempPoint.X + tempPoint0.X - tempPoint1.X - tempPoint2.X;
-                    int Y = tempPoint1.Y - tempPoint.Y;
+                    int X = mainLocation.X + mainSize.X - location.X - size.X;
+                    int Y = location.Y - mainLocation.Y;
                     OffsetByForm[formName] = new Point(X, Y);
                 };
             };

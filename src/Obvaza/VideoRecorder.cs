@@ -35,7 +35,7 @@ namespace Obvaza
                 throw new Exception("No video capture devices found at that index!");
             }
 
-            int num = 0;
+            int index = 0;
 
             // The first device whose name contains "Microscope" (case-sensitive) replaces the
             // requested index.
@@ -43,10 +43,10 @@ namespace Obvaza
             {
                 if (device.Name.IndexOf("Microscope") >= 0)
                 {
-                    iDeviceNum = num;
+                    iDeviceNum = index;
                     break;
                 }
-                ++num;
+                ++index;
             }
 
             try
@@ -104,7 +104,7 @@ namespace Obvaza
         private void SetupGraph(DsDevice device, int width, int height, short bitsPerPixel, Control control)
         {
             IBaseFilter baseFilter = null;
-            IBaseFilter baseFilter2 = null;
+            IBaseFilter asfWriter = null;
             ICaptureGraphBuilder2 capGraph = null;
 
             // The graph is assigned before the try so that CloseInterfaces can release it if setup
@@ -126,33 +126,33 @@ namespace Obvaza
                     Directory.CreateDirectory(outputPath);
                 }
 
-                string str;
+                string path;
                 // Names use month and day: "0305_1.wmv" is tried first, then "0305-2.wmv",
                 // "0305-3.wmv" and so on.
-                string str2 = string.Format("{0:MMdd}", DateTime.Now);
-                int num = 1;
-                for (str = outputPath + @"\" + str2 + "_" + 1 + ".wmv"; File.Exists(str); str = outputPath + @"\" + str2 + "-" + num + ".wmv")
+                string day = string.Format("{0:MMdd}", DateTime.Now);
+                int counter = 1;
+                for (path = outputPath + @"\" + day + "_" + 1 + ".wmv"; File.Exists(path); path = outputPath + @"\" + day + "-" + counter + ".wmv")
                 {
                     // The last counter value tried is 1000000. If that name also exists, the
                     // timestamp name below is used instead.
-                    if (num > 999999)
+                    if (counter > 999999)
                     {
                         break;
                     }
-                    num++;
+                    counter++;
                 }
-                if (File.Exists(str))
+                if (File.Exists(path))
                 {
                     // The timestamp name has 18 digits, running from the year down to
                     // ten-thousandths of a second.
-                    str = outputPath + @"\" + this.TimestampName + ".wmv";
+                    path = outputPath + @"\" + this.TimestampName + ".wmv";
                 }
 
-                baseFilter2 = this.ConfigureAsfWriter(capGraph, str);
+                asfWriter = this.ConfigureAsfWriter(capGraph, path);
 
                 // With a null category and media type, the source's output is connected to the
                 // writer, and any needed intermediate filters are inserted.
-                Marshal.ThrowExceptionForHR(capGraph.RenderStream(null, null, baseFilter, null, baseFilter2));
+                Marshal.ThrowExceptionForHR(capGraph.RenderStream(null, null, baseFilter, null, asfWriter));
 
                 this.AttachToControl(control);
 
@@ -167,11 +167,11 @@ namespace Obvaza
                     baseFilter = null;
                 }
 
-                if (baseFilter2 != null)
+                if (asfWriter != null)
                 {
-                    Marshal.ReleaseComObject(baseFilter2);
+                    Marshal.ReleaseComObject(asfWriter);
 
-                    baseFilter2 = null;
+                    asfWriter = null;
                 }
 
                 if (capGraph != null)
