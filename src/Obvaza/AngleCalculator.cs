@@ -28,17 +28,17 @@ namespace Obvaza
                 return Math.Abs(point.X - lineStart.X);
             }
             AngleCalculator.LineSlope = (double)(lineEnd.Y - lineStart.Y) / (double)(lineEnd.X - lineStart.X);
-            double num = AngleCalculator.LineSlope;
-            double num2 = -num;
-            double d = 1.0;
-            double num3 = num * (double)lineStart.X - (double)lineStart.Y;
-            double num4 = (num2 * (double)point.X + d * (double)point.Y + num3) / Math.Sqrt(num2 * num2 + d * d);
+            double slope = AngleCalculator.LineSlope;
+            double a = -slope;
+            double b = 1.0;
+            double c = slope * lineStart.X - lineStart.Y;
+            double signedDistance = (a * point.X + b * point.Y + c) / Math.Sqrt(a * a + b * b);
             AngleCalculator.LineSide = 1;
-            if (num4 < 0.0)
+            if (signedDistance < 0.0)
             {
                 AngleCalculator.LineSide = -1;
             }
-            return Math.Abs(num4);
+            return Math.Abs(signedDistance);
         }
 
         public static double LineSlope = 0.0;

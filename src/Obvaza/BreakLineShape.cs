@@ -26,7 +26,7 @@ namespace Obvaza
 			{
 				Point p1 = (Point)in_Points[index - 1];
 				Point p2 = (Point)in_Points[index];
-				length += Math.Sqrt((double)((p1.X - p2.X) * (p1.X - p2.X) + (p1.Y - p2.Y) * (p1.Y - p2.Y)));
+				length += Math.Sqrt((p1.X - p2.X) * (p1.X - p2.X) + (p1.Y - p2.Y) * (p1.Y - p2.Y));
 			}
 			// Truncated once, after summing, as PolygonPerimeter does.
 			this.Length = (int)length;

@@ -134,7 +134,7 @@ namespace Obvaza
                     FormLayoutRegistry.ZOrderByForm[FormLayoutRegistry.ZOrderByForm.GetKey(i)] = Convert.ToInt32(FormLayoutRegistry.ZOrderByForm.GetByIndex(i)) + 1;
                     i = i + 1;
                 };
-                FormLayoutRegistry.ZOrderByForm[this.Name] = (object)0;
+                FormLayoutRegistry.ZOrderByForm[this.Name] = 0;
                 int j = 0;
                 int previous = 0;
                 // Each pass finds the smallest positive rank above the one placed last and gives

@@ -80,8 +80,7 @@ namespace Obvaza
         private void panel2_Paint(object sender, PaintEventArgs e)
         {
             Graphics graphics = e.Graphics;
-            bool flag = this.Canvas != null;
-            if (flag)
+            if (this.Canvas != null)
             {
                 // ImagePath is set again from FileName on every paint.
                 this.Canvas.ImagePath = this.FileName;
@@ -98,8 +97,7 @@ namespace Obvaza
 
         private void Picture_FormClosing(object sender, FormClosingEventArgs e)
         {
-            bool flag = DocumentCache.PicturesByPath.Contains(this.FileName);
-            if (flag)
+            if (DocumentCache.PicturesByPath.Contains(this.FileName))
             {
                 DocumentCache.PicturesByPath.Remove(this.FileName);
             }
@@ -128,8 +126,7 @@ namespace Obvaza
 
         private void Picture_Shown(object sender, EventArgs e)
         {
-            bool flag = this.FileName != "";
-            if (flag)
+            if (this.FileName != "")
             {
                 // Only the part after the last backslash is shown. A name without one is shown
                 // whole, because -1 + 1 = 0.

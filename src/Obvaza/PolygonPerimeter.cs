@@ -30,7 +30,7 @@ namespace Obvaza
 		}
 		private void CalculatePerimeter()
 		{
-			double num=0;
+			double sum=0;
 			for (int index = 0; index < this.Points.Count; index++)
 			{
 				// Every element must be a boxed Point, or the cast throws.
@@ -46,11 +46,11 @@ namespace Obvaza
 				{
 					p2 = (Point) this.Points[0];
 				}
-				//INCREMENT NUM
-				num += Math.Sqrt((double)((p1.X - p2.X) * (p1.X - p2.X) + (p1.Y - p2.Y) * (p1.Y - p2.Y)));
+				//INCREMENT SUM
+				sum += Math.Sqrt((p1.X - p2.X) * (p1.X - p2.X) + (p1.Y - p2.Y) * (p1.Y - p2.Y));
 			}
 			// Truncated once, after summing.
-			this.Perimeter = (int)num;
+			this.Perimeter = (int)sum;
 		}
 	}
 }
