@@ -198,7 +198,7 @@ namespace Obvaza
             try
             {
                 IConfigAsfWriter writer = ppf as IConfigAsfWriter;
-                Guid guid = new Guid(0x6e2a6955, 0x81df, 0x4943, 0xba, 80, 0x68, 0xa9, 0x86, 0xa7, 8, 0xf6);
+                Guid guid = new Guid(0x6e2a6955, 0x81df, 0x4943, 0xba, 0x50, 0x68, 0xa9, 0x86, 0xa7, 0x08, 0xf6);
 
                 // The writer is configured from a fixed profile before RenderStream connects pins
                 // to it.
