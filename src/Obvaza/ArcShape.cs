@@ -4,8 +4,8 @@ using System.Drawing;
 namespace Obvaza
 {
 	/// <summary>
-	/// Arc through three clicked points: it runs from StartPoint through MiddlePoint to EndPoint around the
-	/// Center. Sweep is in degrees and Radius in pixels.
+	/// Arc through three clicked points: it runs from StartPoint through MiddlePoint to EndPoint
+	/// around Center. Sweep is in degrees and Radius in pixels.
 	/// </summary>
 	internal class ArcShape
 	{

@@ -1448,8 +1448,8 @@ namespace Obvaza
                 // Only one measuring tool is highlighted at a time: all of them were reset to
                 // transparent just above.
                 button.BackColor = Color.Maroon;
-                // Keeps the previous tool name in PreviousTool before CurrentTool takes the new one, so
-                // the order of these two assignments matters.
+                // Keeps the previous tool name in PreviousTool before CurrentTool takes the new
+                // one, so the order of these two assignments matters.
                 DrawingSettings.PreviousTool = DrawingSettings.CurrentTool;
                 DrawingSettings.CurrentTool = button.Name;
             }

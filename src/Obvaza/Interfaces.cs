@@ -43,8 +43,8 @@ namespace Obvaza
 		int reserved2, out ICompoundContainer ppstgOpen);
 		
 		/// <summary>
-		/// The ciidExclude and Guid[] arguments are passed through the interop marshaller unchanged. Both
-		/// belong to the same call and must stay in this position.
+		/// The ciidExclude and Guid[] arguments are passed through the interop marshaller unchanged.
+		/// Both belong to the same call and must stay in this position.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.PreserveSig)]
 		[return :MarshalAs(UnmanagedType.I4)]
